@@ -1,0 +1,45 @@
+using System.Diagnostics;
+
+namespace AndroidCommon
+{
+	public class ProcessUtility
+	{
+		/// <summary>
+		/// Any failure, such as a missing file, is swallowed, so callers get no error signal; with
+		/// waitExit the call blocks until the child ends.
+		/// </summary>
+		public static void StartProcess(string path, string args, bool waitExit, ProcessWindowStyle style = ProcessWindowStyle.Normal)
+		{
+			try
+			{
+				using (Process process = new Process())
+				{
+					process.StartInfo.FileName = path;
+					bool flag = args != null;
+					if (flag)
+					{
+						process.StartInfo.Arguments = args;
+					}
+					process.StartInfo.WindowStyle = style;
+					// Must stay false, because stream redirection is only permitted without the
+					// shell.
+					process.StartInfo.UseShellExecute = false;
+					process.StartInfo.RedirectStandardInput = true;
+					process.StartInfo.RedirectStandardOutput = true;
+					process.StartInfo.RedirectStandardError = true;
+					process.StartInfo.CreateNoWindow = true;
+					process.StartInfo.Verb = "runas";
+					process.Start();
+					bool flag2 = waitExit;
+					if (flag2)
+					{
+						process.WaitForExit();
+					}
+				}
+			}
+			catch
+			{
+			}
+		}
+	}
+}

@@ -1,0 +1,187 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.ServiceProcess;
+using System.Threading;
+
+namespace AndroidCommon
+{
+	public class ServiceUtility
+	{
+		/// <summary>
+		/// Acts only when the service is Running and state is stop or delete, ignoring case and
+		/// outer spaces. Success means Stopped is seen within ten polls 500 ms apart, about 5 s. A
+		/// null state throws outside the try.
+		/// </summary>
+		public static bool DeleteOrStopService(string serviceName, string state)
+		{
+			string[] array = new string[]
+			{
+				"stop",
+				"delete"
+			};
+			state = state.Trim().ToLower();
+			try
+			{
+				bool flag = ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Running && Enumerable.Contains<string>(array, state);
+				if (flag)
+				{
+					ProcessUtility.StartProcess(ClientPath.ScExePath, state + " " + serviceName, true, ProcessWindowStyle.Normal);
+					for (int i = 0; i < 10; i++)
+					{
+						bool flag4 = ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Stopped;
+						if (flag4)
+						{
+							return true;
+						}
+						Thread.Sleep(500);
+					}
+					return false;
+				}
+				return false;
+			}
+			catch (Exception)
+			{
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// serviceConfig is appended unchanged after the name, so it must already use sc create
+		/// syntax. A new service reports Stopped, which counts as success.
+		/// </summary>
+		public static bool AddService(string serviceName, string serviceConfig)
+		{
+			try
+			{
+				ProcessUtility.StartProcess(ClientPath.ScExePath, "create " + serviceName + " " + serviceConfig, true, ProcessWindowStyle.Normal);
+				for (int i = 0; i < 10; i++)
+				{
+					bool flag = ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Stopped;
+					if (flag)
+					{
+						return true;
+					}
+					Thread.Sleep(500);
+				}
+				return false;
+			}
+			catch (Exception)
+			{
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Only a Stopped service is started; any other state, including Running, returns false.
+		/// </summary>
+		public static bool StartService(string serviceName)
+		{
+			try
+			{
+				bool flag = ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Stopped;
+				if (flag)
+				{
+					ProcessUtility.StartProcess(ClientPath.ScExePath, "start " + serviceName, true, ProcessWindowStyle.Normal);
+					for (int i = 0; i < 10; i++)
+					{
+						bool flag2 = ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Running;
+						if (flag2)
+						{
+							return true;
+						}
+						Thread.Sleep(500);
+					}
+					return false;
+				}
+				return false;
+			}
+			catch (Exception)
+			{
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Any query failure, such as an unknown service, is reported as Stopped.
+		/// </summary>
+		public static ServiceControllerStatus QueryServiceState(string serviceName)
+		{
+			try
+			{
+				ServiceController serviceController = new ServiceController();
+				serviceController.MachineName = ".";
+				serviceController.ServiceName = serviceName;
+				ServiceControllerStatus status = serviceController.Status;
+				serviceController.Close();
+				return status;
+			}
+			catch (Exception)
+			{
+			}
+			return ServiceControllerStatus.Stopped;
+		}
+
+		/// <summary>
+		/// The path is checked first, so a misconfigured driver is never started.
+		/// </summary>
+		public static bool CheckServiceSetting()
+		{
+			try
+			{
+				bool flag = !RegistryUtility.IsEmulatorServiceSettingRight();
+				bool result;
+				if (flag)
+				{
+					result = false;
+				}
+				else
+				{
+					bool flag2 = ServiceUtility.TryStartService();
+					bool flag3 = flag2;
+					if (flag3)
+					{
+						result = true;
+					}
+					else
+					{
+						result = false;
+					}
+				}
+				return result;
+			}
+			catch
+			{
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// StartService's result is ignored and the state re-read, so an already running driver
+		/// also counts as success.
+		/// </summary>
+		public static bool TryStartService()
+		{
+			try
+			{
+				ServiceUtility.StartService("BstkDrv");
+				bool flag = ServiceUtility.QueryServiceState("BstkDrv") == ServiceControllerStatus.Running;
+				bool flag2 = flag;
+				bool result;
+				if (flag2)
+				{
+					result = true;
+				}
+				else
+				{
+					result = false;
+				}
+				return result;
+			}
+			catch
+			{
+			}
+			return false;
+		}
+	}
+}

@@ -1,0 +1,59 @@
+using System;
+using Plugin_HardwareShop.Common;
+using Plugin_HardwareShop.Model;
+using SystemCommon;
+using SystemCommon.HttpRequest;
+
+namespace Plugin_HardwareShop.Service
+{
+    public class ServiceProductVideo
+    {
+        /// <summary>
+        /// 获取产品视频
+        /// </summary>
+        public static ModelProductVideo GetProductVideo(int id)
+        {
+            ModelProductVideo result = new ModelProductVideo();
+            try
+            {
+                var requestClient = new DefaultRequestClient(MainHelper.MainServerURL);
+                var dict = new RequestDictionary();
+                dict.Add("_tp", CommonBaseHelper.TpValue);
+                dict.Add("_tt", 4);
+                dict.Add("_debug", 1);
+                dict.Add("_p0", id);
+                dict.Add("_tn", CommonBaseHelper.TnValue);
+
+                var MyResponse = requestClient.DoExecute(dict,
+                    RequestType.Post);
+                // Every failure path returns a non-null info, so callers can read it without a
+                // null check.
+                if (!string.IsNullOrEmpty(MyResponse.ErrorMsg))
+                {
+                    result = new ModelProductVideo();
+                    result.info = new ModelProductVideoData();
+                    result.ErrorMsg = MyResponse.ErrorMsg;
+                    return result;
+                }
+
+                result = JsonHelper.DeserializeJson<ModelProductVideo>(MyResponse.Body);
+                // Unlike ServiceProduct, rtn "-9" throws the parsed body away and returns an empty
+                // info with the maintenance message.
+                if (result == null || result.rtn == "-9")
+                {
+                    result = new ModelProductVideo();
+                    result.info = new ModelProductVideoData();
+                    result.ErrorMsg = "系统维护中，请稍候再试！";
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Error(ex, "");
+                result = new ModelProductVideo();
+                result.info = new ModelProductVideoData();
+                result.ErrorMsg = "系统维护中，请稍候再试！";
+            }
+            return result;
+        }
+    }
+}

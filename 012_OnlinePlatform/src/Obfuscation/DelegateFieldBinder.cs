@@ -1,0 +1,26 @@
+using System;
+using Cryptography;
+namespace OnlinePlatform.Obfuscation
+{
+    internal class DelegateFieldBinder
+    {
+        internal static System.Reflection.Module module;
+
+        static DelegateFieldBinder()
+        {
+            module = typeof(DelegateFieldBinder).Assembly.ManifestModule;
+        }
+
+        [CryptoObfuscation]
+        internal static void BindDelegateFields(int typeToken)
+        {
+            System.Type type = DelegateFieldBinder.module.ResolveType(33554432 + typeToken);
+            foreach (var f in type.GetFields())
+            {
+                System.Reflection.MethodInfo t = (System.Reflection.MethodInfo)DelegateFieldBinder.module.ResolveMethod(f.MetadataToken + 100663296);
+                f.SetValue(null, System.MulticastDelegate.CreateDelegate(type, t));
+            }
+        }
+        internal delegate void ObjectCallback(object o);
+    }
+}
