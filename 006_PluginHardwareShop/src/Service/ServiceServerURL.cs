@@ -37,7 +37,7 @@ namespace Plugin_HardwareShop.Service
                     requestDic.Add("method", "06");
                     requestDic.Add("tn", CommonBaseHelper.TnValue);
 
-                    MyResponse resp = defClient.DoExecute(requestDic, HttpRequest.RequestType.Default);
+                    MyResponse resp = defClient.DoExecute(requestDic, SystemCommon.HttpRequest.RequestType.Default);
 
                     if (!string.IsNullOrEmpty(resp.ErrorMsg))
                     {

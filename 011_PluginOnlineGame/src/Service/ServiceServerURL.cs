@@ -42,7 +42,7 @@ namespace Plugin_OnlineGame.Service
                     requestDict.Add("Method", CommonBaseHelper.TpValue);
                     requestDict.Add("Act", "GetServerUrl");
                     requestDict.Add("Key", CommonBaseHelper.TnValue);
-                    var response = requestClient.DoExecute(requestDict, HttpRequest.RequestType.Stable);
+                    var response = requestClient.DoExecute(requestDict, SystemCommon.HttpRequest.RequestType.Stable);
                     if (!string.IsNullOrEmpty(response.ErrorMsg))
                     {
                         // Error results always get a non-null info, so callers can read it without
