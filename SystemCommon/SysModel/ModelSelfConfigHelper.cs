@@ -1,0 +1,16 @@
+namespace SystemCommon.SysModel
+{
+    /// <summary>
+    /// 默认配置, used when a plug-in's config file is missing.
+    /// </summary>
+    public static class ModelSelfConfigHelper
+    {
+        /// <summary>
+        /// 平台服务器 (the GameServer stand-in on this machine).
+        /// </summary>
+        public static ModelSelfConfig PLConfig
+        {
+            get { return new ModelSelfConfig { ServiceURL = "http://127.0.0.1:8080/", ServiceCmd = "" }; }
+        }
+    }
+}
