@@ -13,6 +13,16 @@ namespace Plugin_HardwareShop.Common
         public static readonly string ConfigFileName = @"ConfigFileName.config";
         public static readonly string SelfConfigFileName = @"SelfConfig.config";
 
+        /// <summary>
+        /// 接口无数据: the rtn the server gives, with no info, when a product has no images or videos.
+        /// </summary>
+        public static readonly string HWS_API_DATA_NULL = "1";
+
+        /// <summary>
+        /// 提示框标题
+        /// </summary>
+        public static readonly string DialogTitle = "硬件商城";
+
         private static ModelServerURLCollections _serverURL = null;
         private static UserControlMain _userControlMain = null;
         private static ModelSelfConfig _modelSelfConfig = null;
@@ -83,8 +93,8 @@ namespace Plugin_HardwareShop.Common
             get
             {
                 // The server list is fetched only on first access and cached for the process. A
-                // null result is fetched again next time.
-                if (_serverURL == null)
+                // null result or one carrying ErrorMsg is fetched again next time.
+                if (_serverURL == null || !string.IsNullOrEmpty(_serverURL.ErrorMsg))
                 {
                     _serverURL = ServiceServerURL.GetServerURL();
                 }

@@ -15,7 +15,8 @@ namespace Plugin_HardwareShop.Service
         /// </summary>
         public static ModelHardwareShop GetModelHardwareShop()
         {
-            if (_modelHardwareShop == null)
+            // Only a result without ErrorMsg is kept; after an error the next call fetches again.
+            if (_modelHardwareShop == null || !string.IsNullOrEmpty(_modelHardwareShop.ErrorMsg))
             {
                 _modelHardwareShop = new ModelHardwareShop();
                 try
