@@ -81,9 +81,8 @@ namespace Plugin_HardwareShop
                 
                 ProductName =item.cpmc;
                 Price = item.cpxj;
+                _currentResourceID = Convert.ToInt32(item.cpid);
             }
-
-            _currentResourceID = Convert.ToInt32(item.cpid);
 
             Loaded += UserControlHardwareDetail_Loaded;
         }

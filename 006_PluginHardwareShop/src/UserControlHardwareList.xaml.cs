@@ -324,15 +324,15 @@ namespace Plugin_HardwareShop
                         }
                         else
                         {
-                            // The last shown item's subid and xlid act as the continuation point
-                            // for the next batch of all products.
+                            // The first shown item's subid and xlid act as the continuation point
+                            // for the next batch of all products: each batch is reversed before
+                            // display, so that is the last item the server returned.
                             ModelProductItem productItem = null;
                             // 出现在“全部记录集合中的最后一行,需要进行特殊处理
                             Dispatcher.Invoke(new Action(() =>
                                 {
                                     var liLastItem =
-                                        this.listProductData.ItemContainerGenerator.ContainerFromIndex(
-                                            this.listProductData.Items.Count - 1) as ListBoxItem;
+                                        this.listProductData.ItemContainerGenerator.ContainerFromIndex(0) as ListBoxItem;
                                     productItem = liLastItem.DataContext as ModelProductItem;
                                     
                                 }));
@@ -367,9 +367,16 @@ namespace Plugin_HardwareShop
                         }
                     }
 
-                    // When rtn is "-1" the list, cache and page count stay unchanged, but the
-                    // loading indicator is still cleared below.
-                    if (_product.rtn != "-1")
+                    // On an error its message is shown. When rtn is "-1" the list, cache and page
+                    // count stay unchanged, but the loading indicator is still cleared below.
+                    if (_product.ErrorMsg != "")
+                    {
+                        this.Dispatcher.Invoke(new Action(() =>
+                        {
+                            DialogHelper.Alert(MainHelper.DialogTitle, _product.ErrorMsg, null);
+                        }));
+                    }
+                    else if (_product.rtn != "-1")
                     {
                         // 反转数据集合
                         _product.info.p = new ObservableCollection<ModelProductItem>(_product.info.p.Reverse());
@@ -727,11 +734,11 @@ namespace Plugin_HardwareShop
             Task.Factory.StartNew(() =>
                 {
                     var modelTJ = ServiceProduct.GetModelProductTuiJian();
-                    // Sorted by cwid so that the first three entries fill the left, top and bottom
-                    // buttons in that order.
-                    modelTJ.info.p = new ObservableCollection<ModelProductItem>(modelTJ.info.p.OrderBy(p => p.cwid));
                     if (modelTJ.ErrorMsg == "")
                     {
+                        // Sorted by cwid so that the first three entries fill the left, top and
+                        // bottom buttons in that order.
+                        modelTJ.info.p = new ObservableCollection<ModelProductItem>(modelTJ.info.p.OrderBy(p => p.cwid));
                         // With fewer than three entries the button tags are not set here.
                         if (modelTJ.info.p.Count >= 3)
                         {
@@ -835,18 +842,16 @@ namespace Plugin_HardwareShop
             try
             {
                 // 检测网络，如果有错误，弹出错误提示
+                bool connected = DefaultRequestClient.CheckConnectedWeb();
                 Dispatcher.Invoke(new Action(() =>
                 {
-                    // The return leaves only this delegate. The category request below runs
-                    // whether or not the check passes.
-                    if (!DefaultRequestClient.CheckConnectedWeb())
-                    {
-                        MainHelper.ShowNetWorkError(true);
-                        return;
-                    }
-                    MainHelper.ShowNetWorkError(false);
-
+                    MainHelper.ShowNetWorkError(!connected);
                 }));
+                // Offline, no category request is sent.
+                if (!connected)
+                {
+                    return;
+                }
 
                 _categoryData = ServiceHardwareShop.GetModelHardwareShop();
 
@@ -870,9 +875,9 @@ namespace Plugin_HardwareShop
                             // Recommended and "all" have the same flid, so they share one cache
                             // slot. Each load starts every slot empty.
                             _dataCache[item.flid] = new ObservableCollection<ModelProductItem>();
-                            // The entry at position info.len is marked last. Positions include the
-                            // two inserted entries.
-                            if (item == _categoryData.info.p[_categoryData.info.len])
+                            // The entry at position info.len + 1 is marked last. Positions include
+                            // the two inserted entries.
+                            if (item == _categoryData.info.p[_categoryData.info.len + 1])
                             {
                                 item.IsLast = true;
                             }
@@ -890,6 +895,11 @@ namespace Plugin_HardwareShop
                         {
                             firstMenuItem.Focus();
                         }
+                    }
+                    else
+                    {
+                        ucLoading.IsActive = false;
+                        DialogHelper.Alert(MainHelper.DialogTitle, _categoryData.ErrorMsg, null);
                     }
                 }));
             }
