@@ -97,6 +97,11 @@ namespace SystemDownLoad
         /// </summary>
         public string BtUrl { get; set; }
         /// <summary>
+        /// 网盘分享地址 (online games set it): empty selects IsAccelerateEnabled, anything else
+        /// IsOnlineAccelerateEnabled; stored with the game.
+        /// </summary>
+        public string R1 { get; set; }
+        /// <summary>
         /// 是否出现错误
         /// </summary>
         public bool IsEncounteredError { get; set; }
