@@ -186,7 +186,7 @@ namespace SystemDownLoad
                                     {
                                         try
                                         {
-                                            Task.Factory.StartNew(()=> { if (!string.IsNullOrEmpty(CurrentGameDetail.R1) && CTDiskHelper.Source.Item1 != CurrentGameDetail.R1) { CTDiskHelper.ParseDownLoadUrl(CurrentGameDetail.R1, exist, Global.ServerUrl); } });
+                                            Task.Factory.StartNew(()=> { if (!string.IsNullOrEmpty(CurrentGameDetail.R1) && CTDiskHelper.Source.Item1 != CurrentGameDetail.R1) { CTDiskHelper.ParseDownLoadUrl(CurrentGameDetail.R1, fileName, Global.ServerUrl); } });
                                             if (CTDiskHelper.Source.Item1 == CurrentGameDetail.R1 && !string.IsNullOrEmpty(CTDiskHelper.Source.Item2) && accelerator != null)
                                             {
                                                 _fileErrorCounter++;
@@ -275,8 +275,8 @@ namespace SystemDownLoad
                         completeds.Add(p);
                         var zipUtils = new SevenZipUtils();
                         zipUtils.ExtractPatchProcessing += (s, e1) => HasPatchUnziping = true;
-                        zipUtils.ExtractPatchFinished += (s, e1) => { p.IsCompleted = true; HasPatchUnziping = false; if (File.Exists(p.Path + @"Game.xml")) ProcessHelper.StartPatch(p.Path + @"Update.exe"); };
-                        zipUtils.UnZipPatch(p.Path + @"补丁.7z", p.Path + @"补丁.7z", @"\");
+                        zipUtils.ExtractPatchFinished += (s, e1) => { p.IsCompleted = true; HasPatchUnziping = false; if (File.Exists(p.Path + @"\Game.xml")) ProcessHelper.StartPatch(p.Path + @"\Update.exe"); };
+                        zipUtils.UnZipPatch(p.Path + @"\" + Downloader.PP2014, p.Path, @"\");
                     }
                 }
                 if (completeds.Count > 0)
@@ -307,25 +307,25 @@ namespace SystemDownLoad
                         {
                             item.PrepareFinished = true;
                             if (!LocalGameHelper.LocalGameList.Contains(item.Path)) { LocalGameHelper.LocalGameList.Add(item.Path); XMLHelper<List<string>>.SaveToFile(LocalGameHelper.LocalGameList, LocalGameHelper.LGPath); }
-                            var localGame = new LocalGame() { ExitProcesses = item.ExitProcesses, ChineseName = item.ChineseName, Name = item.Name, Size = item.Size, StartUpPath = item.StartUpPath, Star = item.Star, PosterPath = item.Path + @"Poster.jpg", Id = item.Id, Path = item.Path, DownloadCompleteTime = DateTime.Now };
+                            var localGame = new LocalGame() { ExitProcesses = item.ExitProcesses, ChineseName = item.ChineseName, Name = item.Name, Size = item.Size, StartUpPath = item.StartUpPath, Star = item.Star, PosterPath = item.Path + @"\poster.jpg", Id = item.Id, Path = item.Path, DownloadCompleteTime = DateTime.Now };
                             if (LocalGameHelper.LocalGames.Where(x => x.ChineseName == localGame.ChineseName).FirstOrDefault() == null)
                             {
                                 LocalGameHelper.LocalGames.Add(localGame);
-                                XMLHelper<LocalGame>.SaveToFile(localGame, item.Path + @"Game.xml");
+                                XMLHelper<LocalGame>.SaveToFile(localGame, item.Path + @"\Game.xml");
                             }
                             HasGameUnziping = false;
-                            var source = item.Path + @"Game.7z";
+                            var source = item.Path + @"\Game.7z";
                             if (File.Exists(source))
                             {
-                                if (!item.Patch.IsCompleted)
+                                if (item.Patch != null && !item.Patch.IsCompleted)
                                 {
                                     var zipUtilPatch = new SevenZipUtils();
                                     zipUtilPatch.ExtractPatchProcessing += (s, e1) => HasPatchUnziping = true;
-                                    zipUtilPatch.ExtractPatchFinished += (s, e1) => { HasPatchUnziping = false; item.Patch.IsCompleted = true; ProcessHelper.StartPatch(item.Path + @"Update.exe"); };
-                                    zipUtilPatch.UnZipPatch(item.Path+@"补丁.7z", item.Path+@"补丁.7z", @"\");
+                                    zipUtilPatch.ExtractPatchFinished += (s, e1) => { HasPatchUnziping = false; item.Patch.IsCompleted = true; ProcessHelper.StartPatch(item.Path + @"\Update.exe"); };
+                                    zipUtilPatch.UnZipPatch(item.Path + @"\" + Downloader.PP2014, item.Path, @"\");
                                 }
                                 else
-                                    ProcessHelper.StartPatch(item.Path + @"Update.exe");
+                                    ProcessHelper.StartPatch(item.Path + @"\Update.exe");
                             }
                         };
                         var patchName = "";
@@ -349,25 +349,25 @@ namespace SystemDownLoad
                         {
                             item.PrepareFinished = true;
                             if (!LocalGameHelper.LocalGameList.Contains(item.Path)) { LocalGameHelper.LocalGameList.Add(item.Path); XMLHelper<List<string>>.SaveToFile(LocalGameHelper.LocalGameList, LocalGameHelper.LGPath); }
-                            var localGame = new LocalGame() { ExitProcesses = item.ExitProcesses, ChineseName = item.ChineseName, Name = item.Name, Size = item.Size, StartUpPath = item.StartUpPath, Star = item.Star, PosterPath = item.Path + @"Poster.jpg", Id = item.GameId.ToString(), Path = item.Path, DownloadCompleteTime = DateTime.Now };
+                            var localGame = new LocalGame() { ExitProcesses = item.ExitProcesses, ChineseName = item.ChineseName, Name = item.Name, Size = item.Size, StartUpPath = item.StartUpPath, Star = item.Star, PosterPath = item.Path + @"\poster.jpg", Id = item.GameId.ToString(), Path = item.Path, DownloadCompleteTime = DateTime.Now };
                             if (LocalGameHelper.LocalGames.Where(x => x.ChineseName == localGame.ChineseName).FirstOrDefault() == null)
                             {
                                 LocalGameHelper.LocalGames.Add(localGame);
-                                XMLHelper<LocalGame>.SaveToFile(localGame, item.Path + @"Game.xml");
+                                XMLHelper<LocalGame>.SaveToFile(localGame, item.Path + @"\Game.xml");
                             }
                             HasGameUnziping = false;
-                            var source = item.Path + @"Game.7z";
+                            var source = item.Path + @"\Game.7z";
                             if (File.Exists(source))
                             {
-                                if (!item.Patch.IsCompleted)
+                                if (item.Patch != null && !item.Patch.IsCompleted)
                                 {
                                     var zipUtilPatch = new SevenZipUtils();
                                     zipUtilPatch.ExtractPatchProcessing += (s, e1) => HasPatchUnziping = true;
-                                    zipUtilPatch.ExtractPatchFinished += (s, e1) => { item.Patch.IsCompleted = true; HasPatchUnziping = false; ProcessHelper.StartPatch(item.Path + @"Update.exe"); };
-                                    zipUtilPatch.UnZipPatch(item.Path + @"补丁.7z", item.Path + @"补丁.7z", @"\");
+                                    zipUtilPatch.ExtractPatchFinished += (s, e1) => { item.Patch.IsCompleted = true; HasPatchUnziping = false; ProcessHelper.StartPatch(item.Path + @"\Update.exe"); };
+                                    zipUtilPatch.UnZipPatch(item.Path + @"\" + Downloader.PP2014, item.Path, @"\");
                                 }
                                 else
-                                    ProcessHelper.StartPatch(item.Path + @"Update.exe");
+                                    ProcessHelper.StartPatch(item.Path + @"\Update.exe");
                             }
                         };
                         var patchName = "";
