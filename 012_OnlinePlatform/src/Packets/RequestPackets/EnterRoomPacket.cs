@@ -91,7 +91,6 @@ namespace OnlinePlatform.Packets.RequestPackets
             return EnterRoomPacketData;
         }
 
-        [System.Reflection.Obfuscation(ApplyToMembers = true)]
         public EnterRoomPacket()
         {
             InitHeader();

@@ -76,7 +76,6 @@ namespace OnlinePlatform.Packets.RequestPackets
             return LoginKeepAlivePacketData;
         }
 
-        [System.Reflection.Obfuscation(ApplyToMembers = true)]
         public LogOutPacket()
         {
             // InitHeader writes only Header and never touches the buffer, so these two lines work

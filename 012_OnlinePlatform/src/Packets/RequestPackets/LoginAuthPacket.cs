@@ -131,7 +131,6 @@ namespace OnlinePlatform.Packets.RequestPackets
             return LoginAuthPacketData;
         }
 
-        [System.Reflection.Obfuscation(ApplyToMembers = true)]
         public LoginAuthPacket()
         {
             InitHeader();

@@ -75,7 +75,6 @@ namespace OnlinePlatform.Packets.RequestPackets
             return LoginKeepAlivePacketData;
         }
 
-        [System.Reflection.Obfuscation(ApplyToMembers = true)]
         public LoginKeepAlivePacket()
         {
             InitHeader();

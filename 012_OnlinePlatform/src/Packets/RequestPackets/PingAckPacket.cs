@@ -91,7 +91,6 @@ namespace OnlinePlatform.Packets.RequestPackets
             return PingAckPacketData;
         }
 
-        [System.Reflection.Obfuscation(ApplyToMembers = true)]
         public PingAckPacket()
         {
             InitHeader();

@@ -90,7 +90,6 @@ namespace OnlinePlatform.Packets.RequestPackets
             return PingPacketData;
         }
 
-        [System.Reflection.Obfuscation(ApplyToMembers = true)]
         public PingPacket()
         {
             InitHeader();

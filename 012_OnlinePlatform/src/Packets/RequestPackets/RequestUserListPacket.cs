@@ -85,7 +85,6 @@ namespace OnlinePlatform.Packets.RequestPackets
             return RequestUserListPacketData;
         }
 
-        [System.Reflection.Obfuscation(ApplyToMembers = true)]
         public RequestUserListPacket()
         {
             InitHeader();
