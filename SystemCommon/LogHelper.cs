@@ -26,5 +26,10 @@ namespace SystemCommon
             catch
             { }
         }
+
+        public static void Error(string message)
+        {
+            Error(null, message);
+        }
     }
 }

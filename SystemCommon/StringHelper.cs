@@ -54,5 +54,21 @@ namespace SystemCommon
             var name = path.Substring(path.LastIndexOf('/') + 1);
             return isDecode ? Uri.UnescapeDataString(name) : name;
         }
+
+        /// <summary>
+        /// 运行库安装状态文字
+        /// </summary>
+        public static readonly System.Collections.Generic.Dictionary<EntitiesCommen.EnumStringResouceState, string> StrState =
+            new System.Collections.Generic.Dictionary<EntitiesCommen.EnumStringResouceState, string>
+            {
+                { EntitiesCommen.EnumStringResouceState.installsuccess, "安装成功" },
+                { EntitiesCommen.EnumStringResouceState.installfail, "安装失败" },
+                { EntitiesCommen.EnumStringResouceState.download, "正在下载" },
+                { EntitiesCommen.EnumStringResouceState.installing, "正在安装" },
+                { EntitiesCommen.EnumStringResouceState.noinstall, "未安装" },
+                { EntitiesCommen.EnumStringResouceState.checkserver, "获取服务器地址失败" },
+                { EntitiesCommen.EnumStringResouceState.checknetwork, "网络未连接，请检查网络" },
+                { EntitiesCommen.EnumStringResouceState.downag, "重新下载" }
+            };
     }
 }
