@@ -8,7 +8,6 @@ using SystemData.Common;
 using SystemDownLoad;
 using Plugin_DrabeTor.Service;
 using SystemCommon;
-using SystemDownLoad.Model;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using SystemCore;
@@ -278,8 +277,8 @@ namespace Plugin_DrabeTor
                     // showIndex after its increment, because showIndex starts at 0.
                     int showIndex = 0;
                     // When the video call fails, no video items are added, but pictures are still
-                    // listed.
-                    if (gameVideo.rtn != ServiceGameVideo.RtnFail)
+                    // listed. A transport or parse failure leaves rtn empty and sets only ErrorMsg.
+                    if (gameVideo.rtn != ServiceGameVideo.RtnFail && string.IsNullOrEmpty(gameVideo.ErrorMsg))
                     {
                         // Videos appear in ascending spid order.
                         gameVideo.info.p = gameVideo.info.p.OrderBy(m => m.spid).ToList();
@@ -363,8 +362,8 @@ namespace Plugin_DrabeTor
                     }
                     this.Dispatcher.Invoke(new Action(() =>
                     {
-                        UIHelper.AddLableToUniformGrid(strArrFenLei, ugFenLei);
-                        UIHelper.AddLableToUniformGrid(strArrBiaoQian, ugBiaoQian);
+                        UIHelper.AddLableToUniformGrid(strArrFenLei, ugFenLei, VerticalAlignment.Center);
+                        UIHelper.AddLableToUniformGrid(strArrBiaoQian, ugBiaoQian, VerticalAlignment.Center);
                         ucDetailShow.SetSelfFocus();
                     }));
                     // Called when a thumbnail is opened. Videos and pictures use separate overlays
@@ -614,7 +613,7 @@ namespace Plugin_DrabeTor
                 // throws into the catch below.
                 try
                 {
-                    string str = (PopForbtnDown.PlacementTarget as Button).Content.ToString();
+                    string str = (PopForbtnDown.PlacementTarget as Button).Tag.ToString();
                     switch (str)
                     {
                         case "下载":

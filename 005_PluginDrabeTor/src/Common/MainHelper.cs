@@ -218,5 +218,17 @@ namespace Plugin_DrabeTor.Common
 
         private static SystemCommon.SysModel.ModelSelfConfig _modelSelfConfig = null;
 
+        #region 图片缓存
+        /// <summary>
+        /// Cache file patterns of the list posters, the detail thumbnails and the large pictures;
+        /// PluginInit clears files older than 30 days from the folder before the last '/'.
+        /// </summary>
+        public readonly static string img_DrabeTor_List = ConstString.ImageCachePath + "/{0}";
+
+        public readonly static string img_DrabeTor_Detail = "cache/pic1/{0}";
+
+        public readonly static string img_BIG_PIC = "cache/pic4/{0}";
+        #endregion
+
     }
 }

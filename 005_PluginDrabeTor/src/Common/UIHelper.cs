@@ -41,9 +41,9 @@ namespace Plugin_DrabeTor.Common
          
                 ToggleButton tgbtnAll = new ToggleButton();
                 tgbtnAll.Content = "全部";
-                // Tag "-1" sets this button apart from the per-item toggles, whose Tag is the item
-                // id.
-                tgbtnAll.Tag = "-1";
+                // Tag "0" sets this button apart from the per-item toggles, whose Tag is the item
+                // id; the query page treats 0 as "all" and leaves it out of the request.
+                tgbtnAll.Tag = "0";
                 tgbtnAll.IsChecked = true;
                 tgbtnAll.KeyDown += new KeyEventHandler(tgbtn_KeyDown);
                 ug.Children.Add(tgbtnAll);
@@ -68,7 +68,7 @@ namespace Plugin_DrabeTor.Common
 
             ToggleButton tgbtnAll = new ToggleButton();
             tgbtnAll.Content = "全部";
-            tgbtnAll.Tag = "-1";
+            tgbtnAll.Tag = "0";
             tgbtnAll.IsChecked = true;
             tgbtnAll.KeyDown += new KeyEventHandler(tgbtn_KeyDown);
             ug.Children.Add(tgbtnAll);

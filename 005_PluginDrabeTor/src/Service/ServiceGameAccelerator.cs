@@ -44,7 +44,7 @@ namespace Plugin_DrabeTor.Service
                 }
                 // A reply that parsed with rtn 14 still counts as a failure. info keeps whatever
                 // was parsed.
-                if (model.rtn == 14)
+                if (model.rtn == "14")
                 {
                     model.ErrorMsg = "服务请求失败";
                 }

@@ -44,7 +44,7 @@ namespace Plugin_DrabeTor.Service
                         ModelGameFenLei.ErrorMsg = "服务请求失败";
                     }
                     // Setting ErrorMsg here also makes the next call refetch.
-                    if (ModelGameFenLei.rtn == 14)
+                    if (ModelGameFenLei.rtn == "14")
                     {
                         ModelGameFenLei.ErrorMsg = "服务请求失败";
                     }

@@ -41,7 +41,7 @@ namespace Plugin_DrabeTor.Service
                     model.ErrorMsg = "服务请求失败";
                 }
                 // rtn 14 marks a failed request even when the body parsed.
-                if (model.rtn == 14)
+                if (model.rtn == "14")
                 {
                     model.ErrorMsg = "服务请求失败";
                 }

@@ -8,6 +8,10 @@ namespace Plugin_DrabeTor.Service
 {
     public class ServiceGameVideo
     {
+        /// <summary>
+        /// The rtn code the server sends when the video request fails.
+        /// </summary>
+        public const string RtnFail = "14";
 
         /// <summary>
         /// Fetches the videos for id, sent as flid with c=getVideo. Failures return a model with
@@ -42,7 +46,7 @@ namespace Plugin_DrabeTor.Service
                     model.ErrorMsg = "服务请求失败";
                 }
                 // rtn 14 counts as a failure. info keeps whatever was parsed and may be null.
-                if (model.rtn == 14)
+                if (model.rtn == RtnFail)
                 {
                     model.ErrorMsg = "服务请求失败";
                 }

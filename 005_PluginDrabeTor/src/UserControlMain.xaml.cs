@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+
+namespace Plugin_DrabeTor
+{
+    /// <summary>
+    /// UserControlMain.xaml 的交互逻辑
+    /// </summary>
+    public partial class UserControlMain : UserControl
+    {
+        /// <summary>
+        /// The host never gets a fresh copy: MainHelper.UserControlMain creates one instance on
+        /// first use and shares it; pages are swapped inside dpMain by PluginManager.ChangeContent.
+        /// </summary>
+        public UserControlMain()
+        {
+            InitializeComponent();
+        }
+    }
+}
