@@ -7,39 +7,50 @@ using System.Windows.Media.Animation;
 namespace SystemCommon.SysControl
 {
     /// <summary>
-    /// 文字滚动动画: a text wider than the room it has is scrolled sideways so all of it can be read.
+    /// 文字滚动: a text wider than its room scrolls to and fro.
     /// </summary>
     public static class TextAnimationHelper
     {
         /// <summary>
-        /// Stops sb, then, when tb is wider than width, scrolls tb left by the overflow and back
-        /// (over and over when repeat is set); a text that fits stands still.
+        /// Scrolls tb when it is wider than width (else stops); sb is the storyboard to use (a new one when null).
         /// </summary>
-        public static void SetTxtAnimation(TextBlock tb, Storyboard sb, double width, bool repeat = false)
+        public static void SetTxtAnimation(TextBlock tb, Storyboard sb, double width, bool autoReverse)
         {
-            if (tb == null || sb == null)
+            if (tb == null)
             {
                 return;
             }
-            sb.Stop();
-            sb.Children.Clear();
-            var transform = new TranslateTransform();
-            tb.RenderTransform = transform;
-            var overflow = tb.ActualWidth - width;
+            var transform = tb.RenderTransform as TranslateTransform;
+            if (transform == null)
+            {
+                tb.RenderTransform = transform = new TranslateTransform();
+            }
+            if (sb != null)
+            {
+                sb.Stop(tb);
+            }
+            tb.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            var overflow = tb.DesiredSize.Width - width;
             if (overflow <= 0)
             {
+                transform.X = 0;
                 return;
             }
-            var animation = new DoubleAnimation(0, -overflow, new Duration(TimeSpan.FromSeconds(Math.Max(1, overflow / 40))))
-            {
-                AutoReverse = true,
-                BeginTime = TimeSpan.FromSeconds(1),
-                RepeatBehavior = repeat ? RepeatBehavior.Forever : new RepeatBehavior(1)
-            };
+            sb = sb ?? new Storyboard();
+            sb.Children.Clear();
+            var animation = new DoubleAnimation(0, -overflow, TimeSpan.FromSeconds(overflow / 30 + 1)) { AutoReverse = autoReverse, RepeatBehavior = RepeatBehavior.Forever };
             Storyboard.SetTarget(animation, tb);
-            Storyboard.SetTargetProperty(animation, new PropertyPath("(UIElement.RenderTransform).(TranslateTransform.X)"));
+            Storyboard.SetTargetProperty(animation, new PropertyPath("RenderTransform.X"));
             sb.Children.Add(animation);
-            sb.Begin();
+            sb.Begin(tb, true);
+        }
+
+        /// <summary>
+        /// Scrolls tb in one direction only, starting over at its end.
+        /// </summary>
+        public static void SetTxtAnimation(TextBlock tb, Storyboard sb, double width)
+        {
+            SetTxtAnimation(tb, sb, width, false);
         }
     }
 }
