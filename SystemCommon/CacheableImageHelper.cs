@@ -48,5 +48,32 @@ namespace SystemCommon
         {
             return GetCacheFilePath(Folder(type), url);
         }
+
+        /// <summary>
+        /// Deletes the files in folder (relative to the program folder, or full) last written more
+        /// than days days ago; a missing folder is left alone.
+        /// </summary>
+        public static void DeleteOldCacheFiles(string folder, int days)
+        {
+            var path = Path.Combine(CommonBaseHelper.AppDirectory, folder.Replace('\\', Path.DirectorySeparatorChar));
+            if (!Directory.Exists(path))
+            {
+                return;
+            }
+            foreach (var file in Directory.GetFiles(path))
+            {
+                try
+                {
+                    if (File.GetLastWriteTime(file) < DateTime.Now.AddDays(-days))
+                    {
+                        File.Delete(file);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Error(ex, file);
+                }
+            }
+        }
     }
 }
