@@ -44,5 +44,13 @@ namespace SystemCommon.SysControl
             sb.Children.Add(animation);
             sb.Begin(tb, true);
         }
+
+        /// <summary>
+        /// Scrolls tb in one direction only, starting over at its end.
+        /// </summary>
+        public static void SetTxtAnimation(TextBlock tb, Storyboard sb, double width)
+        {
+            SetTxtAnimation(tb, sb, width, false);
+        }
     }
 }
