@@ -54,5 +54,82 @@ namespace SystemUtility
                 return false;
             }
         }
+
+        /// <summary>
+        /// ShowWindow's command that shows a window in its current size and place.
+        /// </summary>
+        public const int SW_SHOW = 5;
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        public static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        public static extern bool SetForegroundWindow(IntPtr hWnd);
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        public static extern IntPtr SetActiveWindow(IntPtr hWnd);
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        public static extern void SwitchToThisWindow(IntPtr hWnd, bool fAltTab);
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
+
+        /// <summary>
+        /// Makes the program folder the working directory, so the files and programs the platform
+        /// names relative to it (Resources\Logo.ico, TaskManager.exe) are found however it was started.
+        /// </summary>
+        public static void VerifyProcess()
+        {
+            Environment.CurrentDirectory = CommonBaseHelper.AppDirectory;
+        }
+
+        /// <summary>
+        /// The first running process of that name (without .exe), or null.
+        /// </summary>
+        public static Process ProcessExists(string processName)
+        {
+            var processes = Process.GetProcessesByName(processName);
+            return processes.Length > 0 ? processes[0] : null;
+        }
+
+        /// <summary>
+        /// Starts exe (relative to workingDirectory) in workingDirectory; an empty workingDirectory is the program folder.
+        /// </summary>
+        public static void StartProcess(string exe, string workingDirectory)
+        {
+            if (string.IsNullOrEmpty(workingDirectory))
+            {
+                workingDirectory = CommonBaseHelper.AppDirectory;
+            }
+            try
+            {
+                Process.Start(new ProcessStartInfo(Path.Combine(workingDirectory, exe)) { WorkingDirectory = workingDirectory, UseShellExecute = true });
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Error(ex, exe);
+            }
+        }
+
+        /// <summary>
+        /// Hides (true) or shows again (false) the Windows taskbar.
+        /// </summary>
+        public static void HideTaskBar(bool hide)
+        {
+            var taskBar = FindWindow("Shell_TrayWnd", null);
+            if (taskBar != IntPtr.Zero)
+            {
+                ShowWindow(taskBar, hide ? 0 : SW_SHOW);
+            }
+        }
+
+        /// <summary>
+        /// Starts this program again (the caller ends the running one).
+        /// </summary>
+        public static void RestartApp()
+        {
+            StartProcess(Process.GetCurrentProcess().MainModule.FileName, "");
+        }
     }
 }

@@ -9,5 +9,27 @@ namespace SystemData.Model
         /// 平台服务器地址, handed to CTDiskHelper.ParseDownLoadUrl.
         /// </summary>
         public static string ServerUrl = "http://127.0.0.1:8080/";
+
+        /// <summary>
+        /// 当前主题: the file holding the path of the theme chosen last, shared by the platform's programs.
+        /// </summary>
+        public static string ThemeValuePath = System.IO.Path.Combine(SystemCommon.CommonBaseHelper.AppDirectory, "Data", "Theme.cfg");
+
+        /// <summary>
+        /// Chooses the theme (a XAML ResourceDictionary file) for every program of the platform.
+        /// </summary>
+        public static void SetTheme(string themeFile)
+        {
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(ThemeValuePath));
+            System.IO.File.WriteAllText(ThemeValuePath, themeFile);
+        }
+
+        /// <summary>
+        /// The theme chosen last, read from ThemeValuePath now (another program may have changed it); "" if none.
+        /// </summary>
+        public static string GetThemeValueByRealTime()
+        {
+            return System.IO.File.Exists(ThemeValuePath) ? System.IO.File.ReadAllText(ThemeValuePath).Trim() : "";
+        }
     }
 }
