@@ -12,5 +12,13 @@ namespace SystemCommon.SysModel
         {
             get { return new ModelSelfConfig { ServiceURL = "http://127.0.0.1:8080/", ServiceCmd = "" }; }
         }
+
+        /// <summary>
+        /// 硬件商城服务器 (the GameServer stand-in on this machine).
+        /// </summary>
+        public static ModelSelfConfig SPConfig
+        {
+            get { return new ModelSelfConfig { ServiceURL = "http://127.0.0.1:8080/", ServiceCmd = "hardwareshop" }; }
+        }
     }
 }
