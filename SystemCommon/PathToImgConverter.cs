@@ -8,14 +8,19 @@ namespace SystemCommon
 {
     /// <summary>
     /// Binds a picture folder (value, relative to the program folder) and a file name (parameter) to
-    /// the picture; a missing file gives no picture.
+    /// the picture (or its address, for a Uri target); a missing file gives no picture.
     /// </summary>
     public class PathToImgConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var file = Path.Combine(CommonBaseHelper.AppDirectory, value as string ?? "", (parameter as string ?? "").TrimStart('/', '\\'));
-            return File.Exists(file) ? new BitmapImage(new Uri(file)) : null;
+            if (!File.Exists(file))
+            {
+                return null;
+            }
+            // A BitmapImage's UriSource takes the address itself.
+            return targetType == typeof(Uri) ? (object)new Uri(file) : new BitmapImage(new Uri(file));
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
