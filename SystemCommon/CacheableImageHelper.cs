@@ -1,7 +1,12 @@
 using System;
 using System.IO;
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading.Tasks;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
 
 namespace SystemCommon
 {
@@ -74,6 +79,77 @@ namespace SystemCommon
                     LogHelper.Error(ex, file);
                 }
             }
+        }
+
+        /// <summary>
+        /// Shows the picture at url in image: from its cached file in cachePath when isCache and it is
+        /// there, else from the server (then kept in cachePath when isCache; no cachePath, no cache).
+        /// isAsync loads on a worker thread. A picture that cannot be had shows failedImage and is
+        /// logged under logTitle.
+        /// </summary>
+        public static void GetImage(Image image, string url, string cachePath, bool isAsync, bool isCache = true, ImageSource failedImage = null, string logTitle = "")
+        {
+            Action load = () =>
+            {
+                var bytes = LoadImageBytes(url, cachePath, isCache, logTitle);
+                image.Dispatcher.BeginInvoke(new Action(() => image.Source = bytes == null ? failedImage : ToImageSource(bytes)));
+            };
+            if (isAsync)
+            {
+                Task.Factory.StartNew(load);
+            }
+            else
+            {
+                load();
+            }
+        }
+
+        /// <summary>
+        /// The picture's bytes, from the cache or the server (see GetImage); null when it cannot be had.
+        /// </summary>
+        internal static byte[] LoadImageBytes(string url, string cachePath, bool isCache, string logTitle)
+        {
+            try
+            {
+                var file = isCache && !string.IsNullOrEmpty(cachePath) ? GetCacheFileName(cachePath, url) : null;
+                if (file != null && File.Exists(file))
+                {
+                    return File.ReadAllBytes(file);
+                }
+                byte[] bytes;
+                using (var client = new WebClient())
+                {
+                    bytes = client.DownloadData(url);
+                }
+                if (file != null)
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(file));
+                    File.WriteAllBytes(file, bytes);
+                }
+                return bytes;
+            }
+            catch (Exception ex)
+            {
+                if (logTitle != null)
+                {
+                    LogHelper.Error(ex, logTitle + " " + url);
+                }
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The picture in bytes, decoded at once (frozen, so any thread may show it).
+        /// </summary>
+        internal static ImageSource ToImageSource(byte[] bytes)
+        {
+            var bitmap = new BitmapImage();
+            bitmap.BeginInit();
+            bitmap.CacheOption = BitmapCacheOption.OnLoad;
+            bitmap.StreamSource = new MemoryStream(bytes);
+            bitmap.EndInit();
+            bitmap.Freeze();
+            return bitmap;
         }
     }
 }
