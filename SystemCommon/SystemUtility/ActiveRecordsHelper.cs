@@ -30,5 +30,27 @@ namespace SystemUtility
                 LogHelper.Error(ex, RecordPath);
             }
         }
+
+        public enum ProductActiveType
+        {
+            Visited,
+            OBSERVE
+        }
+
+        /// <summary>
+        /// 商品记录: a product (by id) visited or its shop page opened, with the shop's server.
+        /// </summary>
+        public static void RecordProductActiveInfo(int productId, ProductActiveType type, string serverUrl, string detail = "")
+        {
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(RecordPath));
+                File.AppendAllText(RecordPath, string.Join("\t", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), type, productId, serverUrl + " " + detail) + Environment.NewLine);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Error(ex, RecordPath);
+            }
+        }
     }
 }
