@@ -13,8 +13,8 @@ namespace GameServer
         /// The hardware shop (006), all on /hardwareshop: method=06 (server addresses; rtn "06" = failure);
         /// POST _tt=1 (categories), _tt=3 (products of _ty, 0 = all, 10 a page: after the cursor _ed=cpid, or for all
         /// after _sr=subid/_to=xlid; rtn "-1" = no more), _tt=Hardware_ProductList (recommended: those with a cwid),
-        /// _tt=HW_GetProductInfo (_p0=cpid), _tt=4 (_debug=2 images, 1 videos of _p0; rtn "1" and no info = none),
-        /// _tt=ProductActive (visit records). rtn "0" = success, "-9" = maintenance. GET /shop/&lt;cpid&gt; is the shop page.
+        /// _tt=HW_GetProductInfo (_p0=cpid), _tt=4 (_debug=2 images, 1 videos of _p0; rtn "1" and no info = none).
+        /// rtn "0" = success, "-9" = maintenance. GET /shop/&lt;cpid&gt; is the shop page.
         /// </summary>
         private void RegisterHardwareShop()
         {
@@ -48,8 +48,6 @@ namespace GameServer
                     case "4":
                         var media = HardwareShopData[r["_debug"] == "1" ? "videos" : "images"].Where(m => (string)m["cpid"] == r["_p0"]).ToList();
                         return media.Count == 0 ? Response.Json(new JObject { ["rtn"] = "1" }) : HardwareShopList("0", media, media.Count);
-                    case "ProductActive":
-                        return Response.Json(new JObject { ["rtn"] = "0" });
                 }
                 return Response.Json(new JObject { ["rtn"] = "-1" });
             });
