@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+
+namespace SystemCommon.SysControl
+{
+    /// <summary>
+    /// 海报: one poster of a poster row, its picture (kept in the row's image cache folder), number,
+    /// title and score.
+    /// </summary>
+    public class UCPosterItem : UserControl
+    {
+        private readonly Image _image = new Image { Stretch = Stretch.UniformToFill };
+
+        public ModelCarouselDataItem Model { get; private set; }
+
+        public UCPosterItem(ModelCarouselDataItem model, PosterType type, string cachePath, bool showTitle)
+        {
+            Model = model;
+            Width = type == PosterType.Poster ? 200 : 320;
+            Height = type == PosterType.Poster ? 280 : 180;
+            Margin = new Thickness(10);
+            RenderTransformOrigin = new Point(0.5, 0.5);
+            var grid = new Grid();
+            grid.Children.Add(_image);
+            var text = new TextBlock
+            {
+                Text = showTitle ? string.Format("{0}. {1}  {2:0.0}", model.DataItemIndexNum, model.DataItemTitle, model.DataItemScoreNum) : "",
+                Foreground = Brushes.White,
+                Background = new SolidColorBrush(Color.FromArgb(0x80, 0, 0, 0)),
+                VerticalAlignment = VerticalAlignment.Bottom,
+                TextTrimming = TextTrimming.CharacterEllipsis
+            };
+            grid.Children.Add(text);
+            Content = grid;
+            LoadPicture(_image, cachePath, model.DataItemPicFileURL);
+        }
+
+        /// <summary>
+        /// Shows the cached copy of url, or downloads it into the cache folder first.
+        /// </summary>
+        public static void LoadPicture(Image image, string cachePath, string url)
+        {
+            if (string.IsNullOrEmpty(url))
+            {
+                return;
+            }
+            var file = CacheableImageHelper.GetCacheFileName(cachePath ?? "cache", url);
+            Task.Factory.StartNew(() =>
+            {
+                try
+                {
+                    if (!File.Exists(file))
+                    {
+                        Directory.CreateDirectory(Path.GetDirectoryName(file));
+                        new WebClient().DownloadFile(url, file);
+                    }
+                    image.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        var bitmap = new BitmapImage();
+                        bitmap.BeginInit();
+                        bitmap.CacheOption = BitmapCacheOption.OnLoad;
+                        bitmap.UriSource = new Uri(file);
+                        bitmap.EndInit();
+                        image.Source = bitmap;
+                    }));
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Error(ex, url);
+                }
+            });
+        }
+
+        /// <summary>
+        /// The chosen poster of a focused row stands out a little larger.
+        /// </summary>
+        public void SetSelected(bool selected)
+        {
+            RenderTransform = new ScaleTransform(selected ? 1.1 : 1, selected ? 1.1 : 1);
+            Opacity = selected ? 1 : 0.8;
+        }
+    }
+}
