@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -15,7 +16,8 @@ namespace GameServer
         /// </summary>
         private void RegisterSet()
         {
-            SetData = (JObject)Data("set/set.json");
+            // A server started on another data folder may lack this part's data.
+            SetData = File.Exists(Path.Combine(DataDirectory, "set", "set.json")) ? (JObject)Data("set/set.json") : new JObject();
             Route(r => r.Path == "/set/platform" && r["cmd"] == "0", r =>
             {
                 var info = (JObject)SetData["servers"].DeepClone();
