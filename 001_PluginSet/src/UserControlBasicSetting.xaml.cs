@@ -12,7 +12,7 @@ using SystemCommon.SysControl;
 using SystemCommon.SysModel;
 using SystemCore;
 using SystemInput;
-using Plugin_Set.Common.MainHelper;
+using Plugin_Set.Common;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
@@ -228,8 +228,8 @@ namespace Plugin_Set
                     });
                 }
                 //返回设置
-                PluginManager.ChangeContent(UserControlMain.ucSetting);
-                UserControlMain.ucSetting.FromBasic = true;
+                PluginManager.ChangeContent(MainHelper.UserControlMain.ucSetting);
+                MainHelper.UserControlMain.ucSetting.FromBasic = true;
             }
             catch (Exception ex)
             {
@@ -424,8 +424,8 @@ namespace Plugin_Set
         private void backPage()
         {
             AudioHelper.Play(SysAudio.back, false);
-            PluginManager.ChangeContent(UserControlMain.ucSetting);
-            UserControlMain.ucSetting.FromBasic = true;
+            PluginManager.ChangeContent(MainHelper.UserControlMain.ucSetting);
+            MainHelper.UserControlMain.ucSetting.FromBasic = true;
         }
 
         private void UserControl_KeyDown(object sender, KeyEventArgs e)

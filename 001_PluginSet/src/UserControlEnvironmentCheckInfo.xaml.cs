@@ -22,7 +22,7 @@ namespace Plugin_Set
         /// percent is a fraction rounded to one decimal before scaling, so 0.456 shows "50%". A
         /// null percent hides the text.
         /// </summary>
-        public void SetContent(string driverKey, string driverName, string driverStatus, bool?isSuccess, double? percent = null)
+        public void SetContent(string driverKey, string driverName, string driverStatus, bool?isSuccess = null, double? percent = null)
         { 
             const bool success=true;
             this.DriverKey = driverKey;

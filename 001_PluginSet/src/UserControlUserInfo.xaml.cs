@@ -38,7 +38,7 @@ namespace Plugin_Set
                 SystemData.Model.UserDataContext data = null;
                 // If the key is missing, the default avatar is loaded. If the key exists but its
                 // value is null or empty, the previous image stays.
-                if (SystemData.Model.Global.Context.TryGetValue("hdheadpic", out data))
+                if (SystemData.Model.Global.Context.TryGetValue(SystemData.KeyManager.UserDataGroup.GameConfigurationValueSetUserInfo, out data))
                 {
                     if (data != null && !string.IsNullOrEmpty(data.Value))
                     {

@@ -78,7 +78,7 @@ namespace Plugin_Set.Common
                     _timeCount = 0;
                 }
             }
-            string file = CommonBaseHelper.AppDirectory + @"\Upgrade\" + ServerVersion + "plpg@123qwe!.zip";
+            string file = CommonBaseHelper.AppDirectory + @"\Upgrade\" + "plpg@123qwe!" + ServerVersion + ".zip";
 
             if (_hTask == -1 || nState == 4)
             {

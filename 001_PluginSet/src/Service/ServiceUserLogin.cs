@@ -14,6 +14,21 @@ namespace Plugin_Set.Service
     public class ServiceUserLogin
     {
         /// <summary>
+        /// 加速下载结果 (rtn of AccelerateDownloadGame): 成功
+        /// </summary>
+        public const string CallBackRtnSuccess = "1";
+
+        /// <summary>
+        /// 加速下载结果: Lara币不足
+        /// </summary>
+        public const string CallBackRtnValvanixCoinNotEnough = "2";
+
+        /// <summary>
+        /// 加速下载结果: 免费加速次数已用尽
+        /// </summary>
+        public const string CallBackRtnExceedMaxAccelerateCount = "3";
+
+        /// <summary>
         /// 登录
         /// </summary>
         /// <param name="user"></param>
@@ -23,7 +38,8 @@ namespace Plugin_Set.Service
         {
             // The network check comes first, so an offline client gets NetWorkUnable without
             // sending a request. Success means rtn "1". On failure a second request to
-            // CheckUserName picks which error to report, UserNamePassError or UserNameError. Any
+            // CheckUserName picks which error to report: UserNameError for an unknown name,
+            // UserNamePassError for a wrong password. A transport error is reported as it is; any
             // exception ends as ServerError.
             ValvanixUserRet valvanixInfo = new ValvanixUserRet();
             valvanixInfo.IsSuccessful = false;
@@ -46,13 +62,14 @@ namespace Plugin_Set.Service
                 if ( !string.IsNullOrWhiteSpace( reponse.ErrorMsg ) )
                 {
                     valvanixInfo.ErrorMsg = reponse.ErrorMsg;
+                    return valvanixInfo;
                 }
                 var loginInfo = JsonHelper.DeserializeJson<SystemCommon.HttpRequest.BaseRequestModel>( reponse.Body );
                 valvanixInfo.IsSuccessful = loginInfo.rtn == "1";
                 if ( !valvanixInfo.IsSuccessful )
                 {
                     bool isUnique = CheckUserName( user.Name );
-                    valvanixInfo.ErrorMsg = isUnique ? "UserNamePassError" : "UserNameError";
+                    valvanixInfo.ErrorMsg = isUnique ? "UserNameError" : "UserNamePassError";
                     return valvanixInfo;
                 }
 
@@ -124,6 +141,7 @@ namespace Plugin_Set.Service
                 if ( !string.IsNullOrWhiteSpace( reponse.ErrorMsg ) )
                 {
                     valvanixInfo.ErrorMsg = reponse.ErrorMsg;
+                    return valvanixInfo;
                 }
                 var RegisteInfo = JsonHelper.DeserializeJson<LoginReponseModel>( reponse.Body );
                 valvanixInfo.IsSuccessful = RegisteInfo.rtn == "1";

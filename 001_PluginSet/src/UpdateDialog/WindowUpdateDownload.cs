@@ -17,7 +17,7 @@ namespace Plugin_Set.UpdateDialog
         private string _path;
         public WindowUpdateDownload(int hTask, Model.ModelPlatformUpdateItem model)
         {
-            _path = SystemCommon.CommonBaseHelper.AppDirectory + "\\UpdateFile";
+            _path = SystemCommon.CommonBaseHelper.AppDirectory + "\\Upgrade\\";
             InitializeComponent();
             this.DataContext = this;
             DispatcherTimer t = new DispatcherTimer();
@@ -52,7 +52,7 @@ namespace Plugin_Set.UpdateDialog
                 if (_failCount < 5)
                 {
                     SystemDownLoad.Downloader.WXL_TaskPause(_hTask);
-                    int ret = SystemDownLoad.Downloader.WXL_DelTempFile(Plugin_Set.Common.MainHelper.GetFileAddress(_model.xzdz), _path, _model.yybbh + ".temp");
+                    int ret = SystemDownLoad.Downloader.WXL_DelTempFile(Plugin_Set.Common.MainHelper.GetFileAddress(_model.xzdz), _path, "plpg@123qwe!" + _model.yybbh + ".zip");
                     if (ret == 1)
                     {
                         SystemCommon.StringHelper.IsEnableBackLink = !SystemCommon.StringHelper.IsEnableBackLink;
@@ -74,12 +74,12 @@ namespace Plugin_Set.UpdateDialog
                     this.taskStatus.Text = "下载中...";
                     break;
                 case 4:
-                    string path = SystemCommon.CommonBaseHelper.AppDirectory + "\\UpdateFile\\" + _model.yybbh + ".temp";
+                    string path = _path + "plpg@123qwe!" + _model.yybbh + ".zip";
                     if (SystemCommon.MD5Helper.GetFileMd5Code(path) == _model.yymd5)
                     {
                         this.Close();
-                        App.Current.MainWindow.Close();
-                        SystemUtility.ProcessHelper.StartProcess(@"IDCardManager.exe", SystemCommon.CommonBaseHelper.AppDirectory);
+                        Application.Current.MainWindow.Close();
+                        SystemUtility.ProcessHelper.StartProcess(@"plmainUpgrade.exe", SystemCommon.CommonBaseHelper.AppDirectory);
                     }
                     else
                     {
@@ -93,8 +93,7 @@ namespace Plugin_Set.UpdateDialog
                             {
                                 SystemCommon.LogHelper.Error(es, "");
                             }
-                            var model = Service.ServiceUpdate.CheckPlatformUpdate();
-                            _hTask = Plugin_Set.Common.UpdateHelper.CheckUpdate(model);
+                            _hTask = Plugin_Set.Common.UpdateHelper.DownloadUpdatePackage(_model);
                             _tryCount = _tryCount + 1;
                         }
                         else
