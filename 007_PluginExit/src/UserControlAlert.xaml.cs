@@ -11,7 +11,6 @@ namespace Plugin_Exit
         public UserControlAlert(string operation)
         {
             InitializeComponent();
-            this.DataContext = this;
 
             // A game or patch unpack in progress adds a warning that forcing the operation may
             // damage local files.
@@ -23,6 +22,8 @@ namespace Plugin_Exit
             {
                 Operation = "确认继续" + operation + "？";
             }
+            // Bound once Operation is set: it raises no change notice.
+            this.DataContext = this;
         }
         #endregion
     }

@@ -46,9 +46,10 @@ namespace Plugin_Exit
             {
                 AudioHelper.Play(SysAudio.Click);
                 ListBox o = sender as ListBox;
-                if (o.SelectedItem is OperationItem)
+                // The entries are ListBoxItems holding an OperationItem.
+                if ((o.SelectedItem as ListBoxItem)?.Content is OperationItem)
                 {
-                    OperationItem z = o.SelectedItem as OperationItem;
+                    OperationItem z = (o.SelectedItem as ListBoxItem).Content as OperationItem;
                     operationHandler(z);
                 }
             }
@@ -111,20 +112,20 @@ namespace Plugin_Exit
         {
             // Focus starts on the quit entry, so keyboard and gamepad input land there first.
             exitApplication.Focus();
-            lbOperationList.SelectedIndex = 2;
+            lbOperationList.SelectedIndex = 1;
         }
 
         private void btnA_Click(object sender, RoutedEventArgs e)
         {
             AudioHelper.Play(SysAudio.Click);
             // Focus may be on the list container or on the item itself. For a container, its
-            // DataContext is checked instead.
+            // content is checked instead.
             if (Keyboard.FocusedElement is OperationItem || Keyboard.FocusedElement is ListBoxItem)
             {
                 Object receivingObject = null;
                 if (Keyboard.FocusedElement is ListBoxItem)
                 {
-                    receivingObject = (Keyboard.FocusedElement as ListBoxItem).DataContext;
+                    receivingObject = (Keyboard.FocusedElement as ListBoxItem).Content;
                 }
                 else
                 {
@@ -146,7 +147,7 @@ namespace Plugin_Exit
         }
 
         /// <summary>
-        /// Runs shutdown.exe with no window, the given switch and a five-second delay.
+        /// Runs shutdown.exe with no window, the given switch (s shut down, r restart) and a five-second delay.
         /// </summary>
         private void powerManage(string arg)
         {
@@ -155,7 +156,7 @@ namespace Plugin_Exit
                 StartInfo =
                 {
                     FileName = "shutdown.exe",
-                    Arguments = arg + " -t 5",
+                    Arguments = "-" + arg + " -t 5",
                     UseShellExecute = false,
                     RedirectStandardInput = true,
                     RedirectStandardOutput = true,
