@@ -13,5 +13,7 @@ namespace SystemCommon
         public const string System_Exception = "系统出现异常，请稍后再试！";
 
         public const string NotExist_Parent = "没有上一级页面！";
+
+        public const string NetWorkErrorText = "网络连接异常，请检查网络设置！";
     }
 }
