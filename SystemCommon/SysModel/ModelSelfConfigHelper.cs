@@ -12,5 +12,13 @@ namespace SystemCommon.SysModel
         {
             get { return new ModelSelfConfig { ServiceURL = "http://127.0.0.1:8080/", ServiceCmd = "" }; }
         }
+
+        /// <summary>
+        /// 游戏库服务器 (the GameServer stand-in's catalogue on this machine).
+        /// </summary>
+        public static ModelSelfConfig GMConfig
+        {
+            get { return new ModelSelfConfig { ServiceURL = "http://127.0.0.1:8080/", ServiceCmd = "catalogue" }; }
+        }
     }
 }

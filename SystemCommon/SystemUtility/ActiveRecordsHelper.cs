@@ -30,5 +30,48 @@ namespace SystemUtility
                 LogHelper.Error(ex, RecordPath);
             }
         }
+
+        public enum GameActiveType
+        {
+            /// <summary>下载</summary>
+            DOWN,
+            /// <summary>安装</summary>
+            INSTALL,
+            /// <summary>运行</summary>
+            RUN
+        }
+
+        /// <summary>
+        /// Records an event of a game: a line in RecordPath, and the same sent to the game's server
+        /// (serverUrl, cmd RecordGameActive) in the background. Recording never throws.
+        /// </summary>
+        public static void RecordGameActiveInfo(int gameId, GameActiveType type, string serverUrl, string gameName)
+        {
+            RecordPlatformActiveInfo(type.ToString(), gameId.ToString(), gameName);
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
+            {
+                var dic = new RequestDictionary();
+                dic.Add("tp", CommonBaseHelper.TpValue);
+                dic.Add("cmd", "RecordGameActive");
+                dic.Add("gameid", gameId);
+                dic.Add("type", type.ToString());
+                dic.Add("name", gameName);
+                dic.Add("tn", CommonBaseHelper.TnValue);
+                new DefaultRequestClient(serverUrl).DoExecute(dic, SystemCommon.HttpRequest.RequestType.POST);
+            });
+        }
+
+        private static void RecordPlatformActiveInfo(string type, string name, string detail)
+        {
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(RecordPath));
+                File.AppendAllText(RecordPath, string.Join("\t", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), type, name, detail) + Environment.NewLine);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Error(ex, RecordPath);
+            }
+        }
     }
 }
