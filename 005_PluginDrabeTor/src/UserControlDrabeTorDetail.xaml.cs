@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Plugin_Set.Service;
-using SystemData.Common;
 using SystemDownLoad;
 using Plugin_DrabeTor.Service;
 using SystemCommon;
@@ -715,7 +714,7 @@ namespace Plugin_DrabeTor
                             }
                             else
                             {
-                                SystemCommon.SysControl.DialogHelper.Alert("Error！", "下载游戏出错。", null);
+                                SystemCommon.DialogHelper.Alert("Error！", "下载游戏出错。", null);
                             }
                         });
                         searchDialog.ShowFullScreenDialog();
@@ -927,14 +926,14 @@ namespace Plugin_DrabeTor
                         {
                             this.Dispatcher.Invoke(new Action(() =>
                             {
-                                SystemCommon.SysControl.DialogHelper.Alert("拉拉币不足，请联系客服充值！", null);
+                                SystemCommon.DialogHelper.Alert("拉拉币不足，请联系客服充值！", null);
                             }));
                         }
                         else if (result.rtn == ServiceUserLogin.CallBackRtnExceedMaxAccelerateCount)
                         {
                             this.Dispatcher.Invoke(new Action(() =>
                             {
-                                SystemCommon.SysControl.DialogHelper.Alert("该游戏的免费下载次数已用尽，请开通会员进行下载！", null);
+                                SystemCommon.DialogHelper.Alert("该游戏的免费下载次数已用尽，请开通会员进行下载！", null);
                             }));
                         }
                     });

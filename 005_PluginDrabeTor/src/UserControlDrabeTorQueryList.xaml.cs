@@ -12,7 +12,6 @@ namespace Plugin_DrabeTor
     using System.Windows.Controls;
     using System.Windows.Input;
     using SystemCommon;
-    using SystemCommon.Common;
     using SystemCommon.SysControl;
     using SystemDownLoad;
     public partial class UserControlDrabeTorQueryList : UserControl
@@ -20,7 +19,7 @@ namespace Plugin_DrabeTor
         private Dictionary<int, string> _dicFenLei;
         private Dictionary<int, string> _dicBiaoQian;
 
-        string ImageCache_Path = AppConst.filPathDrabeTorImage;
+        string ImageCache_Path = ConstString.ImageCachePath;
 
         private List<ModelCarouselDataItem> listNotCarouselData = new List<ModelCarouselDataItem>();
         //导航
@@ -118,7 +117,7 @@ namespace Plugin_DrabeTor
 
                 this.Dispatcher.Invoke(new Action(() =>
                 {
-                    DialogHelper.Alert(Common2.Const.NetWorkErrorText);
+                    DialogHelper.Alert(ConstString.NetWorkErrorText);
                 }));
             }
             finally
@@ -315,7 +314,7 @@ namespace Plugin_DrabeTor
 
                 this.Dispatcher.Invoke(new Action(() =>
                 {
-                    DialogHelper.Alert(Common2.Const.NetWorkErrorText);
+                    DialogHelper.Alert(ConstString.NetWorkErrorText);
                 }));
             }
         }

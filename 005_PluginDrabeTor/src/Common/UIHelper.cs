@@ -1,5 +1,3 @@
-using MyCode.UserControl;
-using MyCode.UserControl.WrapPanelHelper;
 using Plugin_DrabeTor.Model;
 using System.Collections.Generic;
 using System.Linq;

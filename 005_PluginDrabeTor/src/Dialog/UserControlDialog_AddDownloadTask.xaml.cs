@@ -1,8 +1,6 @@
-using MyCode.UserControl;
 using System.Windows;
 using System.Windows.Controls;
 using SystemUtility;
-using MyCode;
 
 namespace Plugin_DrabeTor.Dialog
 {

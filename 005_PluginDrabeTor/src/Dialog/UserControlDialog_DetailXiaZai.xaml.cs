@@ -1,4 +1,3 @@
-using MyCode.UserControl;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;

@@ -75,7 +75,7 @@ namespace Plugin_DrabeTor.Dialog
             {
                 // Only an error, a cancel or an empty reply alerts. A reply without torrents
                 // leaves the list empty.
-                SystemCommon.SysControl.DialogHelper.Alert("暂无资源！");
+                SystemCommon.DialogHelper.Alert("暂无资源！");
             }
         }
 
@@ -90,7 +90,7 @@ namespace Plugin_DrabeTor.Dialog
             }
             else
             {
-                SystemCommon.SysControl.DialogHelper.Alert("暂无资源！");
+                SystemCommon.DialogHelper.Alert("暂无资源！");
             }
         }
 
