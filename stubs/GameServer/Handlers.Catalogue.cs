@@ -51,6 +51,8 @@ namespace GameServer
                     }
                 case "SearchGameBiaoQian":
                     return Response.Json(List(data["tags"], data["tags"].Count()));
+                case "RecordGameActive":
+                    return Response.Json(new { rtn = "1" });
                 case "GetGameType":
                     return Response.Json(List(data["categories"], data["categories"].Count()));
                 case "structs":
