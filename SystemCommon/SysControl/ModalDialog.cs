@@ -17,10 +17,10 @@ namespace SystemCommon.SysControl
         private readonly bool _closeOnA;
         private bool _closed;
 
-        public event EventHandler PressA;
-        public event EventHandler PressB;
-        public event EventHandler PressX;
-        public event EventHandler PressY;
+        public event EventHandler<EventArgs> PressA;
+        public event EventHandler<EventArgs> PressB;
+        public event EventHandler<EventArgs> PressX;
+        public event EventHandler<EventArgs> PressY;
 
         /// <param name="showMask">true: the content sits centred on a dimmed screen; false: the content fills the screen.</param>
         /// <param name="keysToContent">true: key presses stay with the content (text input); only Esc and KeyClick act.</param>

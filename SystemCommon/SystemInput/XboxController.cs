@@ -195,5 +195,12 @@ namespace SystemInput
             if (pad.sThumbLY < -StickThreshold) return 0x28;
             return 0;
         }
+
+        /// <summary>
+        /// Trigger pressure 0..255.
+        /// </summary>
+        public byte LeftTrigger => _gamepadStateCurrent.Gamepad.bLeftTrigger;
+
+        public byte RightTrigger => _gamepadStateCurrent.Gamepad.bRightTrigger;
     }
 }

@@ -13,7 +13,8 @@ namespace SystemUtility
         public enum PlatformActiveType
         {
             开始运行,
-            退出运行
+            退出运行,
+            Upgrade
         }
 
         public static string RecordPath = Path.Combine(CommonBaseHelper.AppDirectory, "Data", "ActiveRecords.log");

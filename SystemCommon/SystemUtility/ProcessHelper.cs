@@ -131,5 +131,20 @@ namespace SystemUtility
         {
             StartProcess(Process.GetCurrentProcess().MainModule.FileName, "");
         }
+
+        /// <summary>
+        /// Whether a process with this id is running.
+        /// </summary>
+        public static bool IsProcessExistsById(int processId)
+        {
+            try
+            {
+                return !Process.GetProcessById(processId).HasExited;
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
+        }
     }
 }

@@ -3,9 +3,8 @@ using System.IO;
 using System.Linq;
 using SystemCommon;
 using SystemCore;
-using SystemData.Model;
 
-namespace SystemData
+namespace SystemData.Model
 {
     /// <summary>
     /// 本地登录用户存储: the users who signed in here, in Data\ValvanixUser.xml under the program folder.
