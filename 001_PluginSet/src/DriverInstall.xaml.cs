@@ -20,7 +20,6 @@ using SystemCommon.SysModel;
 using SystemDownLoad;
 using SystemInput;
 using SystemUtility;
-using SystemUtility.Services;
 
 namespace Plugin_Set
 {

@@ -52,7 +52,7 @@ namespace Plugin_Set
         /// </summary>
         public UserControlDownload()
         {
-            _btFile = "[" + Data.DataHelper.UserData.No + "]";
+            _btFile = Downloader.BTFILE;
             _btListCarouselData = new List<ModelDownLoadCarouselDataItem>();
             _acceleratorListCarouselData = new List<ModelDownLoadCarouselDataItem>();
             InitializeComponent();
@@ -242,12 +242,12 @@ namespace Plugin_Set
                                                                       {
                                                                           // The torrent file is found by appending a name
                                                                           // directly to torrent.Path, without Path.Combine.
-                                                                          // IsNotGame items use "[不在列表]" plus BtName; all
-                                                                          // others use _btFile. The same rule is repeated in
+                                                                          // IsNotGame items use "\" plus BtName; all others
+                                                                          // use _btFile (as the downloader names them). The same rule is repeated in
                                                                           // the centre pass and in the A key handler, so all
                                                                           // three places must stay in step.
                                                                           string msg = torrent.IsNotGame
-                                                                                           ? "[不在列表]" + torrent.BtName
+                                                                                           ? @"\" + torrent.BtName
                                                                                            : _btFile;
                                                                           // In state 12, if the torrent file exists and a
                                                                           // handle is held, the task is deleted and created
@@ -593,7 +593,7 @@ namespace Plugin_Set
                                                               else if (btinfo.lTaskStatus == 12)
                                                               {
                                                                   string msg = torrent.IsNotGame
-                                                                                   ? "[不在列表]" + torrent.BtName
+                                                                                   ? @"\" + torrent.BtName
                                                                                    : _btFile;
                                                                   // In state 12, a torrent with no live handle but
                                                                   // with its torrent file on disk shows 已完成 /
@@ -804,7 +804,7 @@ namespace Plugin_Set
                                                               Downloader.WXL_TaskDelete(torrent.HTask);
                                                               int btFilecount = 0;
                                                               string msg = torrent.IsNotGame
-                                                                               ? "[不在列表]" + torrent.BtName
+                                                                               ? @"\" + torrent.BtName
                                                                                : _btFile;
                                                               torrent.HTask = Downloader.WXL_CreateBTTask(torrent.Path + msg,
                                                                                                           torrent.Path,

@@ -1,4 +1,3 @@
-using SystemCommon.CommonDelegate;
 using System;
 using System.Windows;
 using System.Windows.Threading;
