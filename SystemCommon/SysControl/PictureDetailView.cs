@@ -74,5 +74,23 @@ namespace SystemCommon.SysControl
             }
             base.OnKeyDown(e);
         }
+
+        /// <summary>
+        /// The pictures of the page at url (a shop page, ...), whose address is shown under them;
+        /// null or "" shows none.
+        /// </summary>
+        public PictureDetailView(string url) : this()
+        {
+            if (!string.IsNullOrEmpty(url))
+            {
+                var address = new TextBlock { Text = url, Foreground = Brushes.White, FontSize = 20, HorizontalAlignment = System.Windows.HorizontalAlignment.Center, Margin = new System.Windows.Thickness(8) };
+                var panel = new DockPanel();
+                DockPanel.SetDock(address, Dock.Bottom);
+                panel.Children.Add(address);
+                Content = null;
+                panel.Children.Add(_image);
+                Content = panel;
+            }
+        }
     }
 }
