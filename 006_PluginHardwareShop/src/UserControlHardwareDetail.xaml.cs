@@ -242,6 +242,7 @@ namespace Plugin_HardwareShop
                     }                    
 
                     List<string> listAll = new List<string>();
+                    List<string> listSmall = new List<string>();
                     //图片对象                    
                     if (_images.rtn != Plugin_HardwareShop.Common.MainHelper.HWS_API_DATA_NULL)
                     {
@@ -260,6 +261,7 @@ namespace Plugin_HardwareShop
                             // The gallery shows small images (xltdz), while the picture viewer
                             // gets the full-size ones (tpdz) in the same response order.
                             listAll.Add(Plugin_HardwareShop.Common.MainHelper.GetRealFilePath(_images.info.p[i].tpdz));
+                            listSmall.Add(detaildata.DataItemFileURL);
                         }
                     }
                     
@@ -332,7 +334,9 @@ namespace Plugin_HardwareShop
 
                             sb.Completed += new EventHandler((ss, ee) => {
                                 picturDetail.Focus();
-                                picturDetail.ReMeasureAndSetCurrentPicture(item.ucItem.ItemData.DataItemFileURL);
+                                // The viewer holds the full-size pictures: the chosen small one's
+                                // position in listSmall finds its own.
+                                picturDetail.ReMeasureAndSetCurrentPicture(listAll[listSmall.IndexOf(item.ucItem.ItemData.DataItemFileURL)]);
                                 topmenu.HideMenu();
                             });
 

@@ -31,7 +31,7 @@ namespace GameServer
                 switch (r["_tt"])
                 {
                     case "1":
-                        return HardwareShopList("0", HardwareShopData["categories"], -1);
+                        return HardwareShopList("0", HardwareShopData["categories"].ToList(), -1);
                     case "3":
                         var all = r["_ty"] == "0";
                         var page = products.Where(p => all || (string)p["flid"] == r["_ty"]).ToList();

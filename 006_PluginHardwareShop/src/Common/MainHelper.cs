@@ -24,7 +24,7 @@ namespace Plugin_HardwareShop.Common
         public static readonly string DialogTitle = "硬件商城";
 
         private static ModelServerURLCollections _serverURL = null;
-        private static UserControlMain _userControlMain = null;
+        private static UserControlMain _userControlMain;
         private static ModelSelfConfig _modelSelfConfig = null;
 
         public static string MainServerURL
