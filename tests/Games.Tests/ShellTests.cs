@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using System.Linq;
+using SystemCore;
+using Xunit;
+
+namespace Games.Tests
+{
+    /// <summary>
+    /// The shell's plug-in discovery (TaskManager hosts what SystemCore.PluginLoader finds).
+    /// </summary>
+    public class ShellTests
+    {
+        [Fact]
+        public void FindsThePluginManagerOfEachPluginBesideIt()
+        {
+            var managers = PluginLoader.FindPluginManagers(AppContext.BaseDirectory);
+
+            Assert.Contains(managers, m => m.GetType().FullName == "Plugin_Exit.PluginManager");
+            Assert.All(managers, m => Assert.Equal("PluginManager", m.GetType().Name));
+            Assert.Equal(managers.Count, managers.Select(m => m.GetType().Assembly).Distinct().Count());
+        }
+
+        [Fact]
+        public void SkipsAPluginFileThatIsNoAssembly()
+        {
+            var folder = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(Path.Combine(folder, "Plugin_Broken.dll"), "not an assembly");
+
+            Assert.Empty(PluginLoader.FindPluginManagers(folder));
+        }
+    }
+}
