@@ -53,6 +53,7 @@ namespace ProtectProject
         public event PropertyChangedEventHandler PropertyChanged;
         public App()
         {
+            InitializeComponent();
             this.DispatcherUnhandledException += App_DispatcherUnhandledException;
         }
         /// <summary>

@@ -16,7 +16,7 @@ namespace ProtectProject
 
         public AppDomainManager()
         {
-            _entryAssembly = Assembly.LoadFrom(Assembly.GetCallingAssembly().CodeBase);
+            _entryAssembly = Assembly.LoadFrom(Assembly.GetExecutingAssembly().CodeBase);
         }
 
         public void Startup()

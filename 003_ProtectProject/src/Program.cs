@@ -42,7 +42,7 @@ namespace ProtectProject
             try
             {
                 manager = StartApplicationDomain(AppDomain.CurrentDomain);
-                manager.InitializeComponent();
+                manager.Startup();
             }
             catch (Exception)
             {
