@@ -707,14 +707,14 @@ namespace Plugin_Set
                                                                           {
                                                                               double pPreSize = Convert.ToDouble(gameAccelerator.Size);
                                                                               // Seconds left are estimated from Size scaled by
-                                                                              // 1024×1024 and by the unfinished fraction, divided
-                                                                              // by the speed figure above. While Speed is 0 the
+                                                                              // 1024×1024 and by the unfinished fraction, taken in
+                                                                              // KB and divided by the KB/s figure above. While Speed is 0 the
                                                                               // fixed 1,000,000 is used instead.
                                                                               double pSizeByte = pPreSize*1024*1024*(1- finalPercent);
                                                                               double speedByte = 1000000;
                                                                               if (gameAccelerator.Speed > 0)
                                                                               {
-                                                                                  speedByte = pSizeByte/speed;
+                                                                                  speedByte = pSizeByte/1024/speed;
                                                                               }
                                                                               item.UCItem.SetTipInfo(TimeSpan.FromSeconds(speedByte), "");
                                                                           }

@@ -56,7 +56,7 @@ namespace Plugin_Set
         [Description("设置窗口标题")]
         public void SetGridTitle(bool isRegisteWindow)
         {
-            this.txtTitle.Text = isRegisteWindow ? "登录" : "信息注册";
+            this.txtTitle.Text = isRegisteWindow ? "信息注册" : "登录";
         }
 
         /// <summary>
@@ -477,9 +477,8 @@ namespace Plugin_Set
                     SignCompleted(null, null);
             });
             successDisControl.btnX.Click += (oo, ee) => { dialog.KeyClick(Key.X); };
-            // The on-screen A button forwards Key.A to the dialog and then raises SignCompleted
-            // itself.
-            successDisControl.btnA.Click += (oo, ee) => { dialog.KeyClick(Key.A); if (SignCompleted != null) SignCompleted(null, null); };
+            // The on-screen A button forwards Key.A to the dialog, whose PressA raises SignCompleted.
+            successDisControl.btnA.Click += (oo, ee) => { dialog.KeyClick(Key.A); };
 
             dialog.Content = successDisControl;
             dialog.ShowFullScreenDialog();
@@ -567,7 +566,7 @@ namespace Plugin_Set
                     SignCompleted(null, null);
             });
             successDisControl.btnX.Click += (oo, ee) => { dialog.KeyClick(Key.X); };
-            successDisControl.btnA.Click += (oo, ee) => { dialog.KeyClick(Key.A); if (SignCompleted != null) SignCompleted(null, null); };
+            successDisControl.btnA.Click += (oo, ee) => { dialog.KeyClick(Key.A); };
 
             dialog.Content = successDisControl;
             dialog.ShowFullScreenDialog();

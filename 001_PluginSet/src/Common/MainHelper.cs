@@ -55,7 +55,7 @@ namespace Plugin_Set.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                if (_serverURL == null)
+                if (_serverURL == null || !string.IsNullOrEmpty(_serverURL.ErrorMsg))
                 {
                     _serverURL = ServiceServerURL.GetServerURL();
                 }

@@ -90,14 +90,13 @@ namespace Plugin_User.Common
         /// </summary>
         private static ModelServerURLCollections _serverURL = null;
         /// <summary>
-        /// Cached once it is non-null, so a failed lookup stays cached here; retrying depends on
-        /// ServiceServerURL returning a fresh object.
+        /// Cached once it came without error; a failed lookup is asked again next time.
         /// </summary>
         public static ModelServerURLCollections ServerURL
         {
             get
             {
-                if (_serverURL == null)
+                if (_serverURL == null || !string.IsNullOrEmpty(_serverURL.ErrorMsg))
                 {
                     _serverURL = ServiceServerURL.GetServerURL();
                 }
