@@ -124,7 +124,12 @@ namespace SystemInput
                 result = -1;
             }
             IsConnected = result == 0;
-            if (!IsConnected || state.PacketNumber == _gamepadStateCurrent.PacketNumber)
+            if (!IsConnected)
+            {
+                // A pad pulled out counts as released once.
+                state = new XInputState();
+            }
+            if (state.PacketNumber == _gamepadStateCurrent.PacketNumber)
             {
                 return;
             }

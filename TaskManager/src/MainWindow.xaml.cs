@@ -13,7 +13,7 @@ namespace TaskManager
 {
     /// <summary>
     /// Full-screen main window: lists the plug-ins, hosts the chosen one's page, and comes back to the
-    /// list through the plug-in's back action or an unhandled Esc/B.
+    /// list through the plug-in's back action or an unhandled Esc.
     /// </summary>
     public partial class MainWindow : Window
     {
@@ -55,11 +55,11 @@ namespace TaskManager
         }
 
         /// <summary>
-        /// Esc or B that the open page left unhandled leaves it.
+        /// Esc (the pads' B) that the open page left unhandled leaves it; a letter could be text typed in the page.
         /// </summary>
         private void Window_KeyDown(object sender, KeyEventArgs e)
         {
-            if (_current != null && (e.Key == Key.Escape || e.Key == Key.B))
+            if (_current != null && e.Key == Key.Escape)
             {
                 e.Handled = true;
                 BackToList();
