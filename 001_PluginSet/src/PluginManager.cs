@@ -55,9 +55,20 @@ namespace Plugin_Set
             
         }
 
+        /// <summary>
+        /// The shell calls this once at start: the stored user data is read and the stored user
+        /// signed in automatically, in the background.
+        /// </summary>
         public void PluginInit()
         {
-            
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
+            {
+                foreach (var item in new SystemData.Model.UserDataContextDAL().GetAll())
+                {
+                    SystemData.Model.Global.Context[item.Key] = item;
+                }
+                Service.ServiceUserLogin.GetAutoLoginUser();
+            });
         }
 
         public void StopInput_GamepadAndKeyboard()

@@ -85,10 +85,16 @@ namespace Games.Tests
         [Fact]
         public void AutoLoginFromStoredUserUntilLogout()
         {
-            var user = new ValvanixUser { Name = "player", Password = "secret", IsAutoLogIn = true };
-            new ValvanixUserDal().StoreLoginInfo(user);
-            Assert.Equal(Tuple.Create(true, "LoginSucceed"), ServiceUserLogin.GetAutoLoginUser());
+            new ValvanixUserDal().StoreLoginInfo(new ValvanixUser { Name = "player", Password = "secret", IsAutoLogIn = true });
+            Global.CurrentUser = null;
+            // The shell's start of the plug-in signs the stored user in.
+            PluginLoader.FindPluginManagers(AppContext.BaseDirectory).Single(m => m.GetType().FullName == "Plugin_Set.PluginManager").PluginInit();
+            for (int i = 0; i < 100 && Global.CurrentUser == null; i++)
+            {
+                System.Threading.Thread.Sleep(50);
+            }
             Assert.Equal("player@example.com", Global.CurrentUser.Email);
+            Assert.Equal(Tuple.Create(true, "LoginSucceed"), ServiceUserLogin.GetAutoLoginUser());
 
             new ValvanixUserDal().LoginOut(Global.CurrentUser);
             Global.CurrentUser = null;
