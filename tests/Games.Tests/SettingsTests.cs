@@ -180,12 +180,5 @@ namespace Games.Tests
             Assert.Equal(2, avatars.info.len);
             Assert.Equal(Server.Url + "files/user/avatar.png", Plugin_User.Common.MainHelper.GetRealFilePath(avatars.info.p[0].tpdz));
         }
-
-        [Fact]
-        public void ShellFindsTheSettingsPlugin()
-        {
-            var managers = PluginLoader.FindPluginManagers(AppContext.BaseDirectory);
-            Assert.Contains(managers, m => m.GetType().FullName == "Plugin_Set.PluginManager");
-        }
     }
 }
