@@ -6,6 +6,7 @@ using System.Windows.Input;
 using IPlugin;
 using SystemCommon;
 using SystemCore;
+using SystemDownLoad;
 using SystemInput;
 using SystemUtility;
 
@@ -116,6 +117,11 @@ namespace TaskManager
             }
             XboxController.StopPolling();
             ProcessHelper.HideTaskBar(false);
+            // The download engine stops with the shell; the queue resumes at the next start.
+            if (Downloader.IsXLInit == 1)
+            {
+                Downloader.WXL_UnInit();
+            }
         }
     }
 }
