@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json.Linq;
 
@@ -103,8 +102,8 @@ namespace GameServer
                         var list = (Game(r["flid"])?["accelerators"] ?? new JArray()).Select(a => new JObject((JObject)a)
                         {
                             ["cpid"] = int.Parse(r["flid"]),
-                            ["zzdz"] = Encrypt(Files((string)a["zzdz"])),
-                            ["fxdz"] = (string)a["fxdz"] == "" ? "" : Encrypt(Files((string)a["fxdz"]))
+                            ["zzdz"] = Encrypt(Files((string)a["zzdz"]), "HZLYP2014"),
+                            ["fxdz"] = (string)a["fxdz"] == "" ? "" : Encrypt(Files((string)a["fxdz"]), "HZLYP2014")
                         }).ToList();
                         return Response.Json(new { rtn = Game(r["flid"]) == null ? "14" : "1", info = new { len = list.Count, total = 1, p = list } });
                     }
@@ -141,18 +140,6 @@ namespace GameServer
         private static JObject ListItem(JObject g)
         {
             return Images(new JObject(g.Properties().Where(x => new[] { "cpid", "cpmc", "cpdx", "zhpj", "cpjs" }.Contains(x.Name))));
-        }
-
-        /// <summary>SystemCommon's DataEncryption cipher, encrypting: AES-128-CBC, key and IV the MD5 of the key text, Base64.</summary>
-        private static string Encrypt(string text)
-        {
-            using (var md5 = MD5.Create())
-            using (var aes = Aes.Create())
-            {
-                var key = md5.ComputeHash(Encoding.UTF8.GetBytes("HZLYP2014"));
-                var bytes = Encoding.UTF8.GetBytes(text);
-                return Convert.ToBase64String(aes.CreateEncryptor(key, key).TransformFinalBlock(bytes, 0, bytes.Length));
-            }
         }
     }
 }

@@ -28,12 +28,6 @@ namespace Games.Tests
         static CatalogueTests()
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(DownloaderTests).TypeHandle);
-            // MainHelper holds the plug-in's WPF page: its WPF assemblies are the ones copied beside the tests.
-            System.Runtime.Loader.AssemblyLoadContext.Default.Resolving += (context, name) =>
-            {
-                var file = Path.Combine(System.AppContext.BaseDirectory, name.Name + ".dll");
-                return name.Name.StartsWith("Presentation") || name.Name == "WindowsBase" || name.Name == "System.Xaml" ? context.LoadFromAssemblyPath(file) : null;
-            };
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -76,7 +70,8 @@ namespace Games.Tests
         public void QueryPagesByCursorWithCategoryAndTagFilters()
         {
             var first = ServiceGameSearch.GetModelGame("1,2,", "", -1, 4);
-            Assert.Equal((6, new[] { "112", "111", "109", "107" }), (first.info.total, first.info.p.Select(x => x.cpid).ToArray()));
+            Assert.Equal(6, first.info.total);
+            Assert.Equal(new[] { "112", "111", "109", "107" }, first.info.p.Select(x => x.cpid));
             var next = ServiceGameSearch.GetModelGame("1,2", "", int.Parse(first.info.p.Last().cpid), 4);
             Assert.Equal(new[] { "105", "104" }, next.info.p.Select(x => x.cpid));
 
