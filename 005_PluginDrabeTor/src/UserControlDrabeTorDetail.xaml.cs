@@ -431,8 +431,11 @@ namespace Plugin_DrabeTor
                             {
                                 pictureDetail.Focus();
                                 // Runs once Width and Height hold their end values, so the picture
-                                // is measured at full size.
-                                pictureDetail.ReMeasureAndSetCurrentPicture(item.ucItem.ItemData.DataItemFileURL);
+                                // is measured at full size. The large picture of the chosen thumbnail
+                                // is the one with the same number.
+                                int number = new[] { _currentDetail.cpjtxltml1, _currentDetail.cpjtxltml2, _currentDetail.cpjtxltml3 }.ToList()
+                                    .FindIndex(x => !string.IsNullOrEmpty(x) && MainHelper.GetRealFilePath(x) == item.ucItem.ItemData.DataItemFileURL);
+                                pictureDetail.ReMeasureAndSetCurrentPicture(MainHelper.GetRealFilePath(new[] { _currentDetail.cpjtxdml1, _currentDetail.cpjtxdml2, _currentDetail.cpjtxdml3 }[Math.Max(0, number)]));
                                 topmenu.HideMenu();
                             });
                             _isRunAnim = true;

@@ -106,6 +106,7 @@ namespace Plugin_DrabeTor
                     {
                         try
                         {
+                            bool offline = false;
                             this.Dispatcher.Invoke(new Action(delegate
                             {
                                 this.ucLoading.IsActive = true;
@@ -115,6 +116,7 @@ namespace Plugin_DrabeTor
                                 if (!DefaultRequestClient.CheckConnectedWeb())
                                 {
                                     MainHelper.ShowNetWorkError(true);
+                                    offline = true;
                                     return;
                                 }
                                 else
@@ -126,6 +128,11 @@ namespace Plugin_DrabeTor
                                 _listCarouselData.Clear();
                                 _listNotCarouselData.Clear();
                             }));
+                            // Offline: the error panel is up and nothing is loaded.
+                            if (offline)
+                            {
+                                return;
+                            }
 
                             #region 加载推荐游戏
                             ModelGameTuiJian modelTJ = ServiceGameTuiJian.GetModelGameTuiJian();
@@ -211,7 +218,7 @@ namespace Plugin_DrabeTor
                                         // The paging callback is set before InitUI, so the first
                                         // page turn can already request data.
                                         this.ucPosterNotCarousel.LoadNextPageData = this.DoLoadNextPageData;
-                                        this.ucPosterNotCarousel.InitUI(_listNotCarouselData, CacheCenter.AllGameList.info.p.Count,
+                                        this.ucPosterNotCarousel.InitUI(_listNotCarouselData, _listNotCarouselData.Count,
                                                                         10, false, PosterType.SCType_16_9, true);
                                         this._isFirstInitData = false;
                                     }
@@ -219,12 +226,12 @@ namespace Plugin_DrabeTor
                                     {
                                         this.ucPosterCarousel.InitUI(_listCarouselData, this.ucPosterCarousel.CurrentFocusStatus, PosterType.SCType_16_9, true, true);
                                         this.ucPosterNotCarousel.LoadNextPageData = this.DoLoadNextPageData;
-                                        this.ucPosterNotCarousel.InitUI(_listNotCarouselData, CacheCenter.AllGameList.info.p.Count,
+                                        this.ucPosterNotCarousel.InitUI(_listNotCarouselData, _listNotCarouselData.Count,
                                                                         10, this.ucPosterNotCarousel.CurrentFocusStatus, PosterType.SCType_16_9, true);
                                     }
 
                                     this.txtTitlePosterCarousel.Text = string.Format("推荐游戏 ({0}款)", this._listCarouselData.Count);
-                                    this.txtTitlePosterNotCarousel.Text = string.Format("游戏列表 ({0}款)", CacheCenter.AllGameList.info.p.Count);
+                                    this.txtTitlePosterNotCarousel.Text = string.Format("游戏列表 ({0}款)", _listNotCarouselData.Count);
                                 }));
 
                             //左右下推荐游戏的偏移量

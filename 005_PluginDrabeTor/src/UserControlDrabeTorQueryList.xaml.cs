@@ -92,7 +92,7 @@ namespace Plugin_DrabeTor
                         model.DataItemID = modelCurrentPage.info.p[i].cpid;
                         model.DataItemFileSize = modelCurrentPage.info.p[i].cpdx;
                         model.DataItemPicFileURL = MainHelper.GetRealFilePath(modelCurrentPage.info.p[i].cphbxdml);
-                        model.DataItemScoreNum = Convert.ToInt32(modelCurrentPage.info.p[i].zhpj);
+                        model.DataItemScoreNum = Convert.ToDouble(modelCurrentPage.info.p[i].zhpj);
                         ListReturn.Add(model);
                     }
                 }
