@@ -38,6 +38,12 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void ShellFindsThePlugIn()
+        {
+            Assert.Contains(PluginLoader.FindPluginManagers(System.AppContext.BaseDirectory), m => m.GetType().FullName == "Plugin_DrabeTor.PluginManager");
+        }
+
+        [Fact]
         public void HomeRowsRecommendedAndAllGames()
         {
             var recommended = ServiceGameTuiJian.GetModelGameTuiJian();
