@@ -25,8 +25,8 @@ namespace Plugin_DrabeTor.Dialog
 
             // Only this constructor sets DataContext, so the parameterless one leaves the button's
             // binding without a source.
-            DataContext = this;
             Operation = operation;
+            DataContext = this;
         }
     }
 }
