@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Plugin_Set.Common;
 using Plugin_Set.Service;
@@ -100,7 +101,7 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void UpdateCheckNewerSameForcedAndPackage()
+        public async Task UpdateCheckNewerSameForcedAndPackage()
         {
             var update = ServiceUpdate.CheckPlatformUpdate();
             var item = update.info.p[0];
@@ -110,7 +111,7 @@ namespace Games.Tests
 
             // The package is on the file server and matches its MD5.
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".zip");
-            File.WriteAllBytes(file, new HttpClient().GetByteArrayAsync(MainHelper.GetFileAddress(item.xzdz)).Result);
+            File.WriteAllBytes(file, await new HttpClient().GetByteArrayAsync(MainHelper.GetFileAddress(item.xzdz)));
             Assert.Equal(item.yymd5, MD5Helper.GetFileMd5Code(file));
 
             var served = (JObject)Server.SetData["update"]["info"]["p"][0];
