@@ -99,8 +99,8 @@ namespace WiiCommon
             bool result = false;
             if (!string.IsNullOrEmpty(path))
             {
-                string extPath = Path.GetExtension(path);
-                // The comparison is case-sensitive, so ".ISO" or ".Wbfs" is not counted as a game.
+                string extPath = Path.GetExtension(path).ToLower();
+                // The comparison ignores case, so ".ISO" or ".Wbfs" is counted as a game too.
                 // A null or empty path gives false.
                 if (extPath == ".elf" ||
                     extPath == ".dol" ||

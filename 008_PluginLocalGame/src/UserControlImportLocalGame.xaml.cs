@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Plugin_LocalGame.Common;
 using SystemCommon;
 using SystemCommon.SysControl;
 using SystemCommon.SysModel;
@@ -147,22 +148,21 @@ namespace Plugin_LocalGame
                     // Both listings run before FileInfos is touched. If either throws, for example
                     // on access denied, the old entries stay.
                     var directoryInfos = directoryInfo.GetDirectories();
-                    // The match is case-sensitive: ".ISO" is listed but ".iso" is not, while
-                    // ".img" matches only in lower case.
+                    // The match ignores case: ".ISO" and ".iso" are both listed.
                     var fileInfos = directoryInfo.GetFiles().Where(x =>
                                  !string.IsNullOrEmpty(x.Extension) &&
-                                 (x.Extension == ".img" ||
-                                  x.Extension == ".ISO" ||
-                                  x.Extension == ".rvz" ||
-                                  x.Extension == ".CISO" ||
-                                  x.Extension == ".GCZ" ||
-                                  x.Extension == ".WBFS" ||
-                                  x.Extension == ".GCM" ||
-                                  x.Extension == ".WAD" ||
-                                  x.Extension == ".nes" ||
-                                  x.Extension == ".smc"||
-                                  x.Extension == ".n64"||
-                                  x.Extension == ".v64"
+                                 (x.Extension.ToLower() == ".img" ||
+                                  x.Extension.ToLower() == ".iso" ||
+                                  x.Extension.ToLower() == ".rvz" ||
+                                  x.Extension.ToLower() == ".ciso" ||
+                                  x.Extension.ToLower() == ".gcz" ||
+                                  x.Extension.ToLower() == ".wbfs" ||
+                                  x.Extension.ToLower() == ".gcm" ||
+                                  x.Extension.ToLower() == ".wad" ||
+                                  x.Extension.ToLower() == ".nes" ||
+                                  x.Extension.ToLower() == ".smc"||
+                                  x.Extension.ToLower() == ".n64"||
+                                  x.Extension.ToLower() == ".v64"
                                   )
                                   ).ToArray();
                     FileInfos.Clear();
@@ -224,8 +224,8 @@ namespace Plugin_LocalGame
                         // LocalGamePath is a folder. local.xml and poster.png are written inside
                         // it, and it is the key in LocalGameList.
                         var xmlFilePath = confirmImport.LocalGamePath;
-                        // Size is fixed and the Id is new on every import. StartUpPath joins a
-                        // fixed prefix with the file's bare name, not its full path.
+                        // Size is fixed and the Id is new on every import. StartUpPath is the game
+                        // file itself, which the emulator is started with.
                         var newLocalGame = new LocalGame()
                         {
                             ChineseName = confirmImport.localGameName.Text,
@@ -235,8 +235,7 @@ namespace Plugin_LocalGame
                             DownloadCompleteTime = DateTime.Now,
                             Id = Guid.NewGuid().ToString(),
                             Path = xmlFilePath,
-                            StartUpPath = "SD:\\Apps\\WiiKit\\EmuNands\\MyNand\\title\\00000001\\00000002\\content\\" +
-                                          CurrentFile.Name,
+                            StartUpPath = CurrentFile.FullName,
                             PosterPath = confirmImport.LocalGamePath + "\\poster.png",
                             IsImport = true
                         };
@@ -244,19 +243,8 @@ namespace Plugin_LocalGame
                         // This is written before the duplicate check. Re-importing to the same
                         // folder overwrites local.xml but adds no second list entry and leaves
                         // LocalGames unchanged.
-                        XMLHelper<LocalGame>.SaveToFile(newLocalGame,
-                               newLocalGame.Path + "\\local.xml"
-                            );
-
-
-                        if (!LocalGameHelper.LocalGameList.Contains(newLocalGame.Path))
+                        if (MainHelper.ImportLocalGame(newLocalGame))
                         {
-                            LocalGameHelper.LocalGameList.Add(newLocalGame.Path);
-                            LocalGameHelper.LocalGames.Add(newLocalGame);
-                            // The list is saved after adding, so the stored list includes the new
-                            // path.
-                            XMLHelper<List<string>>.SaveToFile(LocalGameHelper.LocalGameList, LocalGameHelper.LGPath);
-
                             // An existing poster.png is kept. Otherwise the confirm panel's poster
                             // area is drawn to a PNG.
                             if (!System.IO.File.Exists(newLocalGame.PosterPath))
@@ -267,8 +255,8 @@ namespace Plugin_LocalGame
                                 {
                                     // At 96 DPI one pixel equals one device-independent unit, so
                                     // the image matches the on-screen size.
-                                    var rtb = new RenderTargetBitmap((int)confirmImport.poster.ActualWidth,
-                                        (int)confirmImport.poster.ActualHeight,
+                                    var rtb = new RenderTargetBitmap((int)confirmImport.posterGrid.ActualWidth,
+                                        (int)confirmImport.posterGrid.ActualHeight,
                                         96, 96, PixelFormats.Pbgra32);
                                     rtb.Render(confirmImport.posterGrid);
 
