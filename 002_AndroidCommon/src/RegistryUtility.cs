@@ -140,7 +140,7 @@ namespace AndroidCommon
 				if (flag)
 				{
 					// 32-bit Windows has no Wow6432Node copy, so the first match is enough.
-					bool flag2 = !SystemUtility.SystemUtility.Is64BitOS();
+					bool flag2 = !SystemUtility.Is64BitOS();
 					if (flag2)
 					{
 						result = true;
