@@ -115,5 +115,31 @@ namespace SystemCommon
                 ExtractPatchFinished?.Invoke(this, EventArgs.Empty);
             });
         }
+
+        /// <summary>
+        /// 应用包类型: Apk when the archive holds a .dsy, Plugin when it holds a Plugin_*.dll, else
+        /// Theme. fileName is the .dsy's path in targetFolder, "" for a plug-in, the archive's first
+        /// file for a theme.
+        /// </summary>
+        public PackageType CheckArchiveType(string archive, string targetFolder, out string fileName)
+        {
+            using (var extractor = new SevenZipExtractor(archive))
+            {
+                var names = extractor.ArchiveFileNames;
+                var apk = names.FirstOrDefault(x => x.EndsWith(".dsy", StringComparison.OrdinalIgnoreCase));
+                if (apk != null)
+                {
+                    fileName = Path.Combine(targetFolder, apk);
+                    return PackageType.Apk;
+                }
+                if (names.Any(x => Path.GetFileName(x).StartsWith("Plugin_", StringComparison.OrdinalIgnoreCase) && x.EndsWith(".dll", StringComparison.OrdinalIgnoreCase)))
+                {
+                    fileName = "";
+                    return PackageType.Plugin;
+                }
+                fileName = names.FirstOrDefault() ?? "";
+                return PackageType.Theme;
+            }
+        }
     }
 }
