@@ -146,8 +146,8 @@ namespace SystemInput
             RaiseIfDown(ButtonFlags.XINPUT_GAMEPAD_B, BPressed, 0x1B);
             RaiseIfDown(ButtonFlags.XINPUT_GAMEPAD_X, XPressed, 0x71);
             RaiseIfDown(ButtonFlags.XINPUT_GAMEPAD_Y, YPressed, 0x72);
-            RaiseIfDown(ButtonFlags.XINPUT_GAMEPAD_LEFT_SHOULDER, null, 0x7B);
-            RaiseIfDown(ButtonFlags.XINPUT_GAMEPAD_RIGHT_SHOULDER, null, 0x70);
+            RaiseIfDown(ButtonFlags.XINPUT_GAMEPAD_LEFT_SHOULDER, LBPressed, 0x7B);
+            RaiseIfDown(ButtonFlags.XINPUT_GAMEPAD_RIGHT_SHOULDER, RBPressed, 0x70);
             RaiseIfDown(ButtonFlags.XINPUT_GAMEPAD_BACK, null, 0x1B);
             RaiseIfDown(ButtonFlags.XINPUT_GAMEPAD_START, null, 0x0D);
             RaiseIfDown(ButtonFlags.XINPUT_GAMEPAD_DPAD_LEFT, null, 0x25);
@@ -157,6 +157,10 @@ namespace SystemInput
 
             var now = state.Gamepad;
             var before = _gamepadStatePrev.Gamepad;
+            if (now.bRightTrigger > TriggerThreshold && before.bRightTrigger <= TriggerThreshold)
+            {
+                RightTriggerPressed?.Invoke(this, new XboxControllerTriggerChangedEventArgs { Value = now.bRightTrigger });
+            }
             if (now.sThumbLX != before.sThumbLX || now.sThumbLY != before.sThumbLY)
             {
                 LeftStickChanged?.Invoke(this, args);
@@ -202,5 +206,21 @@ namespace SystemInput
         public byte LeftTrigger => _gamepadStateCurrent.Gamepad.bLeftTrigger;
 
         public byte RightTrigger => _gamepadStateCurrent.Gamepad.bRightTrigger;
+
+        /// <summary>
+        /// A trigger past this (of 255) counts as pressed.
+        /// </summary>
+        public const int TriggerThreshold = 15;
+
+        public event EventHandler<XboxControllerKeyStateChangedEventArgs> LBPressed;
+        public event EventHandler<XboxControllerKeyStateChangedEventArgs> RBPressed;
+
+        /// <summary>
+        /// The right trigger went past TriggerThreshold.
+        /// </summary>
+        public event EventHandler<XboxControllerTriggerChangedEventArgs> RightTriggerPressed;
+
+        public bool IsAPressed => _gamepadStateCurrent.Gamepad.IsButtonPressed(ButtonFlags.XINPUT_GAMEPAD_A);
+        public bool IsBPressed => _gamepadStateCurrent.Gamepad.IsButtonPressed(ButtonFlags.XINPUT_GAMEPAD_B);
     }
 }
