@@ -27,5 +27,8 @@ namespace SystemCommon.SysControl
 
         /// <summary>a mark of the caller's (e.g. "this item is a topic")</summary>
         public bool Flag { get; set; }
+    
+        /// <summary>resource key of the picture shown when there is no picture address</summary>
+        public string DataItemPicFileDefaultResourceKey { get; set; }
     }
 }

@@ -12,6 +12,8 @@ namespace SystemCommon.SysControl
         /// <summary>推荐</summary>
         Recommend,
         /// <summary>商品图片</summary>
-        ProductPic
+        ProductPic,
+        /// <summary>游戏海报 (竖版)</summary>
+        游戏
     }
 }

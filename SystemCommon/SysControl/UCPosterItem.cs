@@ -39,6 +39,10 @@ namespace SystemCommon.SysControl
             grid.Children.Add(text);
             Content = grid;
             LoadPicture(_image, cachePath, model.DataItemPicFileURL);
+            if (string.IsNullOrEmpty(model.DataItemPicFileURL) && !string.IsNullOrEmpty(model.DataItemPicFileDefaultResourceKey))
+            {
+                _image.Source = TryFindResource(model.DataItemPicFileDefaultResourceKey) as ImageSource;
+            }
         }
 
         /// <summary>

@@ -99,6 +99,7 @@ namespace SystemCommon.SysControl
                     _start = Data.Count - page.Count;
                     Selected = _start;
                     Show();
+                    CenterItemAct?.Invoke();
                 }
             }, TaskScheduler.FromCurrentSynchronizationContext());
         }

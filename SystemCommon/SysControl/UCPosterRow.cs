@@ -116,6 +116,7 @@ namespace SystemCommon.SysControl
                 if (Data.Count > 0)
                 {
                     Move(e.Key == Key.Left ? -1 : 1);
+                    CenterItemAct?.Invoke();
                 }
                 e.Handled = true;
             }
@@ -125,6 +126,34 @@ namespace SystemCommon.SysControl
                 e.Handled = true;
             }
             base.OnKeyDown(e);
+        }
+    
+        /// <summary>called when the chosen (centre) item changes</summary>
+        public Action CenterItemAct { get; set; }
+
+        private TextBlock _centerInfo;
+
+        /// <summary>
+        /// The chosen (centre) item, or null when the row is empty.
+        /// </summary>
+        public ModelCarouselItem GetCenterCarouselItem()
+        {
+            var item = Panel.Children.OfType<UCPosterItem>().FirstOrDefault(x => Selected < Data.Count && x.Model == Data[Selected]);
+            return item == null ? null : new ModelCarouselItem { UCItem = item };
+        }
+
+        /// <summary>
+        /// Shows info (the chosen item's state) under the row.
+        /// </summary>
+        public void UpdateCenterInfo(string info)
+        {
+            if (_centerInfo == null)
+            {
+                _centerInfo = new TextBlock { Foreground = Brushes.White, HorizontalAlignment = HorizontalAlignment.Center };
+                Content = null;
+                Content = new StackPanel { Children = { Panel, _centerInfo } };
+            }
+            _centerInfo.Text = info ?? "";
         }
     }
 }
