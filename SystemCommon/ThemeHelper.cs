@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Markup;
+using System.Windows.Media;
 
 namespace SystemCommon
 {
@@ -40,6 +41,28 @@ namespace SystemCommon
             {
                 LogHelper.Error(ex, themeKey);
             }
+        }
+    
+        /// <summary>
+        /// 插件主题色: the brush of the colour named pluginTheme (e.g. "DarkSlateGray"), also put into the
+        /// application's resources as PluginThemeBrush for the plug-in's page; null for an unknown name.
+        /// </summary>
+        public static Brush GetPluginTheme(string pluginTheme)
+        {
+            Brush brush = null;
+            try
+            {
+                brush = (Brush)new BrushConverter().ConvertFromString(pluginTheme);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Error(ex, pluginTheme);
+            }
+            if (brush != null && Application.Current != null)
+            {
+                Application.Current.Resources["PluginThemeBrush"] = brush;
+            }
+            return brush;
         }
     }
 }

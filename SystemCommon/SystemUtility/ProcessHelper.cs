@@ -131,5 +131,47 @@ namespace SystemUtility
         {
             StartProcess(Process.GetCurrentProcess().MainModule.FileName, "");
         }
+    
+        /// <summary>
+        /// 关闭DuOS (the Android emulator), which would hold the network and the graphics a game needs.
+        /// </summary>
+        public static void CloseDuOS()
+        {
+            foreach (var process in Process.GetProcesses())
+            {
+                if (process.ProcessName.StartsWith("DuOS", StringComparison.OrdinalIgnoreCase))
+                {
+                    try
+                    {
+                        process.Kill();
+                    }
+                    catch (Exception ex)
+                    {
+                        LogHelper.Error(ex, process.ProcessName);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// 检查补丁: runs the game's patch program (Update.exe in its folder) when it has one.
+        /// </summary>
+        public static bool CheckPatch(SystemCommon.SysModel.LocalGame game)
+        {
+            return StartPatch(Path.Combine(game.Path, "Update.exe"));
+        }
+
+        /// <summary>
+        /// Brings the window of the running process of that name (without .exe) to the front.
+        /// </summary>
+        public static void ActiveProcess(string processName)
+        {
+            var process = string.IsNullOrEmpty(processName) ? null : ProcessExists(processName);
+            if (process != null && process.MainWindowHandle != IntPtr.Zero)
+            {
+                ShowWindow(process.MainWindowHandle, SW_SHOW);
+                SwitchToThisWindow(process.MainWindowHandle, true);
+            }
+        }
     }
 }

@@ -12,10 +12,27 @@ namespace SystemData.Model
         /// </summary>
         public static string ServerUrl = "http://127.0.0.1:8080/";
 
+        private static ValvanixUser _currentUser;
+
         /// <summary>
-        /// 当前登录用户, null when signed out.
+        /// 当前登录用户, null when signed out; a change is told to every handler in UserInfoChanged.
         /// </summary>
-        public static ValvanixUser CurrentUser;
+        public static ValvanixUser CurrentUser
+        {
+            get { return _currentUser; }
+            set
+            {
+                if (_currentUser == value)
+                {
+                    return;
+                }
+                _currentUser = value;
+                foreach (var handler in new List<System.Action>(UserInfoChanged.Values))
+                {
+                    handler();
+                }
+            }
+        }
 
         /// <summary>
         /// 用户数据 by key (the avatar, ...).
@@ -43,5 +60,10 @@ namespace SystemData.Model
         {
             return System.IO.File.Exists(ThemeValuePath) ? System.IO.File.ReadAllText(ThemeValuePath).Trim() : "";
         }
+    
+        /// <summary>
+        /// 用户变更的处理方法 by key (a screen's own key, so registering again replaces its handler).
+        /// </summary>
+        public static Dictionary<string, System.Action> UserInfoChanged = new Dictionary<string, System.Action>();
     }
 }
