@@ -1,11 +1,9 @@
-using OnlinePlatform.EventArgses;
 using OnlinePlatform.Models;
 using OnlinePlatform.Packets.ResponsePackets;
 using Plugin_OnlineGame.Service;
 using Plugin_Set;
 using SystemCommon;
 using SystemCommon.SysControl;
-using SystemCommon.SysControl.Interface;
 using SystemData;
 using SystemData.Model;
 using SystemDownLoad;
@@ -18,6 +16,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Plugin_OnlineGame.Common;
+using GameInfo = OnlinePlatform.Models.GameInfo;
 
 namespace Plugin_OnlineGame
 {
@@ -262,7 +261,7 @@ namespace Plugin_OnlineGame
                         modelTemp.DataItemFileSize = modelCurrentPage.info.p[i].cpdx;
                         modelTemp.DataItemPicFileURL = MainHelper.GetRealFilePath(
                             modelCurrentPage.info.p[i].cphbxdml);
-                        modelTemp.DataItemScoreNum = Convert.ToInt32(
+                        modelTemp.DataItemScoreNum = Convert.ToDouble(
                             modelCurrentPage.info.p[i].zhpj);
 
 

@@ -14,6 +14,7 @@ using OnlinePlatform;
 using OnlinePlatform.Models;
 using OnlinePlatform.Utils;
 using System.Windows.Threading;
+using GameInfo = OnlinePlatform.Models.GameInfo;
 
 namespace Plugin_OnlineGame
 {

@@ -32,9 +32,12 @@ namespace Plugin_OnlineGame.Common
         public static readonly string ConfigFileFolder = "Configuration";
 
         /// <summary>
-        /// 游戏服务器地址
+        /// 游戏服务器地址: ServiceURL and ServiceCmd of the config joined, like the server-address lookup.
         /// </summary>
-        public static readonly string GameListServer = "正在连接游戏服务器,请稍后";
+        public static string GameListServer
+        {
+            get { return ModelSelfConfig.ServiceURL + ModelSelfConfig.ServiceCmd; }
+        }
 
         /// <summary>
         /// 游戏列表的断开连接的处理方法
@@ -59,7 +62,7 @@ namespace Plugin_OnlineGame.Common
         /// <summary>
         /// 初始化加载标记
         /// </summary>
-        public static bool IsFirstInit = false;
+        public static bool IsFirstInit = true;
 
         /// <summary>
         /// 网络平台
@@ -334,10 +337,10 @@ namespace Plugin_OnlineGame.Common
         {
             get
             {
-                if(_serverURL == null)
+                if(_serverURL == null || !string.IsNullOrEmpty(_serverURL.ErrorMsg))
                 {
-                    // Cached after the first non-null result; a null result is fetched again on
-                    // the next read.
+                    // Cached after the first good result; a failed lookup is made again on the
+                    // next read.
                     _serverURL = ServiceServerURL.GetServerURL();
                 }
 
