@@ -173,5 +173,20 @@ namespace SystemUtility
                 SwitchToThisWindow(process.MainWindowHandle, true);
             }
         }
+
+        /// <summary>
+        /// Whether a process with this id is running.
+        /// </summary>
+        public static bool IsProcessExistsById(int processId)
+        {
+            try
+            {
+                return !Process.GetProcessById(processId).HasExited;
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
+        }
     }
 }
