@@ -74,5 +74,20 @@ namespace SystemUtility
                 LogHelper.Error(ex, RecordPath);
             }
         }
+
+        public enum ProductActiveType
+        {
+            Visited,
+            OBSERVE
+        }
+
+        /// <summary>
+        /// 商品记录: a line in RecordPath for a product (by id) visited or its shop page opened, with
+        /// the shop's server. Recording never throws.
+        /// </summary>
+        public static void RecordProductActiveInfo(int productId, ProductActiveType type, string serverUrl, string detail = "")
+        {
+            RecordPlatformActiveInfo(type.ToString(), productId.ToString(), serverUrl + " " + detail);
+        }
     }
 }
