@@ -18,5 +18,14 @@ namespace SystemCommon.HttpRequest
         /// 错误信息, "" when there is none.
         /// </summary>
         public string ErrorMsg { get; set; } = "";
+
+        /// <summary>
+        /// 返回参数 the server echoes (rp, rp1..rp3) and its version (ver).
+        /// </summary>
+        public string rp { get; set; }
+        public string rp1 { get; set; }
+        public string rp2 { get; set; }
+        public string rp3 { get; set; }
+        public string ver { get; set; }
     }
 }

@@ -89,5 +89,21 @@ namespace SystemCommon.SysControl
             RenderTransform = new ScaleTransform(selected ? 1.1 : 1, selected ? 1.1 : 1);
             Opacity = selected ? 1 : 0.8;
         }
+
+        private Image _flag;
+
+        /// <summary>
+        /// Marks the poster installed (flag) or not, with the image resource PicType.已下载 or 未安装.
+        /// </summary>
+        public void UpdateFlag(bool flag, PosterType type)
+        {
+            Model.Flag = flag;
+            if (_flag == null)
+            {
+                _flag = new Image { Width = 48, Height = 48, HorizontalAlignment = HorizontalAlignment.Right, VerticalAlignment = VerticalAlignment.Top };
+                ((Grid)Content).Children.Add(_flag);
+            }
+            _flag.Source = TryFindResource((flag ? PicType.已下载 : PicType.未安装).ToString()) as ImageSource;
+        }
     }
 }
