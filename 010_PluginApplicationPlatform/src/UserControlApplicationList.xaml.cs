@@ -1,6 +1,5 @@
 using AndroidCommon.DuOS;
 using Plugin_ApplicationPlatform.Common;
-using Plugin_ApplicationPlatform.Dao;
 using Plugin_ApplicationPlatform.Model;
 using Plugin_ApplicationPlatform.Service;
 using System;
@@ -12,7 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using SystemCommon;
 using SystemCommon.SysControl;
-using SystemCommon.SysHttp;
 using SystemCommon.SysModel;
 using SystemData.Model;
 using System.Threading.Tasks;
