@@ -13,7 +13,7 @@ namespace Plugin_ApplicationPlatform
             // Clear first so dpMain holds only the new detail page; the shared main control is
             // returned, not a new one.
             MainHelper.UserControlMain.dpMain.Children.Clear();
-            MainHelper.UserControlMain.dpMain.Children.Add(new UserControlApplicationDetail(resoursID));
+            MainHelper.UserControlMain.dpMain.Children.Add(new UserControlApplicationDetail(resoursID) { DoBack = flag => MainHelper.ReturnAppPlatform() });
             return MainHelper.UserControlMain;
         }
 

@@ -252,7 +252,7 @@ namespace Plugin_ApplicationPlatform
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             //加载绑定的数据
-            if (Model != null && Model.info != null)
+            if (Model != null && Model.info != null && Model.info.p != null && Model.info.p.Count > 0)
             {
                 // A caller may preset Model. Its first p entry then becomes the current detail and
                 // the detail request below is skipped.
@@ -295,7 +295,7 @@ namespace Plugin_ApplicationPlatform
                                                   (_id);
                                               // An rtn of "404" means no video list. Then the
                                               // thumbnails hold pictures only, numbered from 1.
-                                              if (modelApplicationVideo.rtn != "404")
+                                              if (modelApplicationVideo.rtn != "404" && modelApplicationVideo.info.p != null)
                                               {
                                                   // Sorting by spid fixes the on-screen order and
                                                   // numbering of the videos.

@@ -107,9 +107,9 @@ namespace Plugin_ApplicationPlatform
                     }
                     else
                     {
-                        // Offline with no installed apps: _category is not replaced here, so the
-                        // code below works on whatever it already held.
+                        // Offline with no installed apps: only the network error shows.
                         this.Dispatcher.Invoke(new Action(delegate { MainHelper.ShowNetWorkError(true); }));
+                        return;
                     }
                     this.Dispatcher.Invoke(new Action(delegate
                     {
@@ -234,7 +234,7 @@ namespace Plugin_ApplicationPlatform
                                     {
                                         // Starting is allowed only for an item flagged installed
                                         // whose app is not marked for deletion.
-                                        if (item.Model.Flag && app.ToBeDelete == false)
+                                        if (item.Model.Flag && app != null && app.ToBeDelete == false)
                                         {
                                             MainHelper.GoToAppPage(app);
                                             AudioHelper.Play(SystemCommon.SysAudio.Click);

@@ -322,6 +322,7 @@ namespace Plugin_ApplicationPlatform
                             }
                             else
                             {
+                                _timer.Stop();
                                 DialogHelper.Alert("下载异常，请稍候重试！", "提示", cancelTask);
                             }
                         }
@@ -379,15 +380,15 @@ namespace Plugin_ApplicationPlatform
                         Task.Factory.StartNew(() =>
                         {
                              var unzipResult = false;
-                             // Themes are not unpacked. The archive itself is later passed to
-                             // Global.SetTheme.
+                             // Themes are unpacked into Data/Plugins/<key>, where Global.SetTheme
+                             // and MainHelper.GoToAppPage find <key>.xml.
                              if (packageType != PackageType.Theme)
                              {
                                  unzipResult = sevenZip.ExtractFiles(_path + _appPackageRar, _path);
                              }
                              else
                              {
-                                 unzipResult = true;
+                                 unzipResult = sevenZip.ExtractFiles(_path + _appPackageRar, Path.Combine(CommonBaseHelper.AppDirectory, "Data/Plugins/" + _name));
                              }
 
                              if (unzipResult)
@@ -418,9 +419,9 @@ namespace Plugin_ApplicationPlatform
                                  {
                                      model.Apk = files[0];
                                      var apk = DuOSApi.GetApkInfo(model.Apk);
-                                     model.ApplicationLabel = apk.ApplicationLabel;
-                                     model.LaunchableActivity = apk.LaunchableActivity;
-                                     model.PackageName = apk.PackageName;
+                                     model.ApplicationLabel = apk?.ApplicationLabel;
+                                     model.LaunchableActivity = apk?.LaunchableActivity;
+                                     model.PackageName = apk?.PackageName;
                                      // This code runs on a worker thread. Every UI change goes
                                      // through the Dispatcher, while the DuOSApi calls stay on the
                                      // worker.
@@ -470,7 +471,7 @@ namespace Plugin_ApplicationPlatform
                                      }
                                      else
                                      {
-                                         Global.SetTheme(_path + _appPackageRar);
+                                         Global.SetTheme(Path.Combine(CommonBaseHelper.AppDirectory, "Data/Plugins/" + _name, _name + ".xml"));
                                          DialogHelper.Alert("主题制作完成！", null);
                                      }
                                      if (_updateStatus != null)

@@ -202,8 +202,8 @@ namespace Plugin_ApplicationPlatform.Common
         {
             get
             {
-                // A null result is not cached, so the next access requests it again.
-                if (_serverURL == null)
+                // A null or failed result is not kept, so the next access requests it again.
+                if (_serverURL == null || _serverURL.ErrorMsg != "")
                 {
                     _serverURL = ServiceServerURL.GetServerURL();
                 }

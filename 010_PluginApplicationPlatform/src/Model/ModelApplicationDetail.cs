@@ -72,7 +72,7 @@ namespace Plugin_ApplicationPlatform.Model
         /// <summary>
         /// 应用模块大小
         /// </summary>
-        public float yymkdx { get; set; }
+        public String yymkdx { get; set; }
         /// <summary>
         /// 应用版本号
         /// </summary>

@@ -7,8 +7,8 @@ namespace Plugin_ApplicationPlatform.Service
     using SystemCommon;
 
     /// <summary>
-    /// The first result is cached for the life of the process and never cleared here. An error
-    /// result is therefore returned again on every later call.
+    /// The first good result is cached for the life of the process; after an error the next call
+    /// requests again.
     /// </summary>
     public class ServiceApplicationCategory
     {
@@ -17,7 +17,7 @@ namespace Plugin_ApplicationPlatform.Service
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static ModelApplicationCategory GetModelApplicationCategory()
         {
-            if (_modelApplicationCategory == null)
+            if (_modelApplicationCategory == null || _modelApplicationCategory.ErrorMsg != "")
             {
                 // The cache is assigned before the request, so the transport-error branch still
                 // leaves a non-null cached model with an empty list.
