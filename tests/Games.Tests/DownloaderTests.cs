@@ -23,6 +23,7 @@ namespace Games.Tests
     /// static, so these tests run one after another in this class. Folders are joined with "\" as
     /// the library joins them, which on Linux makes one name of each path.
     /// </summary>
+    [Collection("LocalGameHelper")]
     public class DownloaderTests
     {
         const string Key = "HZLYP2014";
