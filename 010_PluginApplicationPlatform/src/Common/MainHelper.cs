@@ -24,8 +24,8 @@ namespace Plugin_ApplicationPlatform.Common
         public static readonly string ConfigFileName = "Config.xml";
         public static readonly string SelfConfigFileName = "SelfConfig.xml";
         public static readonly string DetailImageCache_Path = @"\Data\AppPlatformImageCache";
-        private static UserControlMain _userControlMain = null;
-        private static UserControlApplicationList _userControlApplicationList = null;
+        private static UserControlMain _userControlMain;
+        private static UserControlApplicationList _userControlApplicationList;
         private static Plugin_ApplicationPlatform.Model.ModelServerURLCollections _serverURL = null;
         private static ModelSelfConfig _modelSelfConfig = null;
 
