@@ -35,6 +35,12 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void ShellFindsTheLocalGamePlugin()
+        {
+            Assert.Contains(PluginLoader.FindPluginManagers(AppContext.BaseDirectory), m => m.GetType().FullName == "Plugin_LocalGame.PluginManager");
+        }
+
+        [Fact]
         public void ImportSavesRecordAndList()
         {
             var game = NewImport();
