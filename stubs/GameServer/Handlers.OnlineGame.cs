@@ -22,9 +22,9 @@ namespace GameServer
         {
             OnlineGameData = (JObject)Data("onlinegame/onlinegame.json");
             string files = Url + "onlinegame/files/";
-            Route(r => r.Path == "/onlinegame" && r["Act"] == "GetServerUrl", r =>
+            Route(r => r.Path.TrimEnd('/') == "/onlinegame" && r["Act"] == "GetServerUrl", r =>
                 Response.Json(new JObject { ["rtn"] = "0", ["info"] = JToken.Parse(OnlineGameData["servers"].ToString().Replace("{url}", Url)) }));
-            Route(r => r.Path == "/onlinegame/" || r.Path == "/onlinegame", r =>
+            Route(r => r.Path.TrimEnd('/') == "/onlinegame", r =>
             {
                 var games = OnlineGameData["games"];
                 switch (r["m"])
@@ -34,13 +34,13 @@ namespace GameServer
                         var page = column.Where(g => (int)g["cpid"] > r.Int("cpcc")).Take(r.Int("PageSize", 10));
                         return OnlineGameList("1", page, column.Count);
                     case "Online":
-                        var game = games.Where(g => (int)g["cpid"] == r.Int("id"));
+                        var found = games.Where(g => (int)g["cpid"] == r.Int("id")).ToList();
                         if (r["a"] == "Get")
                         {
-                            game = OnlineGameData["accelerators"].Where(a => (int)a["cpid"] == r.Int("id") && game.Any())
-                                .Select(a => JToken.Parse(a.ToString().Replace("{files}", files)));
+                            found = OnlineGameData["accelerators"].Where(a => (int)a["cpid"] == r.Int("id"))
+                                .Select(a => JToken.Parse(a.ToString().Replace("{files}", files))).ToList();
                         }
-                        return OnlineGameList(game.Any() ? "1" : "0", game, game.Count());
+                        return OnlineGameList(found.Count > 0 ? "1" : "0", found, found.Count);
                 }
                 return Response.Json(new JObject { ["rtn"] = "0" });
             });
