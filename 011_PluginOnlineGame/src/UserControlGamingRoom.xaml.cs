@@ -79,6 +79,12 @@ namespace Plugin_OnlineGame
 
             try
             {
+                // The callbacks are set first, so a quick answer to entering reaches this room.
+                MainHelper.OnlinePlatform.ChatNotifyCallBack = ChatNotifyCallBackFunc;
+                MainHelper.OnlinePlatform.RobotChangeNotifyCallBack = RobotChangeNotifyCallBackFunc;
+                MainHelper.OnlinePlatform.LoginGameServerEndNotifyCallBack = LoginGameServerEndNotifyCallBackFunc;
+                MainHelper.OnlinePlatform.EnterRoomEndNotifyCallBack = EnterRoomEndNotifyCallBackFunc;
+
                 // Already in this room: run the post-login step now. Otherwise show loading until
                 // entering completes.
                 if (MainHelper.OnlinePlatform.CacheCenter.CurRoomInfo != null
@@ -91,11 +97,6 @@ namespace Plugin_OnlineGame
                     ucLoading.IsActive = true;
                     MainHelper.OnlinePlatform.EnterRoomAsync(_roomId);
                 }
-
-                MainHelper.OnlinePlatform.ChatNotifyCallBack = ChatNotifyCallBackFunc;
-                MainHelper.OnlinePlatform.RobotChangeNotifyCallBack = RobotChangeNotifyCallBackFunc;
-                MainHelper.OnlinePlatform.LoginGameServerEndNotifyCallBack = LoginGameServerEndNotifyCallBackFunc;
-                MainHelper.OnlinePlatform.EnterRoomEndNotifyCallBack = EnterRoomEndNotifyCallBackFunc;
             }
             catch (Exception ex)
             {
