@@ -54,6 +54,12 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void TheShellFindsThePlugin()
+        {
+            Assert.Contains(PluginLoader.FindPluginManagers(AppContext.BaseDirectory), m => m.GetType().FullName == "Plugin_OnlineGame.PluginManager");
+        }
+
+        [Fact]
         public void GameListPagesAfterTheLastGameHeld()
         {
             var first = ServiceOnlineGameSearch.GetModelOnlineGame("22", -1, 10);
