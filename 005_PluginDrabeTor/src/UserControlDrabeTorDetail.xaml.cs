@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Plugin_Set.Service;
-using SystemData.Common;
 using SystemDownLoad;
 using Plugin_DrabeTor.Service;
 using SystemCommon;
@@ -432,8 +431,11 @@ namespace Plugin_DrabeTor
                             {
                                 pictureDetail.Focus();
                                 // Runs once Width and Height hold their end values, so the picture
-                                // is measured at full size.
-                                pictureDetail.ReMeasureAndSetCurrentPicture(item.ucItem.ItemData.DataItemFileURL);
+                                // is measured at full size. The large picture of the chosen thumbnail
+                                // is the one with the same number.
+                                int number = new[] { _currentDetail.cpjtxltml1, _currentDetail.cpjtxltml2, _currentDetail.cpjtxltml3 }.ToList()
+                                    .FindIndex(x => !string.IsNullOrEmpty(x) && MainHelper.GetRealFilePath(x) == item.ucItem.ItemData.DataItemFileURL);
+                                pictureDetail.ReMeasureAndSetCurrentPicture(MainHelper.GetRealFilePath(new[] { _currentDetail.cpjtxdml1, _currentDetail.cpjtxdml2, _currentDetail.cpjtxdml3 }[Math.Max(0, number)]));
                                 topmenu.HideMenu();
                             });
                             _isRunAnim = true;
@@ -715,7 +717,7 @@ namespace Plugin_DrabeTor
                             }
                             else
                             {
-                                SystemCommon.SysControl.DialogHelper.Alert("Error！", "下载游戏出错。", null);
+                                SystemCommon.DialogHelper.Alert("Error！", "下载游戏出错。", null);
                             }
                         });
                         searchDialog.ShowFullScreenDialog();
@@ -927,14 +929,14 @@ namespace Plugin_DrabeTor
                         {
                             this.Dispatcher.Invoke(new Action(() =>
                             {
-                                SystemCommon.SysControl.DialogHelper.Alert("拉拉币不足，请联系客服充值！", null);
+                                SystemCommon.DialogHelper.Alert("拉拉币不足，请联系客服充值！", null);
                             }));
                         }
                         else if (result.rtn == ServiceUserLogin.CallBackRtnExceedMaxAccelerateCount)
                         {
                             this.Dispatcher.Invoke(new Action(() =>
                             {
-                                SystemCommon.SysControl.DialogHelper.Alert("该游戏的免费下载次数已用尽，请开通会员进行下载！", null);
+                                SystemCommon.DialogHelper.Alert("该游戏的免费下载次数已用尽，请开通会员进行下载！", null);
                             }));
                         }
                     });

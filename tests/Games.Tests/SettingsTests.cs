@@ -85,10 +85,16 @@ namespace Games.Tests
         [Fact]
         public void AutoLoginFromStoredUserUntilLogout()
         {
-            var user = new ValvanixUser { Name = "player", Password = "secret", IsAutoLogIn = true };
-            new ValvanixUserDal().StoreLoginInfo(user);
-            Assert.Equal(Tuple.Create(true, "LoginSucceed"), ServiceUserLogin.GetAutoLoginUser());
+            new ValvanixUserDal().StoreLoginInfo(new ValvanixUser { Name = "player", Password = "secret", IsAutoLogIn = true });
+            Global.CurrentUser = null;
+            // The shell's start of the plug-in signs the stored user in.
+            PluginLoader.FindPluginManagers(AppContext.BaseDirectory).Single(m => m.GetType().FullName == "Plugin_Set.PluginManager").PluginInit();
+            for (int i = 0; i < 100 && Global.CurrentUser == null; i++)
+            {
+                System.Threading.Thread.Sleep(50);
+            }
             Assert.Equal("player@example.com", Global.CurrentUser.Email);
+            Assert.Equal(Tuple.Create(true, "LoginSucceed"), ServiceUserLogin.GetAutoLoginUser());
 
             new ValvanixUserDal().LoginOut(Global.CurrentUser);
             Global.CurrentUser = null;
@@ -173,13 +179,6 @@ namespace Games.Tests
             var avatars = Plugin_User.Service.ServiceAvatar.GetModelAvatar(categories.info.p[0].flid);
             Assert.Equal(2, avatars.info.len);
             Assert.Equal(Server.Url + "files/user/avatar.png", Plugin_User.Common.MainHelper.GetRealFilePath(avatars.info.p[0].tpdz));
-        }
-
-        [Fact]
-        public void ShellFindsTheSettingsPlugin()
-        {
-            var managers = PluginLoader.FindPluginManagers(AppContext.BaseDirectory);
-            Assert.Contains(managers, m => m.GetType().FullName == "Plugin_Set.PluginManager");
         }
     }
 }
