@@ -195,7 +195,7 @@ namespace Plugin_OnlineGame.Common
         /// <summary>
         /// 自身的UI内容
         /// </summary>
-        private static UserControlMain _userControlMain;
+        private static UserControlMain _userControlMain = null;
         /// <summary>
         /// 自身的UI内容
         /// </summary>
@@ -235,7 +235,7 @@ namespace Plugin_OnlineGame.Common
         /// <summary>
         /// 游戏列表
         /// </summary>
-        private static UserControlOnlineGameList _userControlOnlineGameList;
+        private static UserControlOnlineGameList _userControlOnlineGameList = null;
 
         /// <summary>
         /// 游戏列表
