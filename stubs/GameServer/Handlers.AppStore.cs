@@ -26,7 +26,7 @@ namespace GameServer
                     case "E0000098":
                         return Response.Json(new JObject { ["rtn"] = "1", ["info"] = AppStoreData["servers"] });
                     case "1":
-                        return AppStoreList(AppStoreData["categories"], -1);
+                        return AppStoreList(AppStoreData["categories"].Children(), -1);
                     case "JyzzMkAll":
                         var chosen = apps.Where(a => r["ty"] == null || (string)a["yyflid"] == r["ty"]).ToList();
                         var page = chosen.Where(a => (int)a["yymkid"] > r.Int("ed")).Take(r.Int("ln", 20)).ToList();

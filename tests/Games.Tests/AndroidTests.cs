@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using AndroidCommon;
+using AndroidCommon.DuOS;
+using Xunit;
+
+namespace Games.Tests
+{
+    /// <summary>
+    /// The Android library (002): reading an APK with aapt (Debian's package "aapt"), as the store does before installing it.
+    /// </summary>
+    public class AndroidTests
+    {
+        /// <summary>
+        /// A small APK made for these tests: a binary AndroidManifest.xml (package com.example.demo, application label
+        /// "Demo App", launcher activity .MainActivity) and a one-string resource table (the default locale).
+        /// </summary>
+        public const string DemoApk = "UEsDBBQAAAAIAJRbkl3EmOtklgEAAFwEAAATAAAAQW5kcm9pZE1hbmlmZXN0LnhtbIVSO07DQBScjfMx+bqgQBFFCioETosokCJAChJQRKJLYxIDFmBbSYSgo+AQHAFxDg7BSWhh9mUDiZMVu5rsvvGb2Ze368BFPw8obKKbAzz8jf7cvk40iR3ihXgl3okP4pP4IoqKOcQB0SNS4o0o4A4BLhFyBfKIGd0zAkrcxRhihAQRV2AbN5hwpthHm3OMAZmQ+QH3fibf59eE39rkU9xyHTF3LPGirysOMaMryZjI6Sm5AXUBrqWeivikrDMiHzArokMsep2p4wdigidyNe5i7kP53aVzRKWOR7obv4qZw9Qx5FkJM7SDZ+r3yT5KV/TZIeOh/OdEdEdm30JHqtMn+zhjvj6/s1RXc6lL83X6C3Vpnw5OcE5d6x9dtn4fp9ReUHuILo7Ro8ezcuUNKSjlEFAeNiQGvjn4xOAQOfJ7c7wefIZY51TmzWmuILeiuwCnYtEVMzrHrFWjq1p0pRU6Jd2d6mpGt5XRuUY3G6u81yzedeOtVyfTm5lulV/Z4tcwfg2LX9nCuxa+ZOGLFl7fmbLc8Q9QSwMEFAAAAAgAlFuSXffhtWqaAAAATAIAAA4AAAByZXNvdXJjZXMuYXJzY2Ni4GHwYWJgYGQAYRkGDQYIGwYUkNiMDBUQBpMCowRQTz2QmcyQz5DLoMeQCpRLBLIKGHKAbD2GFCCZC5Qb7kABGFjAoGBIYESEGygcHRgg4jCggsTmAWIWYGiVAGERkM3GUAxmZTLkMaRD9esw4I4HZqDeAiAEASYmAQYBJLUgvgjUbrh7mEIYMpDEIoDYgRJPQwEHgmYG0QBQSwECFAMUAAAACACUW5JdxJjrZJYBAABcBAAAEwAAAAAAAAAAAAAAgAEAAAAAQW5kcm9pZE1hbmlmZXN0LnhtbFBLAQIUAxQAAAAIAJRbkl334bVqmgAAAEwCAAAOAAAAAAAAAAAAAACAAccBAAByZXNvdXJjZXMuYXJzY1BLBQYAAAAAAgACAH0AAACNAgAAAAA=";
+
+        public static string WriteDemoApk(string path)
+        {
+            File.WriteAllBytes(path, Convert.FromBase64String(DemoApk));
+            return path;
+        }
+
+        [Fact]
+        public void ApkLabelPackageAndLaunchableActivityAreRead()
+        {
+            var info = DuOSApi.GetApkInfo(WriteDemoApk(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".dsy")));
+            Assert.Equal("Demo App", info.ApplicationLabel);
+            Assert.Equal("com.example.demo", info.PackageName);
+            Assert.Equal("com.example.demo.MainActivity", info.LaunchableActivity);
+        }
+
+        [Fact]
+        public void AFileThatIsNoApkGivesNoInfo()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".dsy");
+            File.WriteAllText(path, "not an apk");
+            Assert.ThrowsAny<Exception>(() => ApkUtility.GetApkInfo(path));
+            Assert.Null(DuOSApi.GetApkInfo(path));
+        }
+    }
+}
