@@ -75,8 +75,9 @@ namespace GameServer
         /// <summary>Adds a route: the first route whose test fits a request answers it.</summary>
         protected void Route(Func<Request, bool> match, Func<Request, Response> handle) => routes.Add((match, handle));
 
-        /// <summary>Reads data/name as JSON.</summary>
-        public JToken Data(string name) => JToken.Parse(System.IO.File.ReadAllText(Path.Combine(DataDirectory, name)));
+        /// <summary>Reads data/name as JSON; from the data shipped beside the server when DataDirectory lacks it.</summary>
+        public JToken Data(string name) => JToken.Parse(System.IO.File.ReadAllText(System.IO.File.Exists(Path.Combine(DataDirectory, name))
+            ? Path.Combine(DataDirectory, name) : Path.Combine(AppContext.BaseDirectory, "data", name)));
 
         public GameServer Start()
         {
