@@ -29,13 +29,19 @@ namespace SystemCommon
         public static Action NavigationMenuChanged;
 
         /// <summary>
-        /// 删除安装包: the app's folder Application\AppKey; false when it cannot be removed.
+        /// 删除安装包: the app's folder Application\AppKey; false when it cannot be removed or lies
+        /// outside the Application folder.
         /// </summary>
         public static bool DeleteApk(AppInfo app)
         {
             try
             {
-                var folder = Path.Combine(CommonBaseHelper.AppDirectory, "Application", app.AppKey);
+                var root = Path.GetFullPath(Path.Combine(CommonBaseHelper.AppDirectory, "Application")) + Path.DirectorySeparatorChar;
+                var folder = Path.GetFullPath(Path.Combine(root, app.AppKey));
+                if (folder.Length <= root.Length || !folder.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+                {
+                    return false;
+                }
                 if (Directory.Exists(folder))
                 {
                     Directory.Delete(folder, true);

@@ -167,6 +167,15 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void NothingOutsideTheApplicationFolderIsDeleted()
+        {
+            var outside = Directory.CreateDirectory(Path.Combine(CommonBaseHelper.AppDirectory, "Kept"));
+            Assert.False(AppUtils.DeleteApk(new AppInfo { AppKey = "../Kept", Apk = "x.dsy" }));
+            Assert.False(AppUtils.DeleteApk(new AppInfo { AppKey = "", Apk = "x.dsy" }));
+            Assert.True(Directory.Exists(outside.FullName));
+        }
+
+        [Fact]
         public void AnInstalledPluginIsFoundAsTheShellFindsIt()
         {
             var module = SystemCoreHelper.GetPluginModuleByPluginKey(typeof(MainHelper).Assembly, "Plugin_Set", false);
