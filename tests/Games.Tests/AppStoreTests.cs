@@ -28,6 +28,8 @@ namespace Games.Tests
 
         static AppStoreTests()
         {
+            // Downloader's lists go where DownloaderTests puts them, before anything here touches Downloader.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(DownloaderTests).TypeHandle);
             Server = new GameServer.GameServer(FreePort()).Start();
             XMLHelper<ModelSelfConfig>.SaveToFile(new ModelSelfConfig { ServiceURL = Server.Url, ServiceCmd = "appstore" },
                 Path.Combine(CommonBaseHelper.AppDirectory, @"Data\Plugins", MainHelper.AppKey, MainHelper.SelfConfigFileName));
