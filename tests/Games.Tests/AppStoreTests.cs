@@ -178,10 +178,10 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void AnInstalledPluginIsFoundAsTheShellFindsIt()
+        public void APluginIsFoundByItsKeyAsTheShellFindsIt()
         {
-            var module = SystemCoreHelper.GetPluginModuleByPluginKey(typeof(MainHelper).Assembly, "Plugin_Set", false);
-            Assert.Equal("Plugin_Set", module.CurrentPluginManager.GetType().Assembly.GetName().Name);
+            var module = SystemCoreHelper.GetPluginModuleByPluginKey(typeof(MainHelper).Assembly, "Plugin_ApplicationPlatform", false);
+            Assert.IsType<PluginManager>(module.CurrentPluginManager);
             Assert.Null(SystemCoreHelper.GetPluginModuleByPluginKey(typeof(MainHelper).Assembly, "Plugin_None", false));
         }
     }
