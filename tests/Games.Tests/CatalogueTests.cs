@@ -106,7 +106,7 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void PlainAndAcceleratedDownloadsAreQueued()
+        public void PlainAcceleratedAndPatchDownloadsAreQueued()
         {
             // As the detail page builds them from the game's detail and accelerator list.
             var detail = ServiceGameDetail.GetModelGameDetail(108).info.p[0];
@@ -122,6 +122,10 @@ namespace Games.Tests
             }
             Assert.True(Downloader.Download(ga));
             Assert.False(Downloader.NotExist("Game112"));
+
+            var patched = ServiceGameDetail.GetModelGameDetail(105).info.p[0];
+            var patch = Downloader.DownloadPatch(new Patch { Name = "1.0.0.0", GameName = patched.cpazml, Md5 = patched.bdmd5, Size = patched.bdcc, Url = MainHelper.GetRealFilePath(patched.bdscsjc) });
+            Assert.NotEqual(0, patch.HTask);
         }
 
         [Fact]
