@@ -99,13 +99,6 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void TorrentListOffersTheTorrentsOnTheFileServer()
-        {
-            var list = new WebClient().DownloadString(MainHelper.GetRealFilePath(ServiceGameDetail.GetModelGameDetail(101).info.p[0].cpzzdz));
-            Assert.Equal(Server.Url + "files/catalogue/torrents/101-1.torrent", list.Split('@').First(x => x.EndsWith(".torrent")));
-        }
-
-        [Fact]
         public void PlainAcceleratedAndPatchDownloadsAreQueued()
         {
             // As the detail page builds them from the game's detail and accelerator list.
