@@ -1,6 +1,5 @@
 using AndroidCommon.DuOS;
 using Plugin_ApplicationPlatform.Common;
-using Plugin_ApplicationPlatform.Dao;
 using Plugin_ApplicationPlatform.Model;
 using Plugin_ApplicationPlatform.Service;
 using System;
@@ -12,7 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using SystemCommon;
 using SystemCommon.SysControl;
-using SystemCommon.SysHttp;
 using SystemCommon.SysModel;
 using SystemData.Model;
 using System.Threading.Tasks;
@@ -109,9 +107,9 @@ namespace Plugin_ApplicationPlatform
                     }
                     else
                     {
-                        // Offline with no installed apps: _category is not replaced here, so the
-                        // code below works on whatever it already held.
+                        // Offline with no installed apps: only the network error shows.
                         this.Dispatcher.Invoke(new Action(delegate { MainHelper.ShowNetWorkError(true); }));
+                        return;
                     }
                     this.Dispatcher.Invoke(new Action(delegate
                     {
@@ -236,7 +234,7 @@ namespace Plugin_ApplicationPlatform
                                     {
                                         // Starting is allowed only for an item flagged installed
                                         // whose app is not marked for deletion.
-                                        if (item.Model.Flag && app.ToBeDelete == false)
+                                        if (item.Model.Flag && app != null && app.ToBeDelete == false)
                                         {
                                             MainHelper.GoToAppPage(app);
                                             AudioHelper.Play(SystemCommon.SysAudio.Click);

@@ -14,6 +14,14 @@ namespace SystemCommon.SysModel
         }
 
         /// <summary>
+        /// 硬件商城服务器 (the GameServer stand-in on this machine).
+        /// </summary>
+        public static ModelSelfConfig SPConfig
+        {
+            get { return new ModelSelfConfig { ServiceURL = "http://127.0.0.1:8080/", ServiceCmd = "hardwareshop" }; }
+        }
+
+        /// <summary>
         /// 游戏库服务器 (the GameServer stand-in's catalogue on this machine).
         /// </summary>
         public static ModelSelfConfig GMConfig

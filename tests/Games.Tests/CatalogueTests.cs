@@ -20,7 +20,7 @@ namespace Games.Tests
     /// folder, so one server serves the whole class. Its downloads go to 013's Downloader, whose state is static:
     /// this class runs in the downloader's collection, on the downloader tests' folders.
     /// </summary>
-    [Collection("Downloader")]
+    [Collection("LocalGameHelper")]
     public class CatalogueTests
     {
         static readonly GameServer.GameServer Server;
