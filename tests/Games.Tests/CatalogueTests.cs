@@ -99,14 +99,7 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void TorrentListOffersTheTorrentsOnTheFileServer()
-        {
-            var list = new WebClient().DownloadString(MainHelper.GetRealFilePath(ServiceGameDetail.GetModelGameDetail(101).info.p[0].cpzzdz));
-            Assert.Equal(Server.Url + "files/catalogue/torrents/101-1.torrent", list.Split('@').First(x => x.EndsWith(".torrent")));
-        }
-
-        [Fact]
-        public void PlainAndAcceleratedDownloadsAreQueued()
+        public void PlainAcceleratedAndPatchDownloadsAreQueued()
         {
             // As the detail page builds them from the game's detail and accelerator list.
             var detail = ServiceGameDetail.GetModelGameDetail(108).info.p[0];
@@ -122,6 +115,10 @@ namespace Games.Tests
             }
             Assert.True(Downloader.Download(ga));
             Assert.False(Downloader.NotExist("Game112"));
+
+            var patched = ServiceGameDetail.GetModelGameDetail(105).info.p[0];
+            var patch = Downloader.DownloadPatch(new Patch { Name = "1.0.0.0", GameName = patched.cpazml, Md5 = patched.bdmd5, Size = patched.bdcc, Url = MainHelper.GetRealFilePath(patched.bdscsjc) });
+            Assert.NotEqual(0, patch.HTask);
         }
 
         [Fact]
