@@ -87,8 +87,9 @@ namespace OnlineServer
                 {
                     session = new Session { Client = listener.AcceptTcpClient() };
                 }
-                catch (SocketException)
+                catch (Exception ex) when (ex is SocketException || ex is InvalidOperationException || ex is ObjectDisposedException)
                 {
+                    // stopped, also when stopped before the first accept
                     return;
                 }
                 session.Client.ReceiveTimeout = IdleTimeout;
