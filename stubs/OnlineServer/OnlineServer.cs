@@ -103,9 +103,9 @@ namespace OnlineServer
 
         private void Serve(Session s)
         {
-            var stream = s.Client.GetStream();
             try
             {
+                var stream = s.Client.GetStream();
                 while (true)
                 {
                     var header = (TcpPacketHeader)PacketHelper.BytesToStruct(ReadExactly(stream, HeaderSize), typeof(TcpPacketHeader));
