@@ -21,15 +21,7 @@ namespace SystemUtility
 
         public static void RecordPlatformActiveInfo(PlatformActiveType type, string name, string detail)
         {
-            try
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(RecordPath));
-                File.AppendAllText(RecordPath, string.Join("\t", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), type, name, detail) + Environment.NewLine);
-            }
-            catch (Exception ex)
-            {
-                LogHelper.Error(ex, RecordPath);
-            }
+            RecordPlatformActiveInfo(type.ToString(), name, detail);
         }
 
         public enum GameActiveType
