@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -33,11 +31,8 @@ namespace SystemCommon
         /// </summary>
         public static string GetCacheFileName(string folder, string url)
         {
-            using (var md5 = MD5.Create())
-            {
-                var name = BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(url))).Replace("-", "");
-                return Path.Combine(CommonBaseHelper.AppDirectory, folder.Replace('\\', Path.DirectorySeparatorChar), name + Path.GetExtension(StringHelper.GetNetworkFileName(url, false)));
-            }
+            var name = MD5Helper.GetStringMd5Code(url);
+            return Path.Combine(CommonBaseHelper.AppDirectory, folder.Replace('\\', Path.DirectorySeparatorChar), name + Path.GetExtension(StringHelper.GetNetworkFileName(url, false)));
         }
 
         /// <summary>

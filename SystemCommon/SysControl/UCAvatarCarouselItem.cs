@@ -1,11 +1,6 @@
-using System;
-using System.IO;
-using System.Net;
-using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using System.Windows.Media.Imaging;
 
 namespace SystemCommon.SysControl
 {
@@ -26,26 +21,7 @@ namespace SystemCommon.SysControl
             {
                 _image.Source = TryFindResource(model.DataItemPicFileDefaultResourceKey) as ImageSource;
             }
-            var file = CacheableImageHelper.GetCacheFileName(cachePath, model.DataItemPicFileUrl);
-            Task.Factory.StartNew(() =>
-            {
-                try
-                {
-                    if (!File.Exists(file))
-                    {
-                        Directory.CreateDirectory(Path.GetDirectoryName(file));
-                        using (var client = new WebClient())
-                        {
-                            client.DownloadFile(model.DataItemPicFileUrl, file);
-                        }
-                    }
-                    Dispatcher.Invoke(new Action(() => _image.Source = new BitmapImage(new Uri(file, UriKind.Absolute))));
-                }
-                catch (Exception ex)
-                {
-                    LogHelper.Error(ex, model.DataItemPicFileUrl);
-                }
-            });
+            CacheableImageHelper.GetImage(_image, model.DataItemPicFileUrl, cachePath, true, true, _image.Source, "UCAvatarCarouselItem");
         }
 
         public ModelAvatarDataItem Model { get; private set; }

@@ -1,11 +1,7 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using System.Windows.Media.Imaging;
 
 namespace SystemCommon.SysControl
 {
@@ -54,31 +50,7 @@ namespace SystemCommon.SysControl
             {
                 return;
             }
-            var file = CacheableImageHelper.GetCacheFileName(cachePath ?? "cache", url);
-            Task.Factory.StartNew(() =>
-            {
-                try
-                {
-                    if (!File.Exists(file))
-                    {
-                        Directory.CreateDirectory(Path.GetDirectoryName(file));
-                        new WebClient().DownloadFile(url, file);
-                    }
-                    image.Dispatcher.BeginInvoke(new Action(() =>
-                    {
-                        var bitmap = new BitmapImage();
-                        bitmap.BeginInit();
-                        bitmap.CacheOption = BitmapCacheOption.OnLoad;
-                        bitmap.UriSource = new Uri(file);
-                        bitmap.EndInit();
-                        image.Source = bitmap;
-                    }));
-                }
-                catch (Exception ex)
-                {
-                    LogHelper.Error(ex, url);
-                }
-            });
+            CacheableImageHelper.GetImage(image, url, cachePath ?? "cache", true, true, image.Source, "UCPosterItem");
         }
 
         /// <summary>
