@@ -87,7 +87,8 @@ namespace OnlineServer
                 {
                     session = new Session { Client = listener.AcceptTcpClient() };
                 }
-                catch (SocketException)
+                // Stopped before or while waiting.
+                catch (Exception ex) when (ex is SocketException || ex is InvalidOperationException)
                 {
                     return;
                 }
