@@ -35,12 +35,6 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void ShellFindsTheLocalGamePlugin()
-        {
-            Assert.Contains(PluginLoader.FindPluginManagers(AppContext.BaseDirectory), m => m.GetType().FullName == "Plugin_LocalGame.PluginManager");
-        }
-
-        [Fact]
         public void ImportSavesRecordAndList()
         {
             var game = NewImport();

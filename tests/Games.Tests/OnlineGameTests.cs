@@ -54,12 +54,6 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void TheShellFindsThePlugin()
-        {
-            Assert.Contains(PluginLoader.FindPluginManagers(AppContext.BaseDirectory), m => m.GetType().FullName == "Plugin_OnlineGame.PluginManager");
-        }
-
-        [Fact]
         public void GameListPagesAfterTheLastGameHeld()
         {
             var first = ServiceOnlineGameSearch.GetModelOnlineGame("22", -1, 10);

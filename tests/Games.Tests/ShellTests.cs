@@ -19,6 +19,8 @@ namespace Games.Tests
             Assert.Contains(managers, m => m.GetType().FullName == "Plugin_Exit.PluginManager");
             // Plugin_Set's manager is internal; Plugin_User (a library) has none.
             Assert.Contains(managers, m => m.GetType().FullName == "Plugin_Set.PluginManager");
+            Assert.Contains(managers, m => m.GetType().FullName == "Plugin_LocalGame.PluginManager");
+            Assert.Contains(managers, m => m.GetType().FullName == "Plugin_OnlineGame.PluginManager");
             Assert.All(managers, m => Assert.Equal("PluginManager", m.GetType().Name));
             Assert.Equal(managers.Count, managers.Select(m => m.GetType().Assembly).Distinct().Count());
         }
