@@ -72,9 +72,6 @@ namespace SystemUtility
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         public static extern void SwitchToThisWindow(IntPtr hWnd, bool fAltTab);
 
-        [System.Runtime.InteropServices.DllImport("user32.dll")]
-        private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
-
         /// <summary>
         /// Makes the program folder the working directory, so the files and programs the platform
         /// names relative to it (Resources\Logo.ico, TaskManager.exe) are found however it was started.
@@ -117,7 +114,7 @@ namespace SystemUtility
         /// </summary>
         public static void HideTaskBar(bool hide)
         {
-            var taskBar = FindWindow("Shell_TrayWnd", null);
+            var taskBar = WindowsAPI.FindWindowW("Shell_TrayWnd", null);
             if (taskBar != IntPtr.Zero)
             {
                 ShowWindow(taskBar, hide ? 0 : SW_SHOW);
