@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
@@ -19,7 +18,7 @@ namespace GameServer
         /// </summary>
         private void RegisterHardwareShop()
         {
-            HardwareShopData = File.Exists(Path.Combine(DataDirectory, "hardwareshop", "hardwareshop.json")) ? (JObject)Data("hardwareshop/hardwareshop.json") : new JObject();
+            HardwareShopData = (JObject)Data("hardwareshop/hardwareshop.json");
             Route(r => r.Path == "/hardwareshop" && r["method"] == "06", r =>
                 Response.Json(new JObject { ["rtn"] = "0", ["info"] = JToken.Parse(HardwareShopData["servers"].ToString().Replace("{url}", Url)) }));
             Route(r => r.Path == "/hardwareshop", r =>

@@ -20,7 +20,7 @@ namespace GameServer
         /// </summary>
         private void RegisterOnlineGame()
         {
-            OnlineGameData = File.Exists(Path.Combine(DataDirectory, "onlinegame", "onlinegame.json")) ? (JObject)Data("onlinegame/onlinegame.json") : new JObject();
+            OnlineGameData = (JObject)Data("onlinegame/onlinegame.json");
             string files = Url + "onlinegame/files/";
             Route(r => r.Path.TrimEnd('/') == "/onlinegame" && r["Act"] == "GetServerUrl", r =>
                 Response.Json(new JObject { ["rtn"] = "0", ["info"] = JToken.Parse(OnlineGameData["servers"].ToString().Replace("{url}", Url)) }));

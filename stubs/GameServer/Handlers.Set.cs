@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -16,8 +15,7 @@ namespace GameServer
         /// </summary>
         private void RegisterSet()
         {
-            // A server started on another data folder may lack this part's data.
-            SetData = File.Exists(Path.Combine(DataDirectory, "set", "set.json")) ? (JObject)Data("set/set.json") : new JObject();
+            SetData = (JObject)Data("set/set.json");
             Route(r => r.Path == "/set/platform" && r["cmd"] == "0", r =>
             {
                 var info = (JObject)SetData["servers"].DeepClone();

@@ -36,14 +36,6 @@ namespace Games.Tests
             // The library keeps its lists under the user's application data folder.
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Root, "appdata")).FullName);
             Directory.CreateDirectory(Files);
-            // The other parts' data, which their handlers read when the server starts.
-            var shipped = Path.Combine(AppContext.BaseDirectory, "data");
-            foreach (var file in Directory.GetFiles(shipped, "*.json", SearchOption.AllDirectories))
-            {
-                var target = Path.Combine(Root, "data", Path.GetRelativePath(shipped, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
