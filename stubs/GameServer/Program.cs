@@ -1,7 +1,7 @@
 // Stand-in for the platform's web servers (server-URL lookup, catalogue, user and credit server, update,
 // file server, hardware shop, application store, online-game web API). It answers on 127.0.0.1 the requests
 // the plug-ins' services send, computed from the JSON data files in data/. Each part's requests are handled
-// in a file of their own (Handlers.<Part>.cs) by a static method named Register<Part> that adds routes.
+// in a file of their own (Handlers.<Part>.cs) by a method named Register<Part> that adds routes.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -70,6 +70,16 @@ namespace GameServer
                 register.Invoke(this, null);
             }
             listener.Prefixes.Add(Url);
+        }
+
+        /// <summary>A port free on 127.0.0.1 at this moment.</summary>
+        public static int FreePort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         /// <summary>Adds a route: the first route whose test fits a request answers it.</summary>

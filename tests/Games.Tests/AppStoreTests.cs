@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using Plugin_ApplicationPlatform;
@@ -30,20 +28,11 @@ namespace Games.Tests
         {
             // Downloader's lists go where DownloaderTests puts them, before anything here touches Downloader.
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(DownloaderTests).TypeHandle);
-            Server = new GameServer.GameServer(FreePort()).Start();
+            Server = new GameServer.GameServer(GameServer.GameServer.FreePort()).Start();
             XMLHelper<ModelSelfConfig>.SaveToFile(new ModelSelfConfig { ServiceURL = Server.Url, ServiceCmd = "appstore" },
                 Path.Combine(CommonBaseHelper.AppDirectory, @"Data\Plugins", MainHelper.AppKey, MainHelper.SelfConfigFileName));
             File.Delete(AppDAL.StorePath);
             AppUtils.ResetApp();
-        }
-
-        static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         /// <summary>
@@ -81,7 +70,7 @@ namespace Games.Tests
         public void AnUnreachableServerIsAskedAgainNextTime()
         {
             typeof(ServiceApplicationCategory).GetField("_modelApplicationCategory", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            MainHelper.ModelSelfConfig.ServiceURL = "http://127.0.0.1:" + FreePort() + "/";
+            MainHelper.ModelSelfConfig.ServiceURL = "http://127.0.0.1:" + GameServer.GameServer.FreePort() + "/";
             var failed = ServiceApplicationCategory.GetModelApplicationCategory();
             MainHelper.ModelSelfConfig.ServiceURL = Server.Url;
             Assert.NotEqual("", failed.ErrorMsg);

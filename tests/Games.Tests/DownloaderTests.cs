@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using SystemCommon;
@@ -36,11 +34,7 @@ namespace Games.Tests
             // The library keeps its lists under the user's application data folder.
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Root, "appdata")).FullName);
             Directory.CreateDirectory(Files);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            Server = new GameServer.GameServer(port, Path.Combine(Root, "data")).Start();
+            Server = new GameServer.GameServer(GameServer.GameServer.FreePort(), Path.Combine(Root, "data")).Start();
             Global.ServerUrl = Server.Url;
             BasicSettingHelper.BasicSettings.Drive = Path.Combine(Root, "drive");
         }

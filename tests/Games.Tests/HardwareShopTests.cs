@@ -1,8 +1,6 @@
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
 using Plugin_HardwareShop.Common;
 using Plugin_HardwareShop.Model;
@@ -25,11 +23,7 @@ namespace Games.Tests
 
         static HardwareShopTests()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            Server = new GameServer.GameServer(port).Start();
+            Server = new GameServer.GameServer(GameServer.GameServer.FreePort()).Start();
             XMLHelper<ModelSelfConfig>.SaveToFile(new ModelSelfConfig { ServiceURL = Server.Url, ServiceCmd = "hardwareshop" },
                 Path.Combine(CommonBaseHelper.AppDirectory, "Cfg", MainHelper.AppKey, MainHelper.SelfConfigFileName));
         }

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -33,11 +31,7 @@ namespace Games.Tests
         static OnlineGameTests()
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            Server = new GameServer.GameServer(port).Start();
+            Server = new GameServer.GameServer(GameServer.GameServer.FreePort()).Start();
             Community = new OnlineServer.OnlineServer(0).Start();
             CommunityPort = Community.Port;
             Server.OnlineGameData["servers"]["onlineServer"] = "127.0.0.1:" + CommunityPort;

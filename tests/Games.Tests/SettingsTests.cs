@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Plugin_Set.Common;
@@ -28,11 +26,7 @@ namespace Games.Tests
 
         static SettingsTests()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            Server = new GameServer.GameServer(port).Start();
+            Server = new GameServer.GameServer(GameServer.GameServer.FreePort()).Start();
             WriteConfig(Path.Combine(CommonBaseHelper.AppDirectory, "platform", "plconfig.cdg"), Server.Url + "set/", "platform");
             WriteConfig(Path.Combine(CommonBaseHelper.AppDirectory, "Data", "UserConfig.xml"), Server.Url + "user/", "avatar");
         }
