@@ -88,7 +88,7 @@ namespace OnlineServer
                     session = new Session { Client = listener.AcceptTcpClient() };
                 }
                 // Stopped before or while waiting.
-                catch (Exception ex) when (ex is SocketException || ex is InvalidOperationException)
+                catch (Exception ex) when (ex is SocketException || ex is InvalidOperationException || ex is ObjectDisposedException)
                 {
                     return;
                 }
@@ -103,9 +103,9 @@ namespace OnlineServer
 
         private void Serve(Session s)
         {
-            var stream = s.Client.GetStream();
             try
             {
+                var stream = s.Client.GetStream();
                 while (true)
                 {
                     var header = (TcpPacketHeader)PacketHelper.BytesToStruct(ReadExactly(stream, HeaderSize), typeof(TcpPacketHeader));
