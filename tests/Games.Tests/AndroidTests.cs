@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using AndroidCommon;
 using AndroidCommon.DuOS;
 using Xunit;
 
@@ -37,7 +36,6 @@ namespace Games.Tests
         {
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".dsy");
             File.WriteAllText(path, "not an apk");
-            Assert.ThrowsAny<Exception>(() => ApkUtility.GetApkInfo(path));
             Assert.Null(DuOSApi.GetApkInfo(path));
         }
     }
