@@ -34,7 +34,7 @@ namespace SystemCommon.SysModel
                 {
                     file = folder + "\\local.xml";
                 }
-                var game = File.Exists(file) ? XMLHelper<LocalGame>.LoadFromFile(file) : null;
+                var game = XMLHelper<LocalGame>.LoadFromFile(file);
                 if (game != null)
                 {
                     LocalGames.Add(game);

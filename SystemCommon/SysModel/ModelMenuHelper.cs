@@ -16,7 +16,7 @@ namespace SystemCommon.SysModel
 
         public static List<string> MenuItems
         {
-            get { return (File.Exists(MenuPath) ? XMLHelper<List<string>>.LoadFromFile(MenuPath) : null) ?? new List<string>(); }
+            get { return XMLHelper<List<string>>.LoadFromFile(MenuPath) ?? new List<string>(); }
         }
 
         public static void InstallIronFist(bool install)

@@ -15,6 +15,10 @@ namespace SystemCore
         /// </summary>
         public static T LoadFromFile(string path)
         {
+            if (!File.Exists(path))
+            {
+                return default(T);
+            }
             try
             {
                 using (var stream = File.OpenRead(path))

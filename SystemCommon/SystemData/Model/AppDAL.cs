@@ -18,7 +18,7 @@ namespace SystemData.Model
         {
             lock (SyncRoot)
             {
-                return (File.Exists(StorePath) ? XMLHelper<List<AppInfo>>.LoadFromFile(StorePath) : null) ?? new List<AppInfo>();
+                return XMLHelper<List<AppInfo>>.LoadFromFile(StorePath) ?? new List<AppInfo>();
             }
         }
 

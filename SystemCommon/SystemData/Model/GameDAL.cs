@@ -27,7 +27,7 @@ namespace SystemData.Model
 
         private static Store Load()
         {
-            return (File.Exists(StorePath) ? XMLHelper<Store>.LoadFromFile(StorePath) : null) ?? new Store();
+            return XMLHelper<Store>.LoadFromFile(StorePath) ?? new Store();
         }
 
         private static void Change(Action<Store> change)

@@ -19,7 +19,7 @@ namespace SystemData.Model
         {
             lock (SyncRoot)
             {
-                return (File.Exists(StorePath) ? XMLHelper<List<Torrent>>.LoadFromFile(StorePath) : null) ?? new List<Torrent>();
+                return XMLHelper<List<Torrent>>.LoadFromFile(StorePath) ?? new List<Torrent>();
             }
         }
 
