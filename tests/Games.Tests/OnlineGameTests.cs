@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -39,8 +38,6 @@ namespace Games.Tests
                 Path.Combine(CommonBaseHelper.AppDirectory, MainHelper.ConfigFileFolder, MainHelper.SelfConfigFileName));
         }
 
-        static string Md5(string text) => string.Concat(MD5.HashData(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("x2")));
-
         static void WaitFor(Func<bool> condition)
         {
             for (int i = 0; i < 100 && !condition(); i++) Thread.Sleep(50);
@@ -64,7 +61,7 @@ namespace Games.Tests
             Assert.True(MainHelper.SwitchOnOnlinePlatform(true));
             var auth = new TaskCompletionSource<AuthEndNotifyPacket>();
             MainHelper.OnlinePlatform.AuthEndNotifyCallBack = p => auth.TrySetResult(p);
-            MainHelper.OnlinePlatform.LoginAsync("alice", Md5("alice123"));
+            MainHelper.OnlinePlatform.LoginAsync("alice", MD5Helper.GetStringMd5Code("alice123"));
             Assert.True(auth.Task.Wait(5000));
             Assert.Equal(0, auth.Task.Result.ResultCode);
 
@@ -73,7 +70,7 @@ namespace Games.Tests
             bob.AuthEndNotifyCallBack = p => bob.EnterRoomAsync(1);
             bob.LoginGameServerEndNotifyCallBack = bobIn.Set;
             bob.Start();
-            bob.LoginAsync("bob", Md5("bob123"));
+            bob.LoginAsync("bob", MD5Helper.GetStringMd5Code("bob123"));
             Assert.True(bobIn.Wait(5000));
 
             var web = ServiceOnlineGameSearch.GetModelOnlineGame("22", -1, 10).info.p.First();

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -92,7 +91,7 @@ namespace Games.Tests
             var auth = new TaskCompletionSource<AuthEndNotifyPacket>();
             client.AuthEndNotifyCallBack = p => auth.TrySetResult(p);
             client.Start();
-            client.LoginAsync(user, string.Concat(MD5.HashData(Encoding.UTF8.GetBytes(password)).Select(b => b.ToString("x2"))));
+            client.LoginAsync(user, SystemCommon.MD5Helper.GetStringMd5Code(password));
             Assert.True(auth.Task.Wait(5000));
             return (client, auth.Task.Result);
         }
