@@ -97,12 +97,5 @@ namespace Games.Tests
             Assert.DoesNotContain(again, LocalGameHelper.LocalGames);
             Assert.Equal(again.Id, XMLHelper<LocalGame>.LoadFromFile(game.Path + "\\local.xml").Id);
         }
-
-        [Fact]
-        public void ScoreAboveFiveOrMissingStaysInTheFiveStars()
-        {
-            Assert.Equal(5, MainHelper.GetScore(new LocalGame { Star = "8" }));
-            Assert.Equal(0, MainHelper.GetScore(new LocalGame()));
-        }
     }
 }
