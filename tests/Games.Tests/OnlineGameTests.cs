@@ -38,12 +38,6 @@ namespace Games.Tests
                 Path.Combine(CommonBaseHelper.AppDirectory, MainHelper.ConfigFileFolder, MainHelper.SelfConfigFileName));
         }
 
-        static void WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 100 && !condition(); i++) Thread.Sleep(50);
-            Assert.True(condition());
-        }
-
         [Fact]
         public void GameListPagesAfterTheLastGameHeld()
         {
@@ -75,7 +69,7 @@ namespace Games.Tests
 
             var web = ServiceOnlineGameSearch.GetModelOnlineGame("22", -1, 10).info.p.First();
             var game = MainHelper.OnlinePlatform.CacheCenter.GameInfoList.Single(x => x.GameName == web.cpmc && x.GameId == Convert.ToInt32(web.cpid) * 10);
-            WaitFor(() => game.RoomInfoList.Sum(x => x.CurUserCount) == 1);
+            OnlinePlatformTests.WaitFor(() => game.RoomInfoList.Sum(x => x.CurUserCount) == 1);
             bob.Stop();
         }
 

@@ -106,7 +106,7 @@ namespace Games.Tests
             Assert.True(entered.Wait(5000));
         }
 
-        static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition)
         {
             for (int i = 0; i < 100 && !condition(); i++) Thread.Sleep(50);
             Assert.True(condition());
