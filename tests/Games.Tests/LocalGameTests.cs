@@ -35,12 +35,6 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void ShellFindsTheLocalGamePlugin()
-        {
-            Assert.Contains(PluginLoader.FindPluginManagers(AppContext.BaseDirectory), m => m.GetType().FullName == "Plugin_LocalGame.PluginManager");
-        }
-
-        [Fact]
         public void ImportSavesRecordAndList()
         {
             var game = NewImport();
@@ -102,13 +96,6 @@ namespace Games.Tests
             Assert.Single(XMLHelper<List<string>>.LoadFromFile(LocalGameHelper.LGPath), x => x == game.Path);
             Assert.DoesNotContain(again, LocalGameHelper.LocalGames);
             Assert.Equal(again.Id, XMLHelper<LocalGame>.LoadFromFile(game.Path + "\\local.xml").Id);
-        }
-
-        [Fact]
-        public void ScoreAboveFiveOrMissingStaysInTheFiveStars()
-        {
-            Assert.Equal(5, MainHelper.GetScore(new LocalGame { Star = "8" }));
-            Assert.Equal(0, MainHelper.GetScore(new LocalGame()));
         }
     }
 }

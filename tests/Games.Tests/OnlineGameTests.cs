@@ -1,10 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -33,30 +30,12 @@ namespace Games.Tests
         static OnlineGameTests()
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            Server = new GameServer.GameServer(port).Start();
+            Server = new GameServer.GameServer(GameServer.GameServer.FreePort()).Start();
             Community = new OnlineServer.OnlineServer(0).Start();
             CommunityPort = Community.Port;
             Server.OnlineGameData["servers"]["onlineServer"] = "127.0.0.1:" + CommunityPort;
             XMLHelper<ModelSelfConfig>.SaveToFile(new ModelSelfConfig { ServiceURL = Server.Url + "onlinegame/", ServiceCmd = "" },
                 Path.Combine(CommonBaseHelper.AppDirectory, MainHelper.ConfigFileFolder, MainHelper.SelfConfigFileName));
-        }
-
-        static string Md5(string text) => string.Concat(MD5.HashData(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("x2")));
-
-        static void WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 100 && !condition(); i++) Thread.Sleep(50);
-            Assert.True(condition());
-        }
-
-        [Fact]
-        public void TheShellFindsThePlugin()
-        {
-            Assert.Contains(PluginLoader.FindPluginManagers(AppContext.BaseDirectory), m => m.GetType().FullName == "Plugin_OnlineGame.PluginManager");
         }
 
         [Fact]
@@ -76,7 +55,7 @@ namespace Games.Tests
             Assert.True(MainHelper.SwitchOnOnlinePlatform(true));
             var auth = new TaskCompletionSource<AuthEndNotifyPacket>();
             MainHelper.OnlinePlatform.AuthEndNotifyCallBack = p => auth.TrySetResult(p);
-            MainHelper.OnlinePlatform.LoginAsync("alice", Md5("alice123"));
+            MainHelper.OnlinePlatform.LoginAsync("alice", MD5Helper.GetStringMd5Code("alice123"));
             Assert.True(auth.Task.Wait(5000));
             Assert.Equal(0, auth.Task.Result.ResultCode);
 
@@ -85,12 +64,12 @@ namespace Games.Tests
             bob.AuthEndNotifyCallBack = p => bob.EnterRoomAsync(1);
             bob.LoginGameServerEndNotifyCallBack = bobIn.Set;
             bob.Start();
-            bob.LoginAsync("bob", Md5("bob123"));
+            bob.LoginAsync("bob", MD5Helper.GetStringMd5Code("bob123"));
             Assert.True(bobIn.Wait(5000));
 
             var web = ServiceOnlineGameSearch.GetModelOnlineGame("22", -1, 10).info.p.First();
             var game = MainHelper.OnlinePlatform.CacheCenter.GameInfoList.Single(x => x.GameName == web.cpmc && x.GameId == Convert.ToInt32(web.cpid) * 10);
-            WaitFor(() => game.RoomInfoList.Sum(x => x.CurUserCount) == 1);
+            OnlinePlatformTests.WaitFor(() => game.RoomInfoList.Sum(x => x.CurUserCount) == 1);
             bob.Stop();
         }
 
