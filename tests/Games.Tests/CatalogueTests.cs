@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Plugin_DrabeTor.Common;
 using Plugin_DrabeTor.Service;
 using SystemCommon;
@@ -28,19 +26,9 @@ namespace Games.Tests
         static CatalogueTests()
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(DownloaderTests).TypeHandle);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            Server = new GameServer.GameServer(port).Start();
+            Server = new GameServer.GameServer(GameServer.GameServer.FreePort()).Start();
             XMLHelper<ModelSelfConfig>.SaveToFile(new ModelSelfConfig { ServiceURL = Server.Url, ServiceCmd = "catalogue" },
                 Path.Combine(CommonBaseHelper.AppDirectory, "cd_config", MainHelper.AppKey, MainHelper.SelfConfigFileName));
-        }
-
-        [Fact]
-        public void ShellFindsThePlugIn()
-        {
-            Assert.Contains(PluginLoader.FindPluginManagers(System.AppContext.BaseDirectory), m => m.GetType().FullName == "Plugin_DrabeTor.PluginManager");
         }
 
         [Fact]

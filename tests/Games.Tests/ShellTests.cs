@@ -21,6 +21,9 @@ namespace Games.Tests
             Assert.Contains(managers, m => m.GetType().FullName == "Plugin_Set.PluginManager");
             Assert.Contains(managers, m => m.GetType().FullName == "Plugin_LocalGame.PluginManager");
             Assert.Contains(managers, m => m.GetType().FullName == "Plugin_OnlineGame.PluginManager");
+            Assert.Contains(managers, m => m.GetType().FullName == "Plugin_DrabeTor.PluginManager");
+            Assert.Contains(managers, m => m.GetType().FullName == "Plugin_HardwareShop.PluginManager");
+            Assert.Contains(managers, m => m.GetType().FullName == "Plugin_ApplicationPlatform.PluginManager");
             Assert.All(managers, m => Assert.Equal("PluginManager", m.GetType().Name));
             Assert.Equal(managers.Count, managers.Select(m => m.GetType().Assembly).Distinct().Count());
         }
