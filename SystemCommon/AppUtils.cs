@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using SystemData.Model;
 
 namespace SystemCommon
@@ -52,6 +53,52 @@ namespace SystemCommon
             {
                 LogHelper.Error(ex, app.Apk);
                 return false;
+            }
+        }
+
+        /// <summary>
+        /// 应用待处理的更改, at the program's start before any store plug-in is loaded: an app marked
+        /// NeedUpdate is unpacked from the package the store left in Application\AppKey (a theme into
+        /// Data\Plugins\AppKey) and recorded as installed; one marked ToBeDelete alone loses its
+        /// files and its record, so the store can install it again.
+        /// </summary>
+        public static void ApplyPendingChanges()
+        {
+            var appDal = new AppDAL();
+            foreach (var app in AppList.Where(x => x.NeedUpdate || x.ToBeDelete).ToList())
+            {
+                var folder = Path.Combine(CommonBaseHelper.AppDirectory, "Application", app.AppKey);
+                var themeFolder = Path.Combine(CommonBaseHelper.AppDirectory, "Data/Plugins/" + app.AppKey);
+                try
+                {
+                    if (app.NeedUpdate)
+                    {
+                        var package = Path.Combine(folder, app.AppKey + Constant.ApplicationPackageExt);
+                        var sevenZip = new SevenZipUtils();
+                        string fileName;
+                        var isTheme = sevenZip.CheckArchiveType(package, folder, out fileName) == PackageType.Theme;
+                        if (sevenZip.ExtractFiles(package, isTheme ? themeFolder : folder))
+                        {
+                            app.FileName = fileName;
+                            app.NeedUpdate = false;
+                            app.ToBeDelete = false;
+                            appDal.InsertOrUpdate(app);
+                        }
+                    }
+                    else if (DeleteApk(app))
+                    {
+                        if (!string.IsNullOrEmpty(app.FileName) && Directory.Exists(themeFolder))
+                        {
+                            Directory.Delete(themeFolder, true);
+                        }
+                        AppList.Remove(app);
+                        appDal.Delete(app);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Error(ex, app.AppKey);
+                }
             }
         }
 

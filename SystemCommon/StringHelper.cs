@@ -28,7 +28,8 @@ namespace SystemCommon
         }
 
         /// <summary>
-        /// 备用线路: the same file path and query on the backup file server.
+        /// 备用线路: the same file on the backup file server, whose files lie under the same
+        /// folder (its link's path, "files/") as on the file server.
         /// </summary>
         public static string GetBackLink(string url)
         {
@@ -37,7 +38,9 @@ namespace SystemCommon
             {
                 return BackUpFileServerLink + url;
             }
-            return BackUpFileServerLink + uri.PathAndQuery.TrimStart('/');
+            var path = uri.PathAndQuery.TrimStart('/');
+            var folder = new Uri(BackUpFileServerLink).AbsolutePath.TrimStart('/');
+            return BackUpFileServerLink + (path.StartsWith(folder, StringComparison.OrdinalIgnoreCase) ? path.Substring(folder.Length) : path);
         }
 
         /// <summary>

@@ -1076,7 +1076,7 @@ namespace Plugin_DrabeTor
                                 task.Md5 = _currentDetail.bdmd5;
                                 task.Size = _currentDetail.bdcc; ;
                                 task.Url = MainHelper.GetRealFilePath(_currentDetail.bdscsjc); ;
-                                Downloader.DownloadPatch(task);
+                                Downloader.DownloadPatch(task, true);
                             }
                         });
                         dialog.ShowFullScreenDialog();

@@ -503,7 +503,7 @@ namespace Plugin_ApplicationPlatform
                     else
                     {
                         // For an installed app, only the update flag and the new version are
-                        // stored. The files are not extracted here.
+                        // stored. The files are extracted at the restart (AppUtils.ApplyPendingChanges).
                         currentModel.NeedUpdate = true;
                         currentModel.Version = _version;
                         var appDal = new AppDAL();

@@ -221,8 +221,7 @@ namespace Plugin_OnlineGame
                     DialogHelper.Alert("DL11", null);
                     return;
                 }
-                // Path and StartUpPath are joined with no separator, so Path must end with one.
-                var onlineGame = _localGame.Path + _localGame.StartUpPath;
+                var onlineGame = Path.Combine(_localGame.Path, _localGame.StartUpPath);
                 // Name change, firewall rules, saved settings and the patch check all run before
                 // StartGame, so the game sees them at launch.
                 ChangeNameHelper.ChangeName(Global.CurrentUser.Name, _localGame.Path, onlineGame);
@@ -236,7 +235,7 @@ namespace Plugin_OnlineGame
                     FirewallHelper.NetFwAddApps(onlineGameFilename, OnlineGameHelper.GetOnlineGameMainFile(onlineGame));
                 }
                 _localGame.StartUpTime = DateTime.Now;
-                XMLHelper<LocalGame>.SaveToFile(_localGame, _localGame.Path + "sub.joygame");
+                XMLHelper<LocalGame>.SaveToFile(_localGame, Path.Combine(_localGame.Path, "sub.joygame"));
                 ProcessHelper.CheckPatch(_localGame);
                 MouseAPI.SetCursorPos(0, 0);
                 MainHelper.OnlinePlatform.StartGame(onlineGame, MainHelper.OnlinePlatform.CacheCenter.CurGameInfo.GameParam);

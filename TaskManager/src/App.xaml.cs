@@ -17,6 +17,8 @@ namespace TaskManager
             base.OnStartup(e);
             // Read the local game list now, before any plug-in shows or changes it.
             _ = LocalGameHelper.LocalGames.Count;
+            // The store's updates and deletions wait for this restart, before its plug-ins load.
+            AppUtils.ApplyPendingChanges();
             try
             {
                 // The queue first: the supervisor takes the game downloads it has queued.

@@ -46,7 +46,7 @@ namespace GameServer
                         var one = products.Where(p => (string)p["cpid"] == r["_p0"]).ToList();
                         return HardwareShopList(one.Count == 0 ? "-1" : "0", one, -1);
                     case "4":
-                        var media = HardwareShopData[r["_debug"] == "1" ? "videos" : "images"].Where(m => (string)m["cpid"] == r["_p0"]).ToList();
+                        var media = HardwareShopData[r["_debug"] == "1" ? "videos" : "images"].Where(m => (string)m["cpid"] == r["_p0"]).Select(m => JToken.Parse(m.ToString().Replace("{url}", Url))).ToList();
                         return media.Count == 0 ? Response.Json(new JObject { ["rtn"] = "1" }) : HardwareShopList("0", media, media.Count);
                 }
                 return Response.Json(new JObject { ["rtn"] = "-1" });

@@ -14,7 +14,7 @@ namespace GameServer
         /// The online games' web API (011), all on /onlinegame: Act=GetServerUrl (server addresses: the file server
         /// and the OnlineServer community server "host:port"), m=SelectPCbyCPZL (the games of column cpzl, PageSize a
         /// page; cpcc, when sent, is the last cpid held: the page after it; total = all the column's games),
-        /// m=Online&amp;id (a game's detail) and m=Online&amp;a=Get&amp;id (its accelerator list). rtn "1" = success,
+        /// m=Online&amp;id (a game's detail) and m=Online&amp;a=Get&amp;id (its accelerator list, zzdz and fxdz encrypted). rtn "1" = success,
         /// "0" = failure (unknown game). /onlinegame/files/&lt;path&gt; serves data/files/onlinegame (the .sgc seed
         /// files, "{files}" in them standing for that address).
         /// </summary>
@@ -37,8 +37,13 @@ namespace GameServer
                         var found = games.Where(g => (int)g["cpid"] == r.Int("id")).ToList();
                         if (r["a"] == "Get")
                         {
+                            // The file addresses go encrypted, as the catalogue's do; an empty fxdz stays empty.
                             found = OnlineGameData["accelerators"].Where(a => (int)a["cpid"] == r.Int("id"))
-                                .Select(a => JToken.Parse(a.ToString().Replace("{files}", files))).ToList();
+                                .Select(a => (JToken)new JObject((JObject)a)
+                                {
+                                    ["zzdz"] = Encrypt(((string)a["zzdz"]).Replace("{files}", files), "HZLYP2014"),
+                                    ["fxdz"] = (string)a["fxdz"] == "" ? "" : Encrypt(((string)a["fxdz"]).Replace("{files}", files), "HZLYP2014")
+                                }).ToList();
                         }
                         return OnlineGameList(found.Count > 0 ? "1" : "0", found, found.Count);
                 }

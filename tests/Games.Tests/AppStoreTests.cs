@@ -120,10 +120,28 @@ namespace Games.Tests
             Assert.Equal("", fileName);
             Assert.True(sevenZip.ExtractFiles(archive, Path.GetDirectoryName(archive)));
             Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(archive), "Plugin_Tool.dll")));
+            // A retry after a failure asks the backup file server for the same file.
+            StringHelper.BackUpFileServerLink = Server.Url + "files/";
+            Assert.Equal(MainHelper.GetRealFilePath(item.yydz), StringHelper.GetBackLink(MainHelper.GetRealFilePath(item.yydz)));
+
+            // The update is recorded, and unpacked at the next start.
             new AppDAL().InsertOrUpdate(new AppInfo { AppId = item.yymkid, AppKey = item.yymkjc, Name = item.yymkmc, Version = "1.0" });
             new AppDAL().InsertOrUpdate(new AppInfo { AppId = item.yymkid, AppKey = item.yymkjc, Name = item.yymkmc, Version = "1.1", NeedUpdate = true });
             AppUtils.ResetApp();
-            Assert.Equal("1.1", AppUtils.AppList.Single(a => a.AppKey == "Tool").Version);
+            var dll = Path.Combine(Path.GetDirectoryName(archive), "Plugin_Tool.dll");
+            File.Delete(dll);
+            AppUtils.ApplyPendingChanges();
+            var app = AppUtils.AppList.Single(a => a.AppKey == "Tool");
+            Assert.Equal(("1.1", false), (app.Version, app.NeedUpdate));
+            Assert.True(File.Exists(dll));
+
+            // Deleted: at the next start its files and record go, so it can be installed again.
+            app.ToBeDelete = true;
+            new AppDAL().InsertOrUpdate(app);
+            AppUtils.ApplyPendingChanges();
+            AppUtils.ResetApp();
+            Assert.DoesNotContain(AppUtils.AppList, a => a.AppKey == "Tool");
+            Assert.False(File.Exists(dll));
         }
 
         [Fact]

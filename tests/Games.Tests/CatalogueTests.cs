@@ -105,8 +105,11 @@ namespace Games.Tests
             Assert.False(Downloader.NotExist("Game112"));
 
             var patched = ServiceGameDetail.GetModelGameDetail(105).info.p[0];
-            var patch = Downloader.DownloadPatch(new Patch { Name = "1.0.0.0", GameName = patched.cpazml, Md5 = patched.bdmd5, Size = patched.bdcc, Url = MainHelper.GetRealFilePath(patched.bdscsjc) });
+            var patch = Downloader.DownloadPatch(new Patch { Name = "1.0.0.0", GameName = patched.cpazml, Md5 = patched.bdmd5, Size = patched.bdcc, Url = MainHelper.GetRealFilePath(patched.bdscsjc) }, true);
             Assert.NotEqual(0, patch.HTask);
+            // A user-started patch is watched and resumed with the manual ones.
+            Assert.Contains(patch, Downloader.Patchs);
+            Downloader.Patchs.Remove(patch);
         }
 
         [Fact]

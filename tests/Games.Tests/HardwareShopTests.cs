@@ -77,7 +77,7 @@ namespace Games.Tests
             var picture = new HttpClient().GetByteArrayAsync(MainHelper.GetRealFilePath(images.info.p[0].xltdz)).Result;
             Assert.NotEmpty(picture);
             var videos = ServiceProductVideo.GetProductVideo(1);
-            Assert.Equal("hardwareshop/video1.mp4", videos.info.p.Single().spdz);
+            Assert.Equal(Server.Url + "files/hardwareshop/video1.mp4", videos.info.p.Single().spdz);
         }
 
         [Fact]

@@ -81,6 +81,8 @@ namespace Games.Tests
             Assert.Equal(("", ""), (detail.ErrorMsg, accelerator.ErrorMsg));
             Assert.Equal(("kof97", "kof97.exe"), (detail.info.p[0].cpazml, detail.info.p[0].cpqdlj));
             Assert.Equal(new[] { 1, 2 }, accelerator.info.p.Select(x => x.zzsy));
+            // 013 decrypts the file addresses with the shared key.
+            Assert.Equal(Server.Url + "onlinegame/files/kof97.7z.001", new DataEncryption().Decrypt(accelerator.info.p[0].zzdz, "HZLYP2014"));
 
             var seed = new HttpClient().GetStringAsync(MainHelper.GetRealFilePath(detail.info.p[0].cpzzdz)).Result;
             Assert.Equal(Server.Url + "onlinegame/files/kof97.torrent", seed.Replace("\r\n\0", "").Split('@')[0]);

@@ -168,6 +168,7 @@ namespace Plugin_LocalGame.Common
             var content = UserControlMain.dpMain.Children.Count > 0 ? UserControlMain.dpMain.Children[0] : null;
             if (e.Key == Key.B || e.Key == Key.Escape)
             {
+                e.Handled = true;
                 if (content is UserControlImportLocalGame) ShowLocalGames();
                 else GoBack();
             }
