@@ -99,12 +99,7 @@ namespace GameServer
                 case "getGameHelper":
                     {
                         // The download addresses go out encrypted, as the client's Downloader decrypts them.
-                        var list = (Game(r["flid"])?["accelerators"] ?? new JArray()).Select(a => new JObject((JObject)a)
-                        {
-                            ["cpid"] = int.Parse(r["flid"]),
-                            ["zzdz"] = Encrypt(Files((string)a["zzdz"]), "HZLYP2014"),
-                            ["fxdz"] = (string)a["fxdz"] == "" ? "" : Encrypt(Files((string)a["fxdz"]), "HZLYP2014")
-                        }).ToList();
+                        var list = (Game(r["flid"])?["accelerators"] ?? new JArray()).Select(a => new JObject(EncryptedAccelerator(a, Files)) { ["cpid"] = int.Parse(r["flid"]) }).ToList();
                         return Response.Json(new { rtn = Game(r["flid"]) == null ? "14" : "1", info = new { len = list.Count, total = 1, p = list } });
                     }
             }

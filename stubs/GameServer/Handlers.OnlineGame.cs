@@ -37,13 +37,8 @@ namespace GameServer
                         var found = games.Where(g => (int)g["cpid"] == r.Int("id")).ToList();
                         if (r["a"] == "Get")
                         {
-                            // The file addresses go encrypted, as the catalogue's do; an empty fxdz stays empty.
                             found = OnlineGameData["accelerators"].Where(a => (int)a["cpid"] == r.Int("id"))
-                                .Select(a => (JToken)new JObject((JObject)a)
-                                {
-                                    ["zzdz"] = Encrypt(((string)a["zzdz"]).Replace("{files}", files), "HZLYP2014"),
-                                    ["fxdz"] = (string)a["fxdz"] == "" ? "" : Encrypt(((string)a["fxdz"]).Replace("{files}", files), "HZLYP2014")
-                                }).ToList();
+                                .Select(a => (JToken)EncryptedAccelerator(a, x => x.Replace("{files}", files))).ToList();
                         }
                         return OnlineGameList(found.Count > 0 ? "1" : "0", found, found.Count);
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Security.Cryptography;
 using System.Text;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -29,5 +30,15 @@ namespace GameServer
                 return Convert.ToBase64String(aes.CreateEncryptor(keyBytes, keyBytes).TransformFinalBlock(bytes, 0, bytes.Length));
             }
         }
+
+        /// <summary>
+        /// An accelerator entry as the client's Downloader takes it: its download addresses (zzdz, and fxdz when set),
+        /// after files fills in "{files}", encrypted with the shared key; an empty fxdz stays empty.
+        /// </summary>
+        private static JObject EncryptedAccelerator(JToken a, Func<string, string> files) => new JObject((JObject)a)
+        {
+            ["zzdz"] = Encrypt(files((string)a["zzdz"]), "HZLYP2014"),
+            ["fxdz"] = (string)a["fxdz"] == "" ? "" : Encrypt(files((string)a["fxdz"]), "HZLYP2014")
+        };
     }
 }
