@@ -86,8 +86,8 @@ namespace WiiCommon
             // Moves the cursor to the top-left corner before the game window opens.
             MouseAPI.SetCursorPos(0, 0);
             ProcessHelper.HideTaskBar(true);
-            // Any running copy is killed first, so the wait in GamePadInit only ends once a
-            // process named "Dolphin" is seen.
+            // Any running copy is killed first, so the wait in GamePadInit ends early only once
+            // the new process named "Dolphin" is seen.
             if (WiiHasStart()) ExitWii();
             DuOSUtility.StartProcess(WiiClientPath.WiiMainProgram, string.Format("-e \"{0}\"", gamePath), false);
             GamePadInit();
@@ -128,9 +128,10 @@ namespace WiiCommon
         {
             SelectedController.StateChanged += _selectedController_StateChanged;
             SelectedController.BPressed += _selectedController_BPressed;
-            // Blocks the calling thread, polling once a second, until a process named "Dolphin"
-            // appears; if the emulator never starts, this never returns.
-            while (true)
+            // Blocks the calling thread, polling once a second for up to ten seconds, until a
+            // process named "Dolphin" appears; if the emulator never starts or has already exited,
+            // the timer's first tick finds no emulator and ends the session.
+            for (var wait = 0; wait < 10; wait++)
             {
                 if (WiiHasStart()) break;
                 System.Threading.Thread.Sleep(1000);

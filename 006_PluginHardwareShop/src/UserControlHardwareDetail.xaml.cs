@@ -35,6 +35,12 @@ namespace Plugin_HardwareShop
 
         public string ProductName { get; set; }
 
+        /// <summary>
+        /// Frees the GDI bitmap that Bitmap.GetHbitmap creates.
+        /// </summary>
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         private readonly string _pictureSmallCachePath = "HWSPictureSmallCachePath";
         private readonly string _detailPictureCachePath = "HWSDetailPictureCachePath";
 
@@ -49,11 +55,17 @@ namespace Plugin_HardwareShop
                 _url = item.cpljdz;
                 if (!string.IsNullOrEmpty(_url))
                 {
-                    barcodeImage.Source = Imaging.CreateBitmapSourceFromHBitmap(
-                        SystemCommon.QRCodeHelper.CreateQRCode(_url).GetHbitmap(),
-                        IntPtr.Zero,
-                        Int32Rect.Empty,
-                        BitmapSizeOptions.FromEmptyOptions());
+                    // The source is a copy, so the bitmap and its GDI handle are released at once.
+                    using (var qrCode = SystemCommon.QRCodeHelper.CreateQRCode(_url))
+                    {
+                        var hBitmap = qrCode.GetHbitmap();
+                        barcodeImage.Source = Imaging.CreateBitmapSourceFromHBitmap(
+                            hBitmap,
+                            IntPtr.Zero,
+                            Int32Rect.Empty,
+                            BitmapSizeOptions.FromEmptyOptions());
+                        DeleteObject(hBitmap);
+                    }
                 }
                 else
                 {
@@ -69,11 +81,16 @@ namespace Plugin_HardwareShop
                             _url = res.info.p[0].cpljdz;
                             Dispatcher.Invoke(new Action(() =>
                             {
-                                barcodeImage.Source = Imaging.CreateBitmapSourceFromHBitmap(
-                                SystemCommon.QRCodeHelper.CreateQRCode(_url).GetHbitmap(),
-                                IntPtr.Zero,
-                                Int32Rect.Empty,
-                                BitmapSizeOptions.FromEmptyOptions());
+                                using (var qrCode = SystemCommon.QRCodeHelper.CreateQRCode(_url))
+                                {
+                                    var hBitmap = qrCode.GetHbitmap();
+                                    barcodeImage.Source = Imaging.CreateBitmapSourceFromHBitmap(
+                                    hBitmap,
+                                    IntPtr.Zero,
+                                    Int32Rect.Empty,
+                                    BitmapSizeOptions.FromEmptyOptions());
+                                    DeleteObject(hBitmap);
+                                }
                             }));
                         }
                     });

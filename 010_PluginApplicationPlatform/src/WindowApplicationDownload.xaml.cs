@@ -247,14 +247,14 @@ namespace Plugin_ApplicationPlatform
                         ref percent, ref speed);
                     // This is stall detection. Ten consecutive ticks with no size, speed or
                     // progress, while the back link is off, are treated as a failure (state 1),
-                    // and the back link is switched on for the retry. Any sign of progress resets
-                    // the count.
+                    // and the back link is switched on for the retry. Any sign of progress, or the
+                    // back link on, resets the count.
                     if (totalSize == 0 && speed == 0 && percent == 0 && _timeCount >= 10 && !StringHelper.IsEnableBackLink)
                     {
                         iTaskState = 1;
                         StringHelper.IsEnableBackLink = !StringHelper.IsEnableBackLink;
                     }
-                    else
+                    else if (totalSize != 0 || speed != 0 || percent != 0 || StringHelper.IsEnableBackLink)
                     {
                         _timeCount = 0;
                     }
@@ -444,6 +444,8 @@ namespace Plugin_ApplicationPlatform
                                              }
                                              Close();
                                          }));
+                                         // A failed install is neither recorded nor reported as done.
+                                         return;
                                      }
                                      else
                                      {
@@ -567,14 +569,14 @@ namespace Plugin_ApplicationPlatform
                 if (iplulResult == 1)
                 {
                     // The folder is deleted recursively only if it lies inside the Application
-                    // folder and no recorded app has this name. This keeps the files of an
-                    // installed app.
+                    // folder and no recorded app has this key (the folder's name). This keeps the
+                    // files of an installed app.
                     if (Directory.Exists(_path) && IsUnderApplicationFolder(_path))
                     {
                         var currentModel =
                            AppUtils.AppList.Where(
                                x =>
-                                   x.Name == _appName).
+                                   x.AppKey == _name).
                                FirstOrDefault();
                         if (currentModel == null)
                         {

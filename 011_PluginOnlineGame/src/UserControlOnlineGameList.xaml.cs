@@ -447,84 +447,97 @@ namespace Plugin_OnlineGame
             ucLoading.IsActive = true;
             Task.Factory.StartNew(() =>
             {
-                _detail = ServiceOnlineGameDetail.GetOnlineGameDetail(_currentGameId);
-
-                _accelerator = ServiceOnlineGameAccelerator.GetModelOnlineGameAccelerator(_currentGameId);
-
-                if (string.IsNullOrEmpty(_detail.ErrorMsg) && string.IsNullOrEmpty(_accelerator.ErrorMsg))
+                try
                 {
-                    //种子地址
+                    _detail = ServiceOnlineGameDetail.GetOnlineGameDetail(_currentGameId);
 
-                    WebClient wClient = new WebClient();
+                    _accelerator = ServiceOnlineGameAccelerator.GetModelOnlineGameAccelerator(_currentGameId);
 
-                    var arr = wClient
-                        .DownloadString(new Uri(MainHelper.GetRealFilePath(_detail.info.p.FirstOrDefault().cpzzdz)))
-                        .Replace("\r\n\0", "")
-                        .Split(new char[] { '@' })
-                        ;
-
-                    if (arr.Length > 0)
+                    if (string.IsNullOrEmpty(_detail.ErrorMsg) && string.IsNullOrEmpty(_accelerator.ErrorMsg))
                     {
-                        _btUrl = arr[0];
-                    }
+                        //种子地址
 
-                    var gameDetailItem = _detail.info.p[0];
-                    GameAccelerator acc = new SystemDownLoad.GameAccelerator();
+                        WebClient wClient = new WebClient();
 
-                    acc.Name = gameDetailItem.cpazml;
-                    acc.ExitProcesses = gameDetailItem.jsjc;
-                    acc.Star = gameDetailItem.zhpj;
-                    acc.ChineseName = gameDetailItem.cpmc;
-                    acc.BtUrl = _btUrl;
-                    acc.PosterUrl = MainHelper.GetRealFilePath(gameDetailItem.cphbxdml);
-                    acc.GameId = gameDetailItem.cpid;
-                    acc.StartUpPath = gameDetailItem.cpqdlj;
-                    acc.Size = gameDetailItem.cpcc;
-                    acc.Accelerator = new List<GameInfoDetail>();
-                    acc.R1 = "false";
+                        var arr = wClient
+                            .DownloadString(new Uri(MainHelper.GetRealFilePath(_detail.info.p.FirstOrDefault().cpzzdz)))
+                            .Replace("\r\n\0", "")
+                            .Split(new char[] { '@' })
+                            ;
 
-                    foreach (var item in _accelerator.info.p)
-                    {
-                        GameInfoDetail detail = new GameInfoDetail();
-                        detail.GameId = item.cpid;
-                        detail.DownloadUrl = item.zzdz;
-                        detail.R1 = item.fxdz;
-                        detail.Sequence = item.zzsy;
-                        acc.Accelerator.Add(detail);
-                    }
-                    if (string.IsNullOrEmpty(gameDetailItem.bdscsjc))
-                    {
-                        acc.Patch = null;
+                        if (arr.Length > 0)
+                        {
+                            _btUrl = arr[0];
+                        }
+
+                        var gameDetailItem = _detail.info.p[0];
+                        GameAccelerator acc = new SystemDownLoad.GameAccelerator();
+
+                        acc.Name = gameDetailItem.cpazml;
+                        acc.ExitProcesses = gameDetailItem.jsjc;
+                        acc.Star = gameDetailItem.zhpj;
+                        acc.ChineseName = gameDetailItem.cpmc;
+                        acc.BtUrl = _btUrl;
+                        acc.PosterUrl = MainHelper.GetRealFilePath(gameDetailItem.cphbxdml);
+                        acc.GameId = gameDetailItem.cpid;
+                        acc.StartUpPath = gameDetailItem.cpqdlj;
+                        acc.Size = gameDetailItem.cpcc;
+                        acc.Accelerator = new List<GameInfoDetail>();
+                        acc.R1 = "false";
+
+                        foreach (var item in _accelerator.info.p)
+                        {
+                            GameInfoDetail detail = new GameInfoDetail();
+                            detail.GameId = item.cpid;
+                            detail.DownloadUrl = item.zzdz;
+                            detail.R1 = item.fxdz;
+                            detail.Sequence = item.zzsy;
+                            acc.Accelerator.Add(detail);
+                        }
+                        if (string.IsNullOrEmpty(gameDetailItem.bdscsjc))
+                        {
+                            acc.Patch = null;
+                        }
+                        else
+                        {
+                            acc.Patch = new SystemData.Model.Patch()
+                            {
+                                Name = "补丁文件",
+                                GameName = gameDetailItem.cpazml,
+                                Md5 = gameDetailItem.bdmd5,
+                                Size = gameDetailItem.bdcc,
+                                Url = MainHelper.GetRealFilePath(gameDetailItem.bdscsjc)
+                            };
+                        }
+
+                        bool isTaskAdded = Downloader.Download(acc);
+                        this.Dispatcher.Invoke(new Action(() =>
+                        {
+                            ucLoading.IsActive = false;
+                            DialogHelper.Alert(isTaskAdded ? "任务已添加，请及时查看下载进度" : "任务已添加，不能重复", CenterItemAction);
+
+                        }));
                     }
                     else
                     {
-                        acc.Patch = new SystemData.Model.Patch()
+                        this.Dispatcher.Invoke(new Action(() =>
                         {
-                            Name = "补丁文件",
-                            GameName = gameDetailItem.cpazml,
-                            Md5 = gameDetailItem.bdmd5,
-                            Size = gameDetailItem.bdcc,
-                            Url = MainHelper.GetRealFilePath(gameDetailItem.bdscsjc)
-                        };
+                            ucLoading.IsActive = false;
+                            DialogHelper.Alert(".sgc文件下载异常", null);
+                        }));
                     }
-
-                    bool isTaskAdded = Downloader.Download(acc);
-                    this.Dispatcher.Invoke(new Action(() =>
-                    {
-                        ucLoading.IsActive = false;
-                        DialogHelper.Alert(isTaskAdded ? "任务已添加，请及时查看下载进度" : "任务已添加，不能重复", CenterItemAction);
-
-                    }));
                 }
-                else
+                catch (Exception ex)
                 {
+                    // A failed seed download or a detail without entries ends like a failed
+                    // request: the loading indicator goes and the user is told.
+                    LogHelper.Error(ex, "");
                     this.Dispatcher.Invoke(new Action(() =>
                     {
                         ucLoading.IsActive = false;
                         DialogHelper.Alert(".sgc文件下载异常", null);
                     }));
                 }
-
             });
 
         }

@@ -137,8 +137,9 @@ namespace Plugin_OnlineGame
                 {
                     // Counts come from the platform cache, not from the gameInfo given to the
                     // constructor. Example: 3 players of 8 shows "3/8".
+                    // A game no longer in the cache leaves no room, so the count stays empty.
                     var game = MainHelper.OnlinePlatform.CacheCenter.GameInfoList.Where(x => x.GameId == _gameInfo.GameId).FirstOrDefault();
-                    _roomInfo = game.RoomInfoList.Where(x => x.RoomId == _roomId).FirstOrDefault();
+                    _roomInfo = game?.RoomInfoList.Where(x => x.RoomId == _roomId).FirstOrDefault();
                     if(_roomInfo != null)
                     {
                         pmsg = _roomInfo.CurUserCount + "/" + _roomInfo.MaxPlayer;
@@ -157,8 +158,8 @@ namespace Plugin_OnlineGame
                  bool isValidGameUser = false;
 
                  // Only rooms whose name contains "_js" check the account with the server; the
-                 // spinner covers that call.
-                 if (_roomInfo.RoomName.Contains("_js"))
+                 // spinner covers that call. A room not found in the cache is reported below.
+                 if (_roomInfo != null && _roomInfo.RoomName.Contains("_js"))
                  {
                      this.Dispatcher.Invoke(new Action(() => 
                      {

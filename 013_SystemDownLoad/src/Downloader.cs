@@ -624,9 +624,9 @@ namespace SystemDownLoad
             var dal = new TorrentDAL();
             foreach (var item in just2Delete)
             {
-                // Removal takes the first Bts entry with a matching Name, then clears the key that
-                // Init used for that kind of torrent.
-                var torrent = Bts.Where(x => x.Name == item.Name).FirstOrDefault();
+                // Removal takes the Bts entry with the marked torrent's UniqueCode (parts of a set
+                // share a Name), then clears the key that Init used for that kind of torrent.
+                var torrent = Bts.Where(x => x.UniqueCode == item.UniqueCode).FirstOrDefault();
                 if (torrent != null)
                 {
                     Bts.Remove(torrent);
@@ -998,9 +998,10 @@ namespace SystemDownLoad
             int fileCount = 0;
             if (!done)
             {
-                // Polls WXL_QueryTaskInfo for btTask with no delay until it reports status 4. It
-                // then creates the BT task from the downloaded torrent, starts it if the handle is
-                // not 0, stores FileCount and saves the torrent again.
+                // Polls WXL_QueryTaskInfo for btTask every half second until it reports status 4,
+                // or ends at a failed torrent download (status 1), leaving the torrent to the next
+                // resume. At status 4 it creates the BT task from the downloaded torrent, starts it
+                // if the handle is not 0, stores FileCount and saves the torrent again.
                 Task.Factory.StartNew(() =>
                 {
                     long totalSize = 0, completeSize = 0;
@@ -1030,7 +1031,9 @@ namespace SystemDownLoad
                             speed = 0;
                             lTaskStatus = 0;
                             fail_code = 0;
+                            System.Threading.Thread.Sleep(500);
                             WXL_QueryTaskInfo(btTask, ref lTaskStatus, ref fail_code, ref totalSize, ref completeSize, ref fPercent, ref speed);
+                            flag = lTaskStatus != 1;
                         }
                     }
                 });
@@ -1203,12 +1206,12 @@ namespace SystemDownLoad
                 path = BasicSettingHelper.BasicSettings.Drive + "\\ValvanixData\\Game\\" + torrent.Name;
             }
 
-            // The path chosen above is replaced in both cases: an empty Path is rebuilt under the
-            // Game folder, otherwise the stored Path is used.
+            // An empty Path is rebuilt under the Video or Game folder of its kind, otherwise the
+            // stored Path is used.
             if (string.IsNullOrEmpty(torrent.Path))
             {
-                path = BasicSettingHelper.BasicSettings.Drive + "\\ValvanixData\\Game\\" + torrent.Name;
-                if (!IsUnderFolder(BasicSettingHelper.BasicSettings.Drive + "\\ValvanixData\\Game\\", path))
+                path = BasicSettingHelper.BasicSettings.Drive + (torrent.IsNotGame ? "\\ValvanixData\\Video\\" : "\\ValvanixData\\Game\\") + torrent.Name;
+                if (!IsUnderFolder(BasicSettingHelper.BasicSettings.Drive + (torrent.IsNotGame ? "\\ValvanixData\\Video\\" : "\\ValvanixData\\Game\\"), path))
                 {
                     return;
                 }
@@ -1263,8 +1266,8 @@ namespace SystemDownLoad
             fileCount = 0;
             if (!done)
             {
-                // Same status-4 wait as in PrepareForDownload, but this version neither stores
-                // FileCount nor saves the torrent.
+                // Same status-4 wait, and end at status 1, as in PrepareForDownload, but this
+                // version neither stores FileCount nor saves the torrent.
                 Task.Factory.StartNew(() =>
                 {
                     var totalSize = 0L;
@@ -1294,7 +1297,9 @@ namespace SystemDownLoad
                             speed = 0;
                             lTaskStatus = 0;
                             fail_code = 0;
+                            System.Threading.Thread.Sleep(500);
                             WXL_QueryTaskInfo(btTask, ref lTaskStatus, ref fail_code, ref totalSize, ref completeSize, ref fPercent, ref speed);
+                            flag = lTaskStatus != 1;
                         }
                     }
                 });

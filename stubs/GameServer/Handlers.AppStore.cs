@@ -12,7 +12,7 @@ namespace GameServer
         /// <summary>
         /// The application store (010), all GET on /appstore with tp and tn: cmd=E0000098 (server addresses),
         /// cmd=1 (categories), cmd=JyzzMkAll (ln a page, of category ty or all, after the app ed; rtn "E0000096" = none),
-        /// cmd=GetRecommend (the recommended apps), cmd=GetApplyMsg (detail of id; with ty=E0000098 its videos, rtn "404" =
+        /// cmd=GetRecommend (the recommended apps; rtn "E0000096" alone = none), cmd=GetApplyMsg (detail of id; with ty=E0000098 its videos, rtn "404" =
         /// none). rtn "1" = success. The packages (yydz) are under /files/appstore/.
         /// </summary>
         private void RegisterAppStore()
@@ -32,7 +32,8 @@ namespace GameServer
                         var page = chosen.Where(a => (int)a["yymkid"] > r.Int("ed")).Take(r.Int("ln", 20)).ToList();
                         return page.Count == 0 ? Response.Json(new JObject { ["rtn"] = "E0000096" }) : AppStoreList(page, chosen.Count);
                     case "GetRecommend":
-                        return AppStoreList(apps.Where(a => a["tjsj"] != null).Select(a => new JObject
+                        var recommended = apps.Where(a => a["tjsj"] != null).ToList();
+                        return recommended.Count == 0 ? Response.Json(new JObject { ["rtn"] = "E0000096" }) : AppStoreList(recommended.Select(a => new JObject
                         {
                             ["yymkid"] = a["yymkid"], ["cpmc"] = a["yymkmc"], ["tjsj"] = a["tjsj"], ["cpdx"] = a["yymkdx"], ["zhpj"] = a["zhpj"], ["tpdz"] = a["cphbxdml"]
                         }), -1);

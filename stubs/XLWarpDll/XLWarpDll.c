@@ -39,6 +39,8 @@ static Task tasks[MAX_TASKS + 1];
 static int next_handle = 1;
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static volatile int limit_kbps = 0, upload_tcp_kbps = 0, upload_other_kbps = 0;
+/* Calls of WXL_QueryTaskInfo so far (XLStub_QueryCount, not in the real engine): the tests see a caller polling without pause. */
+static volatile long long query_count = 0;
 
 static double now(void)
 {
@@ -326,12 +328,18 @@ int WXL_TaskDelete(int hTask)
 void WXL_QueryTaskInfo(int hTask, int *status, int *failCode, long long *totalSize, long long *downloaded, float *percent, int *speed)
 {
     Task *t = get(hTask);
+    __sync_fetch_and_add(&query_count, 1);
     *status = t ? t->status : TSC_NOITEM;
     *failCode = t ? t->fail_code : 0;
     *totalSize = t ? t->total : 0;
     *downloaded = t ? t->done : 0;
     *percent = t && t->total > 0 ? (float)((double)t->done / t->total) : 0;
     *speed = t ? t->speed : 0;
+}
+
+long long XLStub_QueryCount(void)
+{
+    return query_count;
 }
 
 int WXL_QueryBTTaskInfo(int hTask, BTTaskInfo *info)

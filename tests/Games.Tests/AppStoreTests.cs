@@ -97,6 +97,18 @@ namespace Games.Tests
             var recommended = ServiceApplicationAll.GetModelApplicationRecommend();
             Assert.Equal(new[] { "演示应用", "蓝色主题" }, recommended.info.p.Select(a => a.yymkmc));
             Assert.Equal("appstore/poster.png", recommended.info.p[0].cphbxdml);
+
+            // No app recommended: the reply has no info, and the list is empty.
+            var apps = Server.AppStoreData["apps"];
+            Server.AppStoreData["apps"] = new Newtonsoft.Json.Linq.JArray();
+            try
+            {
+                Assert.Empty(ServiceApplicationAll.GetModelApplicationRecommend().info.p);
+            }
+            finally
+            {
+                Server.AppStoreData["apps"] = apps;
+            }
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using SystemCommon;
 using SystemCommon.SysModel;
@@ -59,6 +60,19 @@ namespace Games.Tests
                 Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out");
                 Thread.Sleep(200);
             }
+        }
+
+        /// <summary>The engine stand-in's count of WXL_QueryTaskInfo calls.</summary>
+        [DllImport("XLWarpDll.dll")]
+        static extern long XLStub_QueryCount();
+
+        /// <summary>Fails while something queries the engine without pause (the tests' own waits query at most 20 times a second).</summary>
+        static void NoBusyPolling()
+        {
+            Thread.Sleep(1000);
+            var queries = XLStub_QueryCount();
+            Thread.Sleep(1000);
+            Assert.True(XLStub_QueryCount() - queries < 1000, "the engine is polled without pause");
         }
 
         /// <summary>One tick of one of BTTaskManager's timers (WPF's DispatcherTimer does not run here).</summary>
@@ -134,6 +148,10 @@ namespace Games.Tests
             WaitFor(() => new TorrentDAL().SelectAllTorrents().Any(x => x.UniqueCode == torrent.UniqueCode && x.HTask != 0 && x.FileCount == 2));
             Assert.True(Downloader.IsFileCompleted(GameFolder("GameC") + "\\poster.jpg", 50, posterMd5));
             Assert.Equal(MD5Helper.GetFileMd5Code(Path.Combine(Files, "c.torrent")), MD5Helper.GetFileMd5Code(GameFolder("GameC") + "\\bt.torrent"));
+
+            // A torrent file that is not on the server ends the wait for it.
+            Assert.True(Downloader.Download(new Torrent { Id = "304", Name = "GameC2", ChineseName = "游戏C2", BtUrl = Server.Url + "files/none.torrent" }));
+            NoBusyPolling();
         }
 
         [Fact]
@@ -171,12 +189,21 @@ namespace Games.Tests
             var detail = new GameInfoDetail { GameId = 404, Sequence = 1, DownloadUrl = Server.Url + "files/game-e.bin" };
             var game = new GameAccelerator { GameId = 404, Name = "GameE", PosterUrl = Serve("e-poster.jpg", 60000, out var posterMd5), Accelerator = new List<GameInfoDetail> { detail } };
             Downloader.Accelerators.Add(game);
+            // Two parts of a set, the second marked for deletion, and a video saved without its Path; no torrent file is on the server.
+            var none = Server.Url + "files/none.torrent";
+            var part1 = new Torrent { Id = "405", Name = "GameH", UniqueCode = "h1", BtUrl = none };
+            var part2 = new Torrent { Id = "405", Name = "GameH", UniqueCode = "h2", BtUrl = none, IndexOfSet = 1, NeedDeleted = true };
+            var video = new Torrent { Id = "406", Name = "VideoI", UniqueCode = "i", BtUrl = none, BtName = "i.torrent", IsNotGame = true };
+            Downloader.Bts.AddRange(new[] { part1, part2, video });
 
             Downloader.ResumeDownload();
 
             WaitFor(() => Downloader.IsFileCompleted(GameFolder("GameE") + "\\poster.jpg", 50, posterMd5));
             Assert.Contains(detail, Downloader.GameDetails);
             Assert.Contains(game, Downloader.Games);
+            Assert.Equal(new[] { part1, video }, Downloader.Bts);
+            Assert.Equal(BasicSettingHelper.BasicSettings.Drive + "\\ValvanixData\\Video\\VideoI", video.Path);
+            NoBusyPolling();
         }
 
         [Fact]

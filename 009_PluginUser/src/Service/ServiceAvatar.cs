@@ -28,8 +28,8 @@ namespace Plugin_User.Service
                 _avatarCacheCenter = new Dictionary<string, ModelAvatar>();
             }
             // A null category maps to the empty-string key, so a null and an empty id share one
-            // cache entry.
-            string cacheKey = categoryId ?? string.Empty;
+            // cache entry; each page size has its own entry.
+            string cacheKey = (categoryId ?? string.Empty) + "|" + maxPageSize;
             ModelAvatar model = null;
             if (_avatarCacheCenter.Count > 0)
             {

@@ -135,6 +135,12 @@ namespace Plugin_ApplicationPlatform.Service
                 {
                     model.ErrorMsg = "E0000099:解析错误";
                 }
+
+                // A reply without info (an error reply with only its rtn) converts to an empty list.
+                if (model.info == null)
+                {
+                    model.info = new ModelApplicationRecommendData();
+                }
             }
             catch (Exception ex)
             {
