@@ -109,8 +109,9 @@ namespace Plugin_ApplicationPlatform
                     }
                     catch (Exception ex)
                     {
-                        // Failures are only logged. The detail fields keep their initial text.
+                        // Failures are logged and end the loading. The detail fields keep their initial text.
                         LogHelper.Error(ex, "");
+                        this.Dispatcher.Invoke(new Action(() => ucLoading.IsActive = false));
                     }
                 }
             });
