@@ -259,6 +259,13 @@ namespace Plugin_Set
 
                 var temp = getURL.info.TryGetPropertyValue(item.DriverName);
                 item.DownloadUrl = temp == null ? null : temp.ToString();
+                if (item.DownloadUrl == null)
+                {
+                    // No address from the server: shown as failed so the others still finish.
+                    op.SetContent(item.DriverName, item.DriverDesc, StringHelper.StrState[EnumStringResouceState.installfail], false);
+                    item.IsInstallSuccess = false;
+                    continue;
+                }
 
                 var realFileName =
                     item.DownloadUrl.Substring(item.DownloadUrl.LastIndexOf("/") + 1,
@@ -724,7 +731,7 @@ namespace Plugin_Set
                     _timeCount >= 10)
                 {
                     status = 1;
-                    StringHelper.IsEnableBackLink = true;
+                    // The retry below (status 1) switches to the back link.
                 }
                 else
                 {
@@ -943,7 +950,7 @@ namespace Plugin_Set
                     if (ver.Minor == 0)
                     {
                         //6.0
-                        return EnumOsWinVersion.WindowsXp;
+                        return EnumOsWinVersion.WindowsVista;
                     }
                     else if (ver.Minor == 1)
                     {

@@ -77,15 +77,15 @@ namespace Plugin_Set
                     }));
                 });
 
-                // This also resolves the saved audio device against the current device list, makes
-                // it the default, and rewrites the settings file.
-                changeAllPowerSetting();
-
                 screenSelectableButton.IsSelected = _basicSetting.IsScreenModeEnable;
                 lidSelectableButton.IsSelected = _basicSetting.IsLidModeEnable;
                 hibernateSelectableButton.IsSelected = _basicSetting.IsHibernateEnable;
                 sleepSelectableButton.IsSelected = _basicSetting.IsSleepEnable;
                 uacSelectableButton.IsSelected = _basicSetting.IsUACHighLevel;
+
+                // This also resolves the saved audio device against the current device list, makes
+                // it the default, and rewrites the settings file.
+                changeAllPowerSetting();
 
                 saveHardDiskButton.Content = _basicSetting.Drive;
                 setTxtAnimation(saveHardDiskButton, ref _sbDisk);
@@ -114,6 +114,7 @@ namespace Plugin_Set
                     // subscribing OnVolumeChanged twice.
                     _audioDevice.AudioEndpointVolume.OnVolumeNotification -= new AudioEndpointVolumeNotificationDelegate(OnVolumeChanged);
                     _audioDevice.AudioEndpointVolume.OnVolumeNotification += new AudioEndpointVolumeNotificationDelegate(OnVolumeChanged);
+                    if (_audioVolumeTimer != null) _audioVolumeTimer.Stop();
                     _audioVolumeTimer = new DispatcherTimer();
                     // Each 20 ms tick moves the volume by 0.01, so sweeping from 0 to 1 takes
                     // about 100 ticks, roughly 2 seconds.
@@ -122,7 +123,8 @@ namespace Plugin_Set
                     _audioVolumeTimer.Start();
                     audioVolume.Value = _audioDevice.AudioEndpointVolume.MasterVolumeLevelScalar;
                 }
-                var timer = new DispatcherTimer();
+                if (_hideVolumeTimer != null) _hideVolumeTimer.Stop();
+                var timer = _hideVolumeTimer = new DispatcherTimer();
                 timer.Interval = TimeSpan.FromSeconds(1);
                 timer.Tick += ((ss, ee) =>
                 {
@@ -466,6 +468,7 @@ namespace Plugin_Set
         MMDeviceEnumerator _audioDevEnum;
         XboxController _selectedController;
         DispatcherTimer _audioVolumeTimer; //音量循环
+        DispatcherTimer _hideVolumeTimer;
         bool _isAutoStartUp;
     }
 }

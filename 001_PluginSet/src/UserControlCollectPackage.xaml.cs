@@ -23,7 +23,7 @@ namespace Plugin_Set
         double _size;
         /// <summary>
         /// These two flags gate X/F2 in UserControl_KeyDown. The key acts only after the scan has
-        /// finished and before deletion has finished.
+        /// finished and before deletion has started.
         /// </summary>
         bool _isScanFinished;
         bool _isDeleteFinished;
@@ -129,9 +129,9 @@ namespace Plugin_Set
             ucLoading.IsActive = true;
             Task.Factory.StartNew(() =>
                                       {
-                                          // Any exception ends the loop early. The block after the
-                                          // catch still runs, so the loading indicator is cleared
-                                          // and _isDeleteFinished is set either way.
+                                          // A file that cannot be deleted is skipped and not counted.
+                                          // The block after the catch still runs, so the loading
+                                          // indicator is cleared and _isDeleteFinished is set either way.
                                           try
                                           {
                                               if (_packageFiles.Count > 0)
@@ -142,8 +142,14 @@ namespace Plugin_Set
                                                       // skipped and adds nothing to the total.
                                                       if (File.Exists(item.FullName))
                                                       {
-                                                          _size += item.Length;
-                                                          File.Delete(item.FullName);
+                                                          try
+                                                          {
+                                                              File.Delete(item.FullName);
+                                                              _size += item.Length;
+                                                          }
+                                                          catch (Exception)
+                                                          {
+                                                          }
                                                       }
                                                       Dispatcher.Invoke(new Action(() =>
                                                                                         {
@@ -187,7 +193,7 @@ namespace Plugin_Set
         {
             if (e.Key == Key.X || e.Key == Key.F2)
             {
-                if (_isScanFinished && !_isDeleteFinished)
+                if (_isScanFinished && !_isDeleteFinished && deletePackagePanel.Visibility != Visibility.Visible)
                 {
                     e.Handled = true;
                     PrepareDelete();

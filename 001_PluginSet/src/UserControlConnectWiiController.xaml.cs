@@ -72,15 +72,15 @@ namespace Plugin_Set
                           {
                               ucLoading.IsActive = false;
                               wiiControllerFoundCount.Text = string.Format(_foundFormat, _allDevices.Count);
-                              // Fills at most four slots in list order. A slot takes device i only
-                              // if it is empty or already holds that address.
+                              // Fills at most four slots. Device i takes the slot that already holds
+                              // its address, else the first empty one.
                               for (int i = 0; i < connectedDevices.Count && i < 4; i++)
                               {
-                                  if (string.IsNullOrEmpty(_controllers[i].Address) ||
-                                      _controllers[i].Address == connectedDevices[i].DeviceAddress.ToString())
+                                  var controller = _controllers.FirstOrDefault(x => x.Address == connectedDevices[i].DeviceAddress.ToString()) ?? _controllers.FirstOrDefault(x => string.IsNullOrEmpty(x.Address));
+                                  if (controller != null)
                                   {
-                                      _controllers[i].Address = connectedDevices[i].DeviceAddress.ToString();
-                                      _controllers[i].State = ControllerState.True;
+                                      controller.Address = connectedDevices[i].DeviceAddress.ToString();
+                                      controller.State = ControllerState.True;
                                   }
                               }
                               // Counted before the sweep below, so slots about to become Error are
@@ -100,13 +100,15 @@ namespace Plugin_Set
                               }
                           }));
 
+                      bool connecting = false;
                       if (_bluetoothDevices.Count != connectedDevices.Count && _bluetoothDevices.Count > 0)
                       {
-                          CheckWiiControllerAndConnect();
+                          connecting = CheckWiiControllerAndConnect();
                       }
 
-                      // Keeps polling through CallBack until four remotes are connected.
-                      if (connectedDevices.Count < 4)
+                      // Keeps polling through CallBack until four remotes are connected. While a
+                      // connect runs, its callback starts the next pass.
+                      if (connectedDevices.Count < 4 && !connecting)
                       {
                           CallBack(null);
                       }
@@ -115,8 +117,9 @@ namespace Plugin_Set
         }
 
         /// <summary> 有没连接上的Wii就连接他 </summary>
-        void CheckWiiControllerAndConnect()
+        bool CheckWiiControllerAndConnect()
         {
+            bool connecting = false;
             var notConnectedControllers = _bluetoothDevices.Where(x => !x.Connected).ToList();
             if (notConnectedControllers.Count > 0)
             {
@@ -132,10 +135,11 @@ namespace Plugin_Set
                         var controller = _controllers.Where(x => x.State != ControllerState.True && x.Address == device.DeviceAddress.ToString() || string.IsNullOrEmpty(x.Address)).OrderBy(x => x.Name).ToList().FirstOrDefault();
                         if (controller != null)
                         {
-                            // False marks a pending attempt. The next pass turns it into Error if
-                            // it did not connect.
+                            // False marks a pending attempt. The pass that Connect's callback starts
+                            // turns it into Error if it did not connect.
                             controller.State = ControllerState.False;
                             controller.Address = device.DeviceAddress.ToString();
+                            connecting = true;
                             Task.Factory.StartNew(() =>
                             {
                                 BluetoothHelper.Connect(device, CallBack);
@@ -145,6 +149,7 @@ namespace Plugin_Set
 
                 }));
             }
+            return connecting;
         }
 
         /// <summary>

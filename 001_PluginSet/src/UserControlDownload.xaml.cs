@@ -791,7 +791,7 @@ namespace Plugin_Set
                         {
                             // The native task calls and the database write run on a worker task.
                             // UpdateOrInsert runs after every branch, including when no branch
-                            // matched.
+                            // matched, except after an IsNotGame item's record was deleted.
                             Task.Factory.StartNew(() =>
                                                       {
                                                           TorrentDAL dal = new TorrentDAL();
@@ -845,9 +845,13 @@ namespace Plugin_Set
                                                                   {
                                                                       dal.Delete(torrent.UniqueCode, torrent.Name);
                                                                       Downloader.Bts.Remove(torrent);
-                                                                      _btListCarouselData.Remove(model);
-                                                                      ucPosterCarousel.InitUI(_btListCarouselData,
-                                                                                              ucPosterCarousel.CurrentFocusStatus);
+                                                                      Dispatcher.Invoke(new Action(() =>
+                                                                                            {
+                                                                                                _btListCarouselData.Remove(model);
+                                                                                                ucPosterCarousel.InitUI(_btListCarouselData,
+                                                                                                                        ucPosterCarousel.CurrentFocusStatus);
+                                                                                            }));
+                                                                      return;
                                                                   }
                                                                   else
                                                                   {

@@ -54,6 +54,7 @@ namespace Plugin_Set
             btnA.Focus();
             // 手柄
             _selectedController = SystemInput.XboxController.RetrieveController(0);
+            if (_dispatcherTimer != null) _dispatcherTimer.Stop();
             _dispatcherTimer = new DispatcherTimer();
             // While a trigger is held, Speed moves by 10 every 20 ms tick, about 500 per second.
             _dispatcherTimer.Interval = new TimeSpan(0, 0, 0, 0, 20);

@@ -24,10 +24,10 @@ namespace Plugin_Set
             this.Loaded += UserControlUpdate_Loaded;
             currentVersionText.Text = currentVersion;
             latestVersionText.Text = latestVersion;
-            // Both strings must parse as System.Version (e.g. "1.2.3"), or the constructor throws.
-            // If the current version is equal or newer, only btnB shows; if it is older, only btnA
-            // shows.
-            if (new Version(currentVersion) >= new Version(latestVersion))
+            // Unless the two strings are equal (both empty by default), both must parse as
+            // System.Version (e.g. "1.2.3"), or the constructor throws. If the current version is
+            // equal or newer, only btnB shows; if it is older, only btnA shows.
+            if (currentVersion == latestVersion || new Version(currentVersion) >= new Version(latestVersion))
             {
                 btnA.Visibility = System.Windows.Visibility.Collapsed;
                 btnB.Visibility = Visibility.Visible;

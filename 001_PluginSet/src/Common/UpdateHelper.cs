@@ -71,7 +71,7 @@ namespace Plugin_Set.Common
                     Downloader.WXL_TaskPause(_hTask);
                     Downloader.WXL_DelTempFile(_url, _path, _updatePackageRar);
                     _hTask = -1;
-                    StringHelper.IsEnableBackLink = true;
+                    // The retry below (_hTask -1) switches to the back link.
                 }
                 else
                 {
@@ -103,7 +103,7 @@ namespace Plugin_Set.Common
 
                         var model = ServiceUpdate.CheckPlatformUpdate();
                         //文件下载出错,重新下载
-                        if (model.rtn != "-1")
+                        if (model.rtn != "-1" && string.IsNullOrEmpty(model.ErrorMsg))
                         {
                             _hTask = DownloadUpdatePackage(model.info.p[0]);
                         }

@@ -32,6 +32,7 @@ namespace Plugin_Set.UpdateDialog
         {
             if (_failCount >= 5)
             {
+                ((DispatcherTimer)sender).Stop();
                 this.downloadPercent.Text = "未知";
                 this.taskStatus.Text = "下载不成功";
                 return;
@@ -76,6 +77,7 @@ namespace Plugin_Set.UpdateDialog
                     string path = _path + "plpg@123qwe!" + _model.yybbh + ".zip";
                     if (SystemCommon.MD5Helper.GetFileMd5Code(path) == _model.yymd5)
                     {
+                        ((DispatcherTimer)sender).Stop();
                         this.Close();
                         Application.Current.MainWindow.Close();
                         SystemUtility.ProcessHelper.StartProcess(@"plmainUpgrade.exe", SystemCommon.CommonBaseHelper.AppDirectory);
