@@ -88,12 +88,18 @@ namespace AndroidCommon
                     var processes = System.Diagnostics.Process.GetProcesses();
                     for (var i = 0; i < processes.Length; i++)
                     {
-                        // Kills every process whose name begins with "HD-". The catch sits outside
-                        // the loop, so an exception from one Kill leaves the remaining processes
-                        // untouched.
+                        // Kills every process whose name begins with "HD-". A process that has
+                        // exited or refuses the kill is logged and the rest are still killed.
                         if (processes[i].ProcessName.StartsWith("HD-"))
                         {
-                            processes[i].Kill();
+                            try
+                            {
+                                processes[i].Kill();
+                            }
+                            catch (Exception ex)
+                            {
+                                LogHelper.Error(ex);
+                            }
                         }
                     }
                 }
@@ -382,11 +388,15 @@ namespace AndroidCommon
             }
 
             // Every call subscribes the controller handlers, registers both hotkeys and creates a
-            // new timer. This includes the branch where the emulator was already running.
-            // quickExitBlueStacks is what removes them, and it stops only the timer held in
-            // _timer.
+            // new timer. This includes the branch where the emulator was already running, so
+            // what an earlier start set up is removed first, as quickExitBlueStacks removes it.
             Action action2 = new Action(() =>
             {
+                if (_timer != null)
+                {
+                    gamePadDispose();
+                    hotKeyDispose();
+                }
                 gamePadInit();
                 hotKeyInit();
                 gamePadTimerInit();

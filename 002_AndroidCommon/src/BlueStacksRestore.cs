@@ -153,8 +153,8 @@ namespace AndroidCommon
                 //デバイスIDを作成する
                 string deviceId = Guid.NewGuid().ToString();
 
-                // Errors here are only logged, not rethrown, so the caller gets no signal that the
-                // new file was not written.
+                // Errors here are logged and rethrown, so AddReg neither registers nor deletes
+                // anything when the new file was not written.
                 string regStringAll = File.ReadAllText(regPath);
 
                 //REGファイル内の["INSTALLDIR"]の値をBST64.exeのあるパスへ置換する
@@ -174,6 +174,7 @@ namespace AndroidCommon
             catch (Exception exception)
             {
                 LogHelper.Error(exception, "");
+                throw;
             }
         }
 
@@ -318,7 +319,10 @@ namespace AndroidCommon
                 }
 
                 // インストールしたらAPKファイルを削除する
-                File.Delete(appPackagePath);
+                if (retVal)
+                {
+                    File.Delete(appPackagePath);
+                }
             }
 
             catch (Exception exception)

@@ -6,7 +6,8 @@ namespace AndroidCommon
 	{
 		/// <summary>
 		/// Any failure, such as a missing file, is swallowed, so callers get no error signal; with
-		/// waitExit the call blocks until the child ends.
+		/// waitExit the call blocks until the child ends. Its output is read and dropped while it
+		/// waits, so a full pipe never stalls it.
 		/// </summary>
 		public static void StartProcess(string path, string args, bool waitExit, ProcessWindowStyle style = ProcessWindowStyle.Normal)
 		{
@@ -33,6 +34,8 @@ namespace AndroidCommon
 					bool flag2 = waitExit;
 					if (flag2)
 					{
+						process.BeginOutputReadLine();
+						process.BeginErrorReadLine();
 						process.WaitForExit();
 					}
 				}

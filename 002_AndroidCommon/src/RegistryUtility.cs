@@ -15,7 +15,7 @@ namespace AndroidCommon
 			{
 				// Quotes keep a path with spaces as one argument.
 				ProcessUtility.StartProcess(ClientPath.Regedt32ExePath, " /s \"" + path + "\"", true, ProcessWindowStyle.Normal);
-				result = false;
+				result = true;
 			}
 			catch (Exception ex)
 			{

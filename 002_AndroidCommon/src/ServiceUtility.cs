@@ -48,7 +48,8 @@ namespace AndroidCommon
 
 		/// <summary>
 		/// serviceConfig is appended unchanged after the name, so it must already use sc create
-		/// syntax. A new service reports Stopped, which counts as success.
+		/// syntax. A new service reports Stopped, which counts as success; one that does not exist
+		/// does not.
 		/// </summary>
 		public static bool AddService(string serviceName, string serviceConfig)
 		{
@@ -103,7 +104,8 @@ namespace AndroidCommon
 		}
 
 		/// <summary>
-		/// Any query failure, such as an unknown service, is reported as Stopped.
+		/// Any query failure, such as an unknown service, is reported as 0, which is no state at
+		/// all, so it never passes for Stopped or Running.
 		/// </summary>
 		public static ServiceControllerStatus QueryServiceState(string serviceName)
 		{
@@ -119,7 +121,7 @@ namespace AndroidCommon
 			catch (Exception)
 			{
 			}
-			return ServiceControllerStatus.Stopped;
+			return (ServiceControllerStatus)0;
 		}
 
 		/// <summary>

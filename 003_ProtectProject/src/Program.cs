@@ -36,9 +36,9 @@ namespace ProtectProject
             //记录软件运行
             ActiveRecordsHelper.RecordPlatformActiveInfo(ActiveRecordsHelper.PlatformActiveType.开始运行, fileName, "");
 
-            // dynamic because the object is a cross-domain proxy, so its members are bound at run
-            // time. Any exception here leads to Shutdown.
-            dynamic manager = null;
+            // The object is a cross-domain proxy of AppDomainManager, called through its own type.
+            // Any exception here leads to Shutdown.
+            AppDomainManager manager = null;
             try
             {
                 manager = StartApplicationDomain(AppDomain.CurrentDomain);
@@ -50,7 +50,7 @@ namespace ProtectProject
             }
         }
 
-        private static dynamic StartApplicationDomain(AppDomain current)
+        private static AppDomainManager StartApplicationDomain(AppDomain current)
         {
             var name = "MyApplicationWrapperDomain";
             var setup = new AppDomainSetup()
@@ -59,10 +59,10 @@ namespace ProtectProject
                 LoaderOptimization = LoaderOptimization.SingleDomain
             };
             var appDomain = AppDomain.CreateDomain(name, null, setup);
-            return appDomain.CreateInstance(typeof(Program).Assembly.GetName().Name, typeof(AppDomainManager).FullName).Unwrap();
+            return (AppDomainManager)appDomain.CreateInstance(typeof(Program).Assembly.GetName().Name, typeof(AppDomainManager).FullName).Unwrap();
         }
 
-        private static void Shutdown(dynamic manager)
+        private static void Shutdown(AppDomainManager manager)
         {
             // A null manager means no proxy was created, so there is nothing to shut down.
             if (manager == null)

@@ -118,44 +118,54 @@ namespace Plugin_DrabeTor
 
                     Task.Factory.StartNew(() =>
                     {
-                        ModelGame modelGames = ServiceGameRecommendCategory.GetCategoryGame(_categoryId);   //游戏分类数据
-
-                        // On an error message nothing is added, so InitUI receives an empty list
-                        // and a total count of 0.
-                        if (string.IsNullOrEmpty(modelGames.ErrorMsg))
+                        try
                         {
-                            // 生成所有数据
-                            for (int i = 0; i < modelGames.info.p.Count; i++)
+                            ModelGame modelGames = ServiceGameRecommendCategory.GetCategoryGame(_categoryId);   //游戏分类数据
+
+                            // On an error message nothing is added, so InitUI receives an empty list
+                            // and a total count of 0.
+                            if (string.IsNullOrEmpty(modelGames.ErrorMsg))
                             {
-                                ModelGameItem item = modelGames.info.p[i];
+                                // 生成所有数据
+                                for (int i = 0; i < modelGames.info.p.Count; i++)
+                                {
+                                    ModelGameItem item = modelGames.info.p[i];
 
-                                ModelCarouselDataItem model = new ModelCarouselDataItem();
-                                // The display number is 1-based, while the loop index starts at 0.
-                                model.DataItemIndexNum = i + 1;
-                                model.DataItemTitle = item.cpmc;
-                                model.DataItemID = item.cpid;
-                                model.DataItemFileSize = item.cpdx;
-                                model.DataItemPicFileURL = MainHelper.GetRealFilePath(item.cphbxdml);
-                                model.DataItemScoreNum = Convert.ToDouble(item.zhpj);
-                                model.OriginData = item;
+                                    ModelCarouselDataItem model = new ModelCarouselDataItem();
+                                    // The display number is 1-based, while the loop index starts at 0.
+                                    model.DataItemIndexNum = i + 1;
+                                    model.DataItemTitle = item.cpmc;
+                                    model.DataItemID = item.cpid;
+                                    model.DataItemFileSize = item.cpdx;
+                                    model.DataItemPicFileURL = MainHelper.GetRealFilePath(item.cphbxdml);
+                                    model.DataItemScoreNum = Convert.ToDouble(item.zhpj);
+                                    model.OriginData = item;
 
-                                _listNotCarouselData.Add(model);
+                                    _listNotCarouselData.Add(model);
+                                }
                             }
+
+                            // InitUI and Focus touch WPF elements, so they are sent to the UI thread.
+                            // This task runs on a pool thread.
+                            this.Dispatcher.Invoke(new Action(() =>
+                            {
+                                // 初始化不轮播的UI
+                                ucPosterNotCarousel.InitUI(_listNotCarouselData.Take(10).ToList(), _listNotCarouselData.Count, 10);
+
+                                ucPosterNotCarousel.Focus();
+                            }));
+
+                            // Set only after the data is built. When the offline branch returns early,
+                            // this stays true, so the next Loaded tries the request again.
+                            _isFirstLoad = false;
                         }
-
-                        // InitUI and Focus touch WPF elements, so they are sent to the UI thread.
-                        // This task runs on a pool thread.
-                        this.Dispatcher.Invoke(new Action(() =>
+                        // The task's own errors would go unobserved, so they get the same log and alert
+                        // as the errors above, and _isFirstLoad stays true for the next Loaded.
+                        catch (Exception ex)
                         {
-                            // 初始化不轮播的UI
-                            ucPosterNotCarousel.InitUI(_listNotCarouselData.Take(10).ToList(), _listNotCarouselData.Count, 10);
-
-                            ucPosterNotCarousel.Focus();
-                        }));
-
-                        // Set only after the data is built. When the offline branch returns early,
-                        // this stays true, so the next Loaded tries the request again.
-                        _isFirstLoad = false;
+                            LogHelper.Error(ex, string.Empty);
+                            this.Dispatcher.Invoke(new Action(() => DialogHelper.Alert("UNREADABLE_ALERT_TEXT", null)));
+                        }
                     });
                 }
                 catch (Exception ex)
@@ -229,7 +239,7 @@ namespace Plugin_DrabeTor
         private void ucPosterNotCarousel_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
 
-            if (ucPosterNotCarousel.CurrentFocusStatus == true  || ucPosterNotCarousel.CurrentFocusStatus == null)
+            if (ucPosterNotCarousel.CurrentFocusStatus == false  || ucPosterNotCarousel.CurrentFocusStatus == null)
             {
                 ucPosterNotCarousel.Focus();
             }

@@ -234,8 +234,7 @@ namespace Plugin_DrabeTor
                     // Only the first entry is used. An empty list throws into the catch below,
                     // which shows the alert and leaves _currentDetail as the initial empty model.
                     _currentDetail = ServiceGameDetail.GetModelGameDetail(_currentResourceID).info.p[0];
-                    // Null text fields become empty strings, so btnPopUp5_Click can Split cpflms
-                    // and cpbqms without a null check, and the text blocks and dialogs never
+                    // Null text fields become empty strings, so the text blocks and dialogs never
                     // receive null.
                     if (_currentDetail.cpflms == null)
                     {
@@ -1120,10 +1119,10 @@ namespace Plugin_DrabeTor
         {
             AudioHelper.Play(SysAudio.sys_dianji, false);
             WindowDialog dialog = new WindowDialog();
-            // Relies on UserControl_Loaded having turned null cpflms and cpbqms into empty
-            // strings. The full dialog lists up to 12 entries each, where the panel shows only 3.
-            List<string> flms = _currentDetail.cpflms.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Take(12).ToList();
-            List<string> bqms = _currentDetail.cpbqms.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Take(12).ToList();
+            // cpflms and cpbqms stay null when the detail failed to load. The full dialog lists up
+            // to 12 entries each, where the panel shows only 3.
+            List<string> flms = (_currentDetail.cpflms ?? "").Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Take(12).ToList();
+            List<string> bqms = (_currentDetail.cpbqms ?? "").Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Take(12).ToList();
             Plugin_DrabeTor.Dialog.UserControlDialog_DetailFenLeiBiaoQian UCNeiFenLeiBiaoQian = new Plugin_DrabeTor.Dialog.UserControlDialog_DetailFenLeiBiaoQian(flms, bqms);
             UCNeiFenLeiBiaoQian.btnB.Click += ((ss, ee) =>
             {

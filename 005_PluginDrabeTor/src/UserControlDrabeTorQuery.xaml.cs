@@ -197,9 +197,8 @@ namespace Plugin_DrabeTor
         private void ugBiaoQian_GotFocus(object sender, RoutedEventArgs e)
         {
             // When focus lands on the grid itself rather than on one of its buttons, it is passed
-            // to the first child. This needs at least one child, because indexing an empty
-            // collection throws.
-            if (!(e.OriginalSource is ToggleButton))
+            // to the first child. With no tags loaded there is no child, and focus stays.
+            if (!(e.OriginalSource is ToggleButton) && ugBiaoQian.Children.Count > 0)
             {
                 ugBiaoQian.Children[0].Focus();
                 e.Handled = true;

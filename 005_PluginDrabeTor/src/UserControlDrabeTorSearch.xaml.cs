@@ -135,7 +135,7 @@ namespace Plugin_DrabeTor
         #region ucPosterNotCarousel_MouseLeftButtonDown
         private void ucPosterNotCarousel_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (ucPosterNotCarousel.CurrentFocusStatus == true || ucPosterNotCarousel.CurrentFocusStatus == null)
+            if (ucPosterNotCarousel.CurrentFocusStatus == false || ucPosterNotCarousel.CurrentFocusStatus == null)
             {
                 ucPosterNotCarousel.Focus();
             }

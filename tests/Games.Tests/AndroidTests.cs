@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Threading.Tasks;
+using AndroidCommon;
 using AndroidCommon.DuOS;
 using Xunit;
 
@@ -37,6 +40,30 @@ namespace Games.Tests
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".dsy");
             File.WriteAllText(path, "not an apk");
             Assert.Null(DuOSApi.GetApkInfo(path));
+        }
+
+        [Fact]
+        public void ProgramsWithMuchOutputAreWaitedFor()
+        {
+            Assert.True(Task.Run(() => DuOSUtility.StartProcess("/usr/bin/seq", "1 300000")).Wait(30000));
+            Assert.True(Task.Run(() => ProcessUtility.StartProcess("/usr/bin/seq", "1 300000", true)).Wait(30000));
+        }
+
+        [Fact]
+        public void AServiceThatCannotBeCreatedIsNotReportedAdded()
+        {
+            Assert.False(ServiceUtility.AddService("NoSuchService", "binPath= \"none.exe\""));
+        }
+
+        [Fact]
+        public void MutingTheOutputDeviceKeepsItMuted()
+        {
+            // The emulator's volume handler, attached as the trigger first reads the device.
+            var device = (CoreAudioApi.MMDevice)typeof(DuOSApi).GetProperty("AudioDevice", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            device.AudioEndpointVolume.Mute = true;
+            Assert.True(device.AudioEndpointVolume.Mute);
+            device.AudioEndpointVolume.MasterVolumeLevelScalar += 0.01f;
+            Assert.False(device.AudioEndpointVolume.Mute);
         }
     }
 }

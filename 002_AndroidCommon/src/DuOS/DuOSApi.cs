@@ -59,6 +59,7 @@ namespace AndroidCommon.DuOS
         private static string currentActivityName;
 
         private static CoreAudioApi.MMDevice audioDevice;
+        private static float lastVolume;
         private static CoreAudioApi.MMDevice AudioDevice
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -70,6 +71,7 @@ namespace AndroidCommon.DuOS
                     if (enumerator.EnumerateAudioEndPoints(CoreAudioApi.EDataFlow.eRender, CoreAudioApi.EDeviceState.Active).Count > 0)
                     {
                         audioDevice = enumerator.GetDefaultAudioEndpoint(CoreAudioApi.EDataFlow.eRender, CoreAudioApi.ERole.eConsole);//獲取系統外放聲道
+                        lastVolume = audioDevice.AudioEndpointVolume.MasterVolumeLevelScalar;
                         // The handler is removed before it is added so it is never attached twice.
                         audioDevice.AudioEndpointVolume.OnVolumeNotification -= OnVolumeChanged;
                         audioDevice.AudioEndpointVolume.OnVolumeNotification += OnVolumeChanged; //外放調整時觸發
@@ -83,9 +85,11 @@ namespace AndroidCommon.DuOS
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void OnVolumeChanged(CoreAudioApi.AudioVolumeNotificationData data)
         {
-            // Any volume above zero clears mute, so raising the level with the trigger also makes
-            // it audible.
-            if (data.MasterVolume > 0)
+            // A new level above zero clears mute, so raising the level with the trigger also makes
+            // it audible; a mute change alone keeps the level and stays.
+            var levelChanged = data.MasterVolume != lastVolume;
+            lastVolume = data.MasterVolume;
+            if (data.MasterVolume > 0 && levelChanged)
             {
                 AudioDevice.AudioEndpointVolume.Mute = false;
             }
@@ -173,6 +177,7 @@ namespace AndroidCommon.DuOS
                         }
                         catch { }
                     }
+                    result = true;
                 }
             }
             catch (Exception ex)

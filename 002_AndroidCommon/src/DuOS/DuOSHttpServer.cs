@@ -13,7 +13,8 @@ namespace AndroidCommon.DuOS
     /// <summary>
     /// Command queue for the client inside the emulator, which polls over HTTP. The client
     /// announces itself, fetches the oldest task, then deletes that task by ID once it is done. All
-    /// state is static, so there is one listener per process.
+    /// state is static, so there is one listener per process; the queue is touched only under its
+    /// own lock, as callers and the listener thread use it at once.
     /// </summary>
     public class DuOSHttpServer
     {
@@ -41,7 +42,10 @@ namespace AndroidCommon.DuOS
                     Arg = url
                 };
 
-                taskList.Add(task);
+                lock (taskList)
+                {
+                    taskList.Add(task);
+                }
             }
             catch (Exception e) { LogHelper.Error(e, ""); }
         }
@@ -61,7 +65,10 @@ namespace AndroidCommon.DuOS
                     Arg = packageName
                 };
 
-                taskList.Add(task);
+                lock (taskList)
+                {
+                    taskList.Add(task);
+                }
             }
             catch (Exception e) { LogHelper.Error(e, ""); }
         }
@@ -76,7 +83,10 @@ namespace AndroidCommon.DuOS
                 {
                     flag = true;
                     // Tasks queued before the server starts are dropped here.
-                    taskList.Clear();
+                    lock (taskList)
+                    {
+                        taskList.Clear();
+                    }
 
                     listener.Start();
                     listener.Prefixes.Clear();
@@ -114,12 +124,15 @@ namespace AndroidCommon.DuOS
                                     {
                                         var s = "";
                                         // An empty queue answers with an empty body.
-                                        if (taskList.Count > 0)
+                                        lock (taskList)
                                         {
-                                            // Only the head is sent, and it is sent again on every
-                                            // poll until the client deletes it. Tasks therefore go
-                                            // out one at a time, in the order they were added.
-                                            s = JsonHelper.SerializeJson(taskList.First());
+                                            if (taskList.Count > 0)
+                                            {
+                                                // Only the head is sent, and it is sent again on every
+                                                // poll until the client deletes it. Tasks therefore go
+                                                // out one at a time, in the order they were added.
+                                                s = JsonHelper.SerializeJson(taskList.First());
+                                            }
                                         }
 
                                         WriteStream(resp.OutputStream, s);
@@ -131,12 +144,15 @@ namespace AndroidCommon.DuOS
                                         // Guid.Parse throws on a missing or malformed ID; the
                                         // catch below logs it and the loop keeps serving.
                                         var temp = Guid.Parse(taskID);
-                                        var t = taskList.FirstOrDefault(_ => _.ID == temp);
-                                        // Deleting an unknown ID is not an error and gets the same
-                                        // reply as a real delete.
-                                        if (t != null)
+                                        lock (taskList)
                                         {
-                                            taskList.Remove(t);
+                                            var t = taskList.FirstOrDefault(_ => _.ID == temp);
+                                            // Deleting an unknown ID is not an error and gets the same
+                                            // reply as a real delete.
+                                            if (t != null)
+                                            {
+                                                taskList.Remove(t);
+                                            }
                                         }
 
                                         WriteStream(resp.OutputStream, (8112).ToLetter());
@@ -163,7 +179,10 @@ namespace AndroidCommon.DuOS
                 flag = false;
                 clientOnline = false;
                 listener.Stop();
-                taskList.Clear();
+                lock (taskList)
+                {
+                    taskList.Clear();
+                }
             }
             catch (Exception ex) { LogHelper.Error(ex, ""); }
         }

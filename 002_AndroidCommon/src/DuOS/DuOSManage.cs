@@ -65,9 +65,9 @@ namespace AndroidCommon.DuOS
                     //前面卸载了，那么可以确保它要替换的进程已经关闭，释放资源了
                     var className = (7782).ToLetter();
                     var hWnd = new IntPtr(WindowsAPI.FindWindow(className, string.Empty));
-                    // Waits, with no sleep or limit, for a top-level window (no parent) of that
-                    // class that holds the expected child control.
-                    while (true)
+                    // Waits, polling every 100 ms while the installer runs, for a top-level window
+                    // (no parent) of that class that holds the expected child control.
+                    while (!p.HasExited)
                     {
                         hWnd = new IntPtr(WindowsAPI.FindWindow(className, string.Empty));
                         if (hWnd != IntPtr.Zero)
@@ -79,10 +79,12 @@ namespace AndroidCommon.DuOS
                                 break;
                             }
                         }
+
+                        Thread.Sleep(100);
                     }
 
                     //接下来可以确保安装界面已经是显示状态了
-                    while (true)
+                    while (!p.HasExited)
                     {
                         // 0 hides the window. Hiding is reapplied on every pass until the next
                         // control appears.
@@ -94,7 +96,7 @@ namespace AndroidCommon.DuOS
                     }
 
                     //此时界面已隐藏，等待安装通过，如果不通过，那肯定早就是异常展示了
-                    while (true)
+                    while (!p.HasExited)
                     {
                         // Polls once a second for the control that marks completion.
                         if (WindowsAPI.FindWindowEx(hWnd, IntPtr.Zero, (8472).ToLetter(), (8488).ToLetter()) != IntPtr.Zero)
@@ -103,6 +105,13 @@ namespace AndroidCommon.DuOS
                         }
 
                         Thread.Sleep(1000);
+                    }
+
+                    // An installer that ended before its completion control appeared failed or was
+                    // cancelled.
+                    if (p.HasExited)
+                    {
+                        return false;
                     }
 
                     // The pauses around Kill give the installer process time to end before

@@ -19,7 +19,8 @@ namespace AndroidCommon.DuOS
         private static extern bool CreateProcessHigh(string lpFile, string lpParameters, string lpDirectory, int nShowCmd);
         
         /// <summary>
-        /// Runs a program hidden and, by default, blocks until it exits, with no timeout.
+        /// Runs a program hidden and, by default, blocks until it exits, with no timeout. Its
+        /// output is read and dropped while it waits, so a full pipe never stalls it.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void StartProcess(string path, string args = "", bool waitExit = true)
@@ -51,6 +52,8 @@ namespace AndroidCommon.DuOS
                         p.Start();
                         if (waitExit)
                         {
+                            p.BeginOutputReadLine();
+                            p.BeginErrorReadLine();
                             p.WaitForExit();
                         }
                     }

@@ -14,8 +14,8 @@ namespace Plugin_DrabeTor.Common
     {
 
         /// <summary>
-        /// Clears the grid first, then adds one wrapping TextBlock per name in input order; an
-        /// empty sequence leaves the grid empty.
+        /// Clears the grid first, then adds one wrapping TextBlock per name in input order, aligned
+        /// by v; an empty sequence leaves the grid empty.
         /// </summary>
         public static void AddLableToUniformGrid(IEnumerable<string> arrName, UniformGrid ug, VerticalAlignment v)
         {
@@ -25,6 +25,7 @@ namespace Plugin_DrabeTor.Common
                 TextBlock tbName = new TextBlock();
                 tbName.Text = item;
                 tbName.TextWrapping = TextWrapping.Wrap;
+                tbName.VerticalAlignment = v;
                 ug.Children.Add(tbName);
             }
         }
