@@ -41,6 +41,25 @@ namespace Plugin_HardwareShop
         [System.Runtime.InteropServices.DllImport("gdi32.dll")]
         private static extern bool DeleteObject(IntPtr hObject);
 
+        /// <summary>
+        /// The QR code of url as an image source. The source is a copy, so the bitmap and its GDI
+        /// handle are released at once.
+        /// </summary>
+        private static BitmapSource CreateQRCodeSource(string url)
+        {
+            using (var qrCode = SystemCommon.QRCodeHelper.CreateQRCode(url))
+            {
+                var hBitmap = qrCode.GetHbitmap();
+                var source = Imaging.CreateBitmapSourceFromHBitmap(
+                    hBitmap,
+                    IntPtr.Zero,
+                    Int32Rect.Empty,
+                    BitmapSizeOptions.FromEmptyOptions());
+                DeleteObject(hBitmap);
+                return source;
+            }
+        }
+
         private readonly string _pictureSmallCachePath = "HWSPictureSmallCachePath";
         private readonly string _detailPictureCachePath = "HWSDetailPictureCachePath";
 
@@ -55,17 +74,7 @@ namespace Plugin_HardwareShop
                 _url = item.cpljdz;
                 if (!string.IsNullOrEmpty(_url))
                 {
-                    // The source is a copy, so the bitmap and its GDI handle are released at once.
-                    using (var qrCode = SystemCommon.QRCodeHelper.CreateQRCode(_url))
-                    {
-                        var hBitmap = qrCode.GetHbitmap();
-                        barcodeImage.Source = Imaging.CreateBitmapSourceFromHBitmap(
-                            hBitmap,
-                            IntPtr.Zero,
-                            Int32Rect.Empty,
-                            BitmapSizeOptions.FromEmptyOptions());
-                        DeleteObject(hBitmap);
-                    }
+                    barcodeImage.Source = CreateQRCodeSource(_url);
                 }
                 else
                 {
@@ -81,16 +90,7 @@ namespace Plugin_HardwareShop
                             _url = res.info.p[0].cpljdz;
                             Dispatcher.Invoke(new Action(() =>
                             {
-                                using (var qrCode = SystemCommon.QRCodeHelper.CreateQRCode(_url))
-                                {
-                                    var hBitmap = qrCode.GetHbitmap();
-                                    barcodeImage.Source = Imaging.CreateBitmapSourceFromHBitmap(
-                                    hBitmap,
-                                    IntPtr.Zero,
-                                    Int32Rect.Empty,
-                                    BitmapSizeOptions.FromEmptyOptions());
-                                    DeleteObject(hBitmap);
-                                }
+                                barcodeImage.Source = CreateQRCodeSource(_url);
                             }));
                         }
                     });
