@@ -22,8 +22,8 @@ namespace Plugin_Set
         /// </summary>
         double _size;
         /// <summary>
-        /// These two flags gate X/F2 in UserControl_KeyDown. The key acts only after the scan has
-        /// finished and before deletion has started.
+        /// These two flags and the delete panel's visibility gate X/F2 in UserControl_KeyDown. The
+        /// key acts only after the scan has finished and before deletion has started.
         /// </summary>
         bool _isScanFinished;
         bool _isDeleteFinished;
@@ -179,8 +179,7 @@ namespace Plugin_Set
                                                                                             "已收集並刪除約 {0} Mb",
                                                                                             (long)_size / 1048576);
                                                                                     packageFileTextBlock.Text = "";
-                                                                                    // Set on the UI thread. From here on, X/F2 no longer
-                                                                                    // restarts deletion.
+                                                                                    // Set on the UI thread once deletion has ended.
                                                                                     _isDeleteFinished = true;
                                                                                 }));
                                       });
