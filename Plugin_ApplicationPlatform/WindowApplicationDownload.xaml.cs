@@ -35,7 +35,7 @@ namespace Plugin_ApplicationPlatform
         private bool _downloadCompleted;
         private bool _unzipStarted;
         private int _tryCount;
-        private string _name = "";
+        private string _appKey = "";
         private string _appName = "";
         private string _downloadUrl = "";
         private string _id = "";
@@ -97,7 +97,7 @@ namespace Plugin_ApplicationPlatform
         /// Returns the new task handle, or -1 when the URL is empty or a verified archive already
         /// exists.
         /// </summary>
-        private int DownloadAppPackage(string name, string downloadUrl)
+        private int DownloadAppPackage(string appKey, string downloadUrl)
         {
             // Without the back link, the stall counter restarts, so each new task gets a full ten
             // ticks before it can be judged stalled.
@@ -169,7 +169,7 @@ namespace Plugin_ApplicationPlatform
                     return;
                 }
                 _md5 = item.yymd5;
-                _name = item.yymkjc;
+                _appKey = item.yymkjc;
                 _appName = item.yymkmc;
                 _downloadUrl = item.yydz;
                 _version = item.yybbh;
@@ -271,13 +271,13 @@ namespace Plugin_ApplicationPlatform
                             // leads to a retry over the back link. Otherwise the next tick queries
                             // the same task again.
                             Downloader.WXL_TaskPause(_hTask);
-                            var iplulResult = Downloader.WXL_DelTempFile(_url, _path, _appPackageRar);
-                            if (iplulResult == 1)
+                            var deleteResult = Downloader.WXL_DelTempFile(_url, _path, _appPackageRar);
+                            if (deleteResult == 1)
                             {
                                 StringHelper.IsEnableBackLink = true;
                                 _failCount = _failCount + 1;
                                 statusText.Text = "下载异常！异常：" + _failCount;
-                                _hTask = DownloadAppPackage(_name, _downloadUrl);
+                                _hTask = DownloadAppPackage(_appKey, _downloadUrl);
                                 return;
                             }
                         }
@@ -316,7 +316,7 @@ namespace Plugin_ApplicationPlatform
                                 catch
                                 { 
                                 }
-                                _hTask = DownloadAppPackage(_name, _downloadUrl);
+                                _hTask = DownloadAppPackage(_appKey, _downloadUrl);
                                 _tryCount++;
                                 return;
                             }
@@ -341,7 +341,7 @@ namespace Plugin_ApplicationPlatform
                     var sevenZip = new SevenZipUtils();
                     var currentModel =
                         AppUtils.AppList.Where(
-                            x => x.AppKey == _name).
+                            x => x.AppKey == _appKey).
                             FirstOrDefault();
                     var fileName=string.Empty;
                     var packageType = sevenZip.CheckArchiveType(_path + _appPackageRar, _path, out fileName);
@@ -388,7 +388,7 @@ namespace Plugin_ApplicationPlatform
                              }
                              else
                              {
-                                 unzipResult = sevenZip.ExtractFiles(_path + _appPackageRar, Path.Combine(CommonBaseHelper.AppDirectory, "Data/Plugins/" + _name));
+                                 unzipResult = sevenZip.ExtractFiles(_path + _appPackageRar, Path.Combine(CommonBaseHelper.AppDirectory, "Data/Plugins/" + _appKey));
                              }
 
                              if (unzipResult)
@@ -396,7 +396,7 @@ namespace Plugin_ApplicationPlatform
                                  var model = new AppInfo
                                  {
                                      AppId = _id,
-                                     AppKey = _name,
+                                     AppKey = _appKey,
                                      ToBeDelete = false,
                                      Version = _version,
                                      Name = _appName,
@@ -473,7 +473,7 @@ namespace Plugin_ApplicationPlatform
                                      }
                                      else
                                      {
-                                         Global.SetTheme(Path.Combine(CommonBaseHelper.AppDirectory, "Data/Plugins/" + _name, _name + ".xml"));
+                                         Global.SetTheme(Path.Combine(CommonBaseHelper.AppDirectory, "Data/Plugins/" + _appKey, _appKey + ".xml"));
                                          DialogHelper.Alert("主题制作完成！", null);
                                      }
                                      if (_updateStatus != null)
@@ -563,10 +563,10 @@ namespace Plugin_ApplicationPlatform
             {
                 _timer.Stop();
                 Downloader.WXL_TaskPause(_hTask);
-                var iplulResult = Downloader.WXL_DelTempFile(_url, _path, _appPackageRar);
+                var deleteResult = Downloader.WXL_DelTempFile(_url, _path, _appPackageRar);
                 // The folder is removed only after the downloader confirms that the temporary file
                 // was deleted.
-                if (iplulResult == 1)
+                if (deleteResult == 1)
                 {
                     // The folder is deleted recursively only if it lies inside the Application
                     // folder and no recorded app has this key (the folder's name). This keeps the
@@ -576,7 +576,7 @@ namespace Plugin_ApplicationPlatform
                         var currentModel =
                            AppUtils.AppList.Where(
                                x =>
-                                   x.AppKey == _name).
+                                   x.AppKey == _appKey).
                                FirstOrDefault();
                         if (currentModel == null)
                         {
