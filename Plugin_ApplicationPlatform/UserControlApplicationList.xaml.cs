@@ -273,15 +273,15 @@ namespace Plugin_ApplicationPlatform
                                         if (app != null)
                                         {
                                             ModalDialog deleteDialog = new ModalDialog(true, false, true);
-                                            UserControlApplicationDelete uu = new UserControlApplicationDelete();
+                                            UserControlApplicationDelete deleteControl = new UserControlApplicationDelete();
                                             // The on-screen buttons forward to KeyClick, so a
                                             // mouse click and a controller key both reach the same
                                             // PressX handler.
-                                            uu.btnB.Click += delegate(object ooo, RoutedEventArgs eee)
+                                            deleteControl.btnB.Click += delegate(object ooo, RoutedEventArgs eee)
                                             {
                                                 deleteDialog.KeyClick(Key.B);
                                             };
-                                            uu.btnX.Click += delegate(object ooo, RoutedEventArgs eee)
+                                            deleteControl.btnX.Click += delegate(object ooo, RoutedEventArgs eee)
                                             {
                                                 deleteDialog.KeyClick(Key.X);
                                             };
@@ -298,8 +298,7 @@ namespace Plugin_ApplicationPlatform
                                                     // to remove the file by hand.
                                                     DuOSApi.UninstallApp(app.ApplicationLabel, app.PackageName);
                                                     AppUtils.AppList.Remove(app);
-                                                    bool flag=AppUtils.DeleteApk(app);
-                                                    if (flag == false)
+                                                    if (!AppUtils.DeleteApk(app))
                                                     {
                                                         DialogHelper.Alert("应用安装包删除失败，请进入文件管理器，删除存储设备中的“app”目录下的同名应用", "好的");
                                                     }
@@ -328,7 +327,7 @@ namespace Plugin_ApplicationPlatform
                                                 deleteDialog.Close();
                                                 dialog.Close();
                                             };
-                                            deleteDialog.Content = uu;
+                                            deleteDialog.Content = deleteControl;
                                             deleteDialog.ShowFullScreenDialog();
                                         }
                                         else
@@ -344,12 +343,12 @@ namespace Plugin_ApplicationPlatform
                                     uc.naviBtn.Click += delegate(object oo, RoutedEventArgs ee)
                                     {
                                         ModalDialog naviBarDialog = new ModalDialog(true, false, true);
-                                        UserControlApkTip uu = new UserControlApkTip();
-                                        uu.btnA.Click += delegate(object ooo, RoutedEventArgs eee)
+                                        UserControlApkTip apkTip = new UserControlApkTip();
+                                        apkTip.btnA.Click += delegate(object ooo, RoutedEventArgs eee)
                                         {
                                             naviBarDialog.KeyClick(Key.A);
                                         };
-                                        uu.btnB.Click += delegate(object ooo, RoutedEventArgs eee)
+                                        apkTip.btnB.Click += delegate(object ooo, RoutedEventArgs eee)
                                         {
                                             naviBarDialog.KeyClick(Key.B);
                                         };
@@ -359,7 +358,7 @@ namespace Plugin_ApplicationPlatform
                                             AppUtils.UpdateNavigationApk(app);
                                             dialog.Close();
                                         };
-                                        naviBarDialog.Content = uu;
+                                        naviBarDialog.Content = apkTip;
                                         naviBarDialog.ShowFullScreenDialog();
                                     };
                                     dialog.Content = uc;
@@ -419,14 +418,14 @@ namespace Plugin_ApplicationPlatform
                     this._listCarouselData.Add(model);
                 }
                 // The recommended category (-2) passes its full total in place of the default 10.
-                int allPN = 10;
-                if (this._ty == -2)
+                int pageSize = 10;
+                if (this._categoryId == -2)
                 {
-                    allPN = _application.info.total;
+                    pageSize = _application.info.total;
                 }
-                // The paging callback is set before InitUI so that paging uses the current _ty.
+                // The paging callback is set before InitUI so that paging uses the current _categoryId.
                 this.ucPosterNotCarousel.LoadNextPageData = DoLoadNextPageData;
-                this.ucPosterNotCarousel.InitUI(this._listCarouselData, this._application.info.total, allPN, this.ucPosterNotCarousel.CurrentFocusStatus, PosterType.Recommend, true);
+                this.ucPosterNotCarousel.InitUI(this._listCarouselData, this._application.info.total, pageSize, this.ucPosterNotCarousel.CurrentFocusStatus, PosterType.Recommend, true);
                 ucPosterNotCarousel.Focus();
             }
             else
@@ -451,13 +450,13 @@ namespace Plugin_ApplicationPlatform
                     this._listCarouselData[i].Flag = app != null ? (!app.ToBeDelete) : false;
                 }
             }
-            int allPN = 10;
-            if (this._ty == -2)
+            int pageSize = 10;
+            if (this._categoryId == -2)
             {
-                allPN = _application.info.total;
+                pageSize = _application.info.total;
             }
             this.ucPosterNotCarousel.LoadNextPageData = DoLoadNextPageData;
-            this.ucPosterNotCarousel.InitUI(this._listCarouselData, this._application.info.total, allPN, this.ucPosterNotCarousel.CurrentFocusStatus, PosterType.Recommend, true);
+            this.ucPosterNotCarousel.InitUI(this._listCarouselData, this._application.info.total, pageSize, this.ucPosterNotCarousel.CurrentFocusStatus, PosterType.Recommend, true);
             ucPosterNotCarousel.Focus();
         }
 
@@ -476,7 +475,7 @@ namespace Plugin_ApplicationPlatform
             {
                 // Pages of 10 are keyed by the last shown item's ID, which must be numeric, within
                 // the selected category.
-                ModelApplicationAll modelCurrentPage = ServiceApplicationAll.GetModelApplicationAll(10,Convert.ToInt32(preLastModel.DataItemID), _ty);
+                ModelApplicationAll modelCurrentPage = ServiceApplicationAll.GetModelApplicationAll(10,Convert.ToInt32(preLastModel.DataItemID), _categoryId);
                 if (modelCurrentPage.ErrorMsg == "")
                 {
                     for (int i = 0; i < modelCurrentPage.info.p.Count; i++)
@@ -604,9 +603,9 @@ namespace Plugin_ApplicationPlatform
                     // finally block turns it off.
                     this.ucLoading.IsActive = true;
                     this.LoadApplicationData(model);
-                    // _ty holds the selected category id (-2 recommended, -1 all, 100 local) and
-                    // is used for paging and for the page-count argument.
-                    this._ty = Convert.ToInt32(model.yyflid);
+                    // _categoryId holds the selected category (-2 recommended, -1 all, 100 local) and
+                    // is used for paging and for the page-size argument.
+                    this._categoryId = Convert.ToInt32(model.yyflid);
                     // _listCarouselData still holds the previous category's items at this point.
                     if(_listCarouselData!=null && _listCarouselData.Count>0)
                     {
@@ -722,7 +721,7 @@ namespace Plugin_ApplicationPlatform
             }
         }
 
-        int _ty;
+        int _categoryId;
 
         ModelApplicationCategory _category;
 
