@@ -382,7 +382,7 @@ namespace Plugin_ApplicationPlatform
                                                   //控制背景图片加载
                                                   imagePicbg.Source =
                                                      new BitmapImage(new Uri
-                                                                         (MainHelper.GetRealFilePath((_currentDetail.cpqzxdml)),
+                                                                         (MainHelper.GetRealFilePath(_currentDetail.cpqzxdml),
                                                                           UriKind.RelativeOrAbsolute));
 
 
@@ -484,7 +484,7 @@ namespace Plugin_ApplicationPlatform
 
                                                                                                     #region 下方全局图片的生成
 
-                                                                                                    var str =
+                                                                                                    var pictureUrls =
                                                                                                         new List
                                                                                                             <string>();
                                                                                                     if (
@@ -496,7 +496,7 @@ namespace Plugin_ApplicationPlatform
                                                                                                              )
                                                                                                         )
                                                                                                     {
-                                                                                                        str.Add(
+                                                                                                        pictureUrls.Add(
                                                                                                             MainHelper
                                                                                                                 .
                                                                                                                 GetRealFilePath
@@ -512,7 +512,7 @@ namespace Plugin_ApplicationPlatform
                                                                                                              )
                                                                                                         )
                                                                                                     {
-                                                                                                        str.Add(
+                                                                                                        pictureUrls.Add(
                                                                                                             MainHelper
                                                                                                                 .
                                                                                                                 GetRealFilePath
@@ -528,7 +528,7 @@ namespace Plugin_ApplicationPlatform
                                                                                                              )
                                                                                                         )
                                                                                                     {
-                                                                                                        str.Add(
+                                                                                                        pictureUrls.Add(
                                                                                                             MainHelper
                                                                                                                 .
                                                                                                                 GetRealFilePath
@@ -543,7 +543,7 @@ namespace Plugin_ApplicationPlatform
                                                                                                         new PictureDetailView(
                                                                                                             null);
                                                                                                     pictureDetail.InitUI
-                                                                                                        (str,
+                                                                                                        (pictureUrls,
                                                                                                          _detailPictureCachePath);
 
                                                                                                     #endregion
@@ -736,8 +736,7 @@ namespace Plugin_ApplicationPlatform
 
         private void listBoxBottomItem_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var index = listBoxBottomItem.SelectedIndex;
-            ChangeBottomMenu(index);
+            ChangeBottomMenu(listBoxBottomItem.SelectedIndex);
         }
 
         private void listBoxBottomItem_KeyDown(object sender, KeyEventArgs e)
@@ -780,8 +779,7 @@ namespace Plugin_ApplicationPlatform
         {
             // The ListBoxItem Tags "0", "1" and "2" map to the download, developer and description
             // cases in ChangeBottomMenu.
-            var index = Convert.ToInt32((sender as ListBoxItem).Tag);
-            ChangeBottomMenu(index);
+            ChangeBottomMenu(Convert.ToInt32((sender as ListBoxItem).Tag));
         }
 
         /// <summary>
@@ -794,10 +792,7 @@ namespace Plugin_ApplicationPlatform
             btnDeveloper.CommandParameter = btnXiaZai.CommandParameter = btnIntroduce.CommandParameter = "";
             PopForbtnDown.IsOpen = false;
 
-            var gd1Hide = gd1;
-            var gd2Hide = gd2;
-            var gd3Hide = gd3;
-            gd3Hide.Visibility = gd1Hide.Visibility = gd2Hide.Visibility = Visibility.Hidden;
+            gd3.Visibility = gd1.Visibility = gd2.Visibility = Visibility.Hidden;
             if (index < 0)
             {
                 return;
@@ -861,11 +856,10 @@ namespace Plugin_ApplicationPlatform
             {
                 AudioHelper.Play(SysAudio.按键);
                 //检查硬盘剩余空间
-                var rootDir = CommonBaseHelper.AppDirectory;
                 // Keeps the first three characters of the full path as the drive root. For
                 // example, "D:\Apps\Store" gives "D:\", which must equal a disk Name from
                 // HardDiskHelper for the space check to find it.
-                string drive = System.IO.Path.GetFullPath(rootDir).Remove(3);
+                string drive = System.IO.Path.GetFullPath(CommonBaseHelper.AppDirectory).Remove(3);
                 var diskInfo = HardDiskHelper.GetDiskInfo().Where(x => x.Name == drive).FirstOrDefault();
                 //判断是否已经下载了相同版本
                 var app = AppUtils.AppList.Where(x => x.AppKey == _currentDetail.yymkjc).FirstOrDefault();
@@ -879,14 +873,14 @@ namespace Plugin_ApplicationPlatform
                     return;
                 }
                 //估计游戏大小为NeBase平台磁盘预估的2.5倍左右是为了计算安装游戏所用的磁盘空间，所以单位都是M
-                if (diskInfo.FreeSpace < 2.5 * (Convert.ToDouble(_currentDetail.yymkdx)))
+                if (diskInfo.FreeSpace < 2.5 * Convert.ToDouble(_currentDetail.yymkdx))
                 {
                     //窗体缓存终究是导致内存变大。所以先暂时如此
                     _popupDialog = new ModalDialog(true, false, true);
-                    var um = new UserControlSpaceNotEnough();
+                    var spaceTip = new UserControlSpaceNotEnough();
                     // The A button closes the dialog by sending it the A key.
-                    um.btnA.Click += (ss, ee) => _popupDialog.KeyClick(Key.A);
-                    _popupDialog.Content = um;
+                    spaceTip.btnA.Click += (ss, ee) => _popupDialog.KeyClick(Key.A);
+                    _popupDialog.Content = spaceTip;
                     _popupDialog.ShowFullScreenDialog();
                 }
                 else
@@ -926,10 +920,10 @@ namespace Plugin_ApplicationPlatform
                 AudioHelper.Play(SysAudio.按键);
                 //窗体缓存终究是导致内存变大。所以先暂时如此
                 _popupDialog = new ModalDialog(false, false, true);
-                var um = new UserControlIntroDetail("开发商", _currentDetail.yykfzjs);
+                var introDetail = new UserControlIntroDetail("开发商", _currentDetail.yykfzjs);
                 // The B button closes the dialog by sending it Escape.
-                um.btnB.Click += (ss, ee) => _popupDialog.KeyClick(Key.Escape);
-                _popupDialog.Content = um;
+                introDetail.btnB.Click += (ss, ee) => _popupDialog.KeyClick(Key.Escape);
+                _popupDialog.Content = introDetail;
                 _popupDialog.ShowFullScreenDialog();
             }
             catch (Exception ex)
@@ -948,10 +942,10 @@ namespace Plugin_ApplicationPlatform
                 AudioHelper.Play(SysAudio.按键);
                 //窗体缓存终究是导致内存变大。所以先暂时如此
                 _popupDialog = new ModalDialog(false, false, true);
-                var um = new UserControlIntroDetail("详细介绍", _currentDetail.yyjs);
+                var introDetail = new UserControlIntroDetail("详细介绍", _currentDetail.yyjs);
                 // The B button closes the dialog by sending it Escape.
-                um.btnB.Click += (ss, ee) => _popupDialog.KeyClick(Key.Escape);
-                _popupDialog.Content = um;
+                introDetail.btnB.Click += (ss, ee) => _popupDialog.KeyClick(Key.Escape);
+                _popupDialog.Content = introDetail;
                 _popupDialog.ShowFullScreenDialog();
             }
             catch (Exception ex)
