@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+namespace Plugin_LocalGame
+{
+	public partial class UserControlNoWiiEnvironment : UserControl
+	{
+		public UserControlNoWiiEnvironment()
+		{
+			this.InitializeComponent();
+		}
+	}
+}
