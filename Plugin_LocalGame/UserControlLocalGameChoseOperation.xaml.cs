@@ -26,33 +26,33 @@ namespace Plugin_LocalGame
         /// <summary>
         /// 完整的星星数量
         /// </summary>
-        void StartNum(double Num)
+        void StartNum(double score)
         {
             // Fills stars left to right: whole points give full stars, the remainder gives a
-            // partial star, and the rest are cleared. Example: 3.5 gives 1, 1, 1, 0.5, 0. Num must
+            // partial star, and the rest are cleared. Example: 3.5 gives 1, 1, 1, 0.5, 0. The score must
             // be at most 5.
-            int No = 5;
-            int Main = 0;
-            while (Num > 0)
+            int emptyStars = 5;
+            int position = 0;
+            while (score > 0)
             {
-                No--;
-                Main++;
-                if (Num > 1)
+                emptyStars--;
+                position++;
+                if (score > 1)
                 {
-                    getUcStart(Main).SetValue(1);
+                    getUcStart(position).SetValue(1);
                 }
                 else
                 {
-                    getUcStart(Main).SetValue(Num);
+                    getUcStart(position).SetValue(score);
                 }
-                Num--;
+                score--;
             }
 
-            while (No > 0)
+            while (emptyStars > 0)
             {
-                // The No remaining stars sit at positions 5 - No + 1 through 5.
-                getUcStart(5 - No + 1).SetValue(0);
-                No--;
+                // The emptyStars remaining stars sit at positions 5 - emptyStars + 1 through 5.
+                getUcStart(5 - emptyStars + 1).SetValue(0);
+                emptyStars--;
 
             }
         }
@@ -60,10 +60,10 @@ namespace Plugin_LocalGame
         /// <summary>
         /// 获取指定序号的星星控件
         /// </summary>
-        public SystemCommon.SysControl.UCStartItem getUcStart(int Num)
+        public SystemCommon.SysControl.UCStartItem getUcStart(int index)
         {
             // Outside 1 to 5 this returns null.
-            switch (Num)
+            switch (index)
             {
                 case 1:
                     return ucStart1;
