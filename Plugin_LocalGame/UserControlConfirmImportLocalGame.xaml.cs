@@ -50,7 +50,7 @@ namespace Plugin_LocalGame
                 // The cover and the custom name are looked up beside the game file, in the same
                 // folder.
                 string posterFullName = localDirPath + @"\poster.jpg";                          //封面图读取路径
-                string confirmFileFullName = localDirPath + @"\gameName.txt";                   //游戏自定义名文件读取路径
+                string gameNameFileFullName = localDirPath + @"\gameName.txt";                   //游戏自定义名文件读取路径
 
                 //自定义封面
                 if (File.Exists(posterFullName))
@@ -71,7 +71,7 @@ namespace Plugin_LocalGame
                         bitmapImage.EndInit();
                         bitmapImage.CacheOption = BitmapCacheOption.OnLoad; //根据BitmapCacheOption.OnLoad需要, 原始数据流将在 BitmapImage中进行缓存, 使流能够立即处理, 这样做是为了可以及时关闭资源
 
-                        poster.Source = bitmapImage as ImageSource;
+                        poster.Source = bitmapImage;
                     }
                 }
                 else
@@ -99,11 +99,11 @@ namespace Plugin_LocalGame
                 }
 
                 //游戏名
-                if (File.Exists(confirmFileFullName))
+                if (File.Exists(gameNameFileFullName))
                 {
                     // The file is read in the system ANSI code page, and only its first line is
                     // used as the name.
-                    using (StreamReader sr = new StreamReader(confirmFileFullName, Encoding.Default))
+                    using (StreamReader sr = new StreamReader(gameNameFileFullName, Encoding.Default))
                     {
                         localGameName.Text = sr.ReadLine();
                     }

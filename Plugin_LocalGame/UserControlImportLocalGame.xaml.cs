@@ -56,16 +56,16 @@ namespace Plugin_LocalGame
                 FileInfos.Clear();
                 DiskFileInfos.Clear();
               
-                foreach (var i in Disks)
+                foreach (var disk in Disks)
                 {
                     // Drives get an empty Extension, which UpdateDirectoryInfo treats as a folder
                     // to open. The same instance goes into both lists.
                     var model = new ModelFileItem()
                     {
-                        Name = i.Name,
+                        Name = disk.Name,
                         Extension = "",
                         FileIcon = null,
-                        FullName = i.Name
+                        FullName = disk.Name
                     };
                     FileInfos.Add(model);
                     DiskFileInfos.Add(model);
@@ -176,14 +176,14 @@ namespace Plugin_LocalGame
                     {
                         foreach (var item in directoryInfos)
                         {
-                            var model1 = new ModelFileItem()
+                            var folderItem = new ModelFileItem()
                             {
                                 Extension = "",
                                 FileIcon = null,
                                 FullName = item.FullName,
                                 Name = item.Name
                             };
-                            FileInfos.Add(model1);
+                            FileInfos.Add(folderItem);
                         }
                     }
 
@@ -345,10 +345,10 @@ namespace Plugin_LocalGame
                     // grandparent. Example: C:\Games\a.ISO is shown in C:\Games, and X opens C:\.
                     if (!string.IsNullOrEmpty(CurrentFile.Extension))
                     {
-                        var childDirectory = Directory.GetParent(parentDirectory.FullName);
+                        var grandparentDirectory = Directory.GetParent(parentDirectory.FullName);
                         // With no grandparent the folder is a drive root, so the drive list is
                         // shown instead.
-                        if (childDirectory != null)
+                        if (grandparentDirectory != null)
                         {
                             parentDirectory = Directory.GetParent(parentDirectory.FullName);
                         }
