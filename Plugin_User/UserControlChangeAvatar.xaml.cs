@@ -103,7 +103,7 @@ namespace Plugin_User
         {
             // Simulates a press of the Enter key (0x0D) rather than confirming the choice
             // directly.
-            SystemInput.KeyboardAPI.KeyClick(0x0D);
+            SystemInput.KeyboardAPI.KeyClick((byte)SystemInput.KeyCodes.ENTER);
         }
 
         private void btnB_Click(object sender, RoutedEventArgs e)
