@@ -45,12 +45,12 @@ namespace Plugin_Exit
             if (e.Key == Key.A || e.Key == Key.Enter)
             {
                 AudioHelper.Play(SysAudio.Click);
-                ListBox o = sender as ListBox;
+                ListBox listBox = sender as ListBox;
                 // The entries are ListBoxItems holding an OperationItem.
-                if ((o.SelectedItem as ListBoxItem)?.Content is OperationItem)
+                if ((listBox.SelectedItem as ListBoxItem)?.Content is OperationItem)
                 {
-                    OperationItem z = (o.SelectedItem as ListBoxItem).Content as OperationItem;
-                    operationHandler(z);
+                    OperationItem item = (listBox.SelectedItem as ListBoxItem).Content as OperationItem;
+                    operationHandler(item);
                 }
             }
         }
