@@ -388,8 +388,8 @@ namespace Plugin_HardwareShop
                             // Items already cached under the same cpid are skipped, so fetching a
                             // batch again does not grow the cache or shift the slices used by page
                             // up.
-                            var firstOrDefault = this._dataCache[this._currShopItem.flid].FirstOrDefault(p => p.cpid == item.cpid);
-                            if (firstOrDefault == null)
+                            var cachedItem = this._dataCache[this._currShopItem.flid].FirstOrDefault(p => p.cpid == item.cpid);
+                            if (cachedItem == null)
                             {
                                 this._dataCache[this._currShopItem.flid].Add(item);
                             }
@@ -798,8 +798,8 @@ namespace Plugin_HardwareShop
 
                 if (e.Key == Key.Left)
                 {
-                    var btn1 = sender as Button;
-                    if (btn1.Name == "btnTjTopImg")
+                    var btn = sender as Button;
+                    if (btn.Name == "btnTjTopImg")
                     {
                         // Left from the top button wraps the category list to its last entry.
                         listCategoryData.SelectedIndex = listCategoryData.Items.Count - 1;
@@ -811,8 +811,8 @@ namespace Plugin_HardwareShop
 
                 if (e.Key == Key.Right)
                 {
-                    var btn2 = sender as Button;
-                    if (btn2.Name == "btnTjBottomImg" || btn2.Name == "btnTjLeftImg")
+                    var btn = sender as Button;
+                    if (btn.Name == "btnTjBottomImg" || btn.Name == "btnTjLeftImg")
                     {
                         // Index 1 is the "all" entry inserted in LoadHardwareData.
                         listCategoryData.SelectedIndex = 1;
