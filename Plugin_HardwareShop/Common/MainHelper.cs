@@ -125,8 +125,8 @@ namespace Plugin_HardwareShop.Common
                 {
                     _modelSelfConfig = new ModelSelfConfig();
                     // Resolves to AppDirectory\Cfg\HardwareShop\SelfConfig.config.
-                    string exeFilePath = Path.Combine(CommonBaseHelper.AppDirectory, @"Cfg", MainHelper.AppKey, MainHelper.SelfConfigFileName);
-                    _modelSelfConfig = XMLHelper<ModelSelfConfig>.LoadFromFile(exeFilePath);
+                    string configFilePath = Path.Combine(CommonBaseHelper.AppDirectory, @"Cfg", MainHelper.AppKey, MainHelper.SelfConfigFileName);
+                    _modelSelfConfig = XMLHelper<ModelSelfConfig>.LoadFromFile(configFilePath);
                     // If the file cannot be loaded, SPConfig is used instead.
                     if (_modelSelfConfig == null)
                     {
