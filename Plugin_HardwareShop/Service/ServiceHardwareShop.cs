@@ -29,11 +29,11 @@ namespace Plugin_HardwareShop.Service
                     dict.Add("_do", 1);
                     dict.Add("_tn", CommonBaseHelper.TnValue);
 
-                    var MyResponse = requestClient.DoExecute(dict,
+                    var response = requestClient.DoExecute(dict,
                         RequestType.Post);
-                    if (!string.IsNullOrEmpty(MyResponse.ErrorMsg))
+                    if (!string.IsNullOrEmpty(response.ErrorMsg))
                     {
-                        _modelHardwareShop.ErrorMsg = MyResponse.ErrorMsg;
+                        _modelHardwareShop.ErrorMsg = response.ErrorMsg;
                         // An empty list of categories is cached so callers can read info.p without
                         // a null check.
                         _modelHardwareShop.info = new ModelHardwareShopData();
@@ -41,7 +41,7 @@ namespace Plugin_HardwareShop.Service
                         return _modelHardwareShop;
                     }
 
-                    _modelHardwareShop = JsonHelper.DeserializeJson<ModelHardwareShop>(MyResponse.Body);
+                    _modelHardwareShop = JsonHelper.DeserializeJson<ModelHardwareShop>(response.Body);
                     // A body that cannot be parsed and rtn "-9" are both treated as maintenance.
                     // The parsed body is thrown away and an empty model is cached instead.
                     if (_modelHardwareShop == null || _modelHardwareShop.rtn == "-9")

@@ -57,17 +57,17 @@ namespace Plugin_HardwareShop.Service
                 dict.Add("_pgs", 10);
                 dict.Add("_tn", CommonBaseHelper.TnValue);
 
-                var MyResponse = requestClient.DoExecute(dict,
+                var response = requestClient.DoExecute(dict,
                     RequestType.Post);
                 // On a transport error, info is not filled in here, unlike on the parse and
                 // exception paths.
-                if (!string.IsNullOrEmpty(MyResponse.ErrorMsg))
+                if (!string.IsNullOrEmpty(response.ErrorMsg))
                 {
-                    result.ErrorMsg = MyResponse.ErrorMsg;
+                    result.ErrorMsg = response.ErrorMsg;
                     return result;
                 }
 
-                result = JsonHelper.DeserializeJson<ModelProduct>(MyResponse.Body);
+                result = JsonHelper.DeserializeJson<ModelProduct>(response.Body);
                 if (result == null)
                 {
                     result = new ModelProduct();
@@ -110,17 +110,17 @@ namespace Plugin_HardwareShop.Service
                     dict.Add("_ttr", "-9");
                     dict.Add("_tn", CommonBaseHelper.TnValue);
 
-                    var MyResponse = requestClient.DoExecute(dict,
+                    var response = requestClient.DoExecute(dict,
                         RequestType.Post);
-                    if (!string.IsNullOrEmpty(MyResponse.ErrorMsg))
+                    if (!string.IsNullOrEmpty(response.ErrorMsg))
                     {
                         _modelProductTuiJian = new ModelProduct();
                         _modelProductTuiJian.info = new ModelProductData();
-                        _modelProductTuiJian.ErrorMsg = MyResponse.ErrorMsg;
+                        _modelProductTuiJian.ErrorMsg = response.ErrorMsg;
                         return _modelProductTuiJian;
                     }
 
-                    _modelProductTuiJian = JsonHelper.DeserializeJson<ModelProduct>(MyResponse.Body);
+                    _modelProductTuiJian = JsonHelper.DeserializeJson<ModelProduct>(response.Body);
                     if (_modelProductTuiJian == null)
                     {
                         _modelProductTuiJian = new ModelProduct();
@@ -159,17 +159,17 @@ namespace Plugin_HardwareShop.Service
                 dict.Add("_p0", pid);
                 dict.Add("_tn", CommonBaseHelper.TnValue);
 
-                var MyResponse = requestClient.DoExecute(dict,
+                var response = requestClient.DoExecute(dict,
                     RequestType.Post);
-                if (!string.IsNullOrEmpty(MyResponse.ErrorMsg))
+                if (!string.IsNullOrEmpty(response.ErrorMsg))
                 {
                     result = new ModelProduct();
                     result.info = new ModelProductData();
-                    result.ErrorMsg = MyResponse.ErrorMsg;
+                    result.ErrorMsg = response.ErrorMsg;
                     return result;
                 }
 
-                result = JsonHelper.DeserializeJson<ModelProduct>(MyResponse.Body);
+                result = JsonHelper.DeserializeJson<ModelProduct>(response.Body);
                 if (result == null)
                 {
                     result = new ModelProduct();
@@ -211,15 +211,15 @@ namespace Plugin_HardwareShop.Service
                 dict.Add("_pgs", 10);
                 dict.Add("_tn", CommonBaseHelper.TnValue);
 
-                var MyResponse = requestClient.DoExecute(dict,
+                var response = requestClient.DoExecute(dict,
                     RequestType.Post);
-                if (!string.IsNullOrEmpty(MyResponse.ErrorMsg))
+                if (!string.IsNullOrEmpty(response.ErrorMsg))
                 {
-                    result.ErrorMsg = MyResponse.ErrorMsg;
+                    result.ErrorMsg = response.ErrorMsg;
                     return result;
                 }
 
-                result = JsonHelper.DeserializeJson<ModelProduct>(MyResponse.Body);
+                result = JsonHelper.DeserializeJson<ModelProduct>(response.Body);
                 if (result == null)
                 {
                     result = new ModelProduct();

@@ -24,19 +24,19 @@ namespace Plugin_HardwareShop.Service
                 dict.Add("_p0", id);
                 dict.Add("_tn", CommonBaseHelper.TnValue);
 
-                var MyResponse = requestClient.DoExecute(dict,
+                var response = requestClient.DoExecute(dict,
                     RequestType.Post);
                 // Every failure path returns a non-null info, so callers can read it without a
                 // null check.
-                if (!string.IsNullOrEmpty(MyResponse.ErrorMsg))
+                if (!string.IsNullOrEmpty(response.ErrorMsg))
                 {
                     result = new ModelProductVideo();
                     result.info = new ModelProductVideoData();
-                    result.ErrorMsg = MyResponse.ErrorMsg;
+                    result.ErrorMsg = response.ErrorMsg;
                     return result;
                 }
 
-                result = JsonHelper.DeserializeJson<ModelProductVideo>(MyResponse.Body);
+                result = JsonHelper.DeserializeJson<ModelProductVideo>(response.Body);
                 // Unlike ServiceProduct, rtn "-9" throws the parsed body away and returns an empty
                 // info with the maintenance message.
                 if (result == null || result.rtn == "-9")
