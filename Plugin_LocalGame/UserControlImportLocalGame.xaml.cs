@@ -337,7 +337,7 @@ namespace Plugin_LocalGame
         {
             if (CurrentFile != null)
             {
-                // CurrentFile is itself a drive, so show the drive list.
+                // Unless CurrentFile is itself a drive (which shows the drive list), go up one level.
                 if (Disks.Where(x => x.Name == CurrentFile.FullName).FirstOrDefault() == null)
                 {
                     var parentDirectory = Directory.GetParent(CurrentFile.FullName);
