@@ -29,15 +29,15 @@ namespace Plugin_DrabeTor.Service
                     parameters.Add("ed", ed);
                 }
                 parameters.Add("tn", CommonBaseHelper.TnValue);
-                MyResponse str = client.DoExecute(parameters, RequestType.Json);
-                if (!string.IsNullOrEmpty(str.ErrorMsg))
+                MyResponse resp = client.DoExecute(parameters, RequestType.Json);
+                if (!string.IsNullOrEmpty(resp.ErrorMsg))
                 {
                     md = new ModelGame();
                     md.info = new ModelGameItemData();
-                    md.ErrorMsg = str.ErrorMsg;
+                    md.ErrorMsg = resp.ErrorMsg;
                     return md;
                 }
-                md = JsonHelper.DeserializeJson<ModelGame>(str.Body);
+                md = JsonHelper.DeserializeJson<ModelGame>(resp.Body);
                 if (md == null)
                 {
                     md = new ModelGame();

@@ -23,16 +23,16 @@ namespace Plugin_DrabeTor.Service
                 parameters.Add("act", "item");
                 parameters.Add("id", id);
                 parameters.Add("tn", CommonBaseHelper.TnValue);
-                MyResponse str = client.DoExecute(parameters, RequestType.Json);
+                MyResponse resp = client.DoExecute(parameters, RequestType.Json);
                 // A transport error returns at once with an empty info and skips parsing.
-                if (!string.IsNullOrEmpty(str.ErrorMsg))
+                if (!string.IsNullOrEmpty(resp.ErrorMsg))
                 {
                     md = new ModelGameDetail();
                     md.info = new ModelGameDetailData();
-                    md.ErrorMsg = str.ErrorMsg;
+                    md.ErrorMsg = resp.ErrorMsg;
                     return md;
                 }
-                md = JsonHelper.DeserializeJson<ModelGameDetail>(str.Body);
+                md = JsonHelper.DeserializeJson<ModelGameDetail>(resp.Body);
                 if (md == null)
                 {
                     md = new ModelGameDetail();

@@ -33,17 +33,17 @@ namespace Plugin_DrabeTor.Service
                     parameters.Add("ed", ed);
                 }
                 parameters.Add("tn", CommonBaseHelper.TnValue);
-                MyResponse str = client.DoExecute(parameters, RequestType.Json);
-                if (!string.IsNullOrEmpty(str.ErrorMsg))
+                MyResponse resp = client.DoExecute(parameters, RequestType.Json);
+                if (!string.IsNullOrEmpty(resp.ErrorMsg))
                 {
                     md = new ModelGame();
                     md.info = new ModelGameItemData();
-                    md.ErrorMsg = str.ErrorMsg;
+                    md.ErrorMsg = resp.ErrorMsg;
                     return md;
                 }
                 // A null result from the parse is replaced by an empty model, so the caller never
                 // receives null.
-                md = JsonHelper.DeserializeJson<ModelGame>(str.Body);
+                md = JsonHelper.DeserializeJson<ModelGame>(resp.Body);
                 if (md == null)
                 {
                     md = new ModelGame();
@@ -81,16 +81,16 @@ namespace Plugin_DrabeTor.Service
                 // single model.
                 parameters.Add("type", "classify_list,tag_list,recommend_list");
                 parameters.Add("tn", CommonBaseHelper.TnValue);
-                MyResponse str = client.DoExecute(parameters, RequestType.Json);
+                MyResponse resp = client.DoExecute(parameters, RequestType.Json);
                 // A transport error returns at once with an empty info and skips parsing.
-                if (!string.IsNullOrEmpty(str.ErrorMsg))
+                if (!string.IsNullOrEmpty(resp.ErrorMsg))
                 {
                     md = new ModelGameAllList();
                     md.info = new ModelGameAllData();
-                    md.ErrorMsg = str.ErrorMsg;
+                    md.ErrorMsg = resp.ErrorMsg;
                     return md;
                 }
-                md = JsonHelper.DeserializeJson<ModelGameAllList>(str.Body);
+                md = JsonHelper.DeserializeJson<ModelGameAllList>(resp.Body);
                 if (md == null)
                 {
                     md = new ModelGameAllList();
