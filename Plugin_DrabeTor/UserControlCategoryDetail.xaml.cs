@@ -46,7 +46,7 @@ namespace Plugin_DrabeTor
             
             InitializeComponent();
             //加载
-            Loaded += UserControlDrabeTorSearch_Loaded;
+            Loaded += UserControlCategoryDetail_Loaded;
 
             //初始化UI
             this.tbInfoText.Text = title;
@@ -67,7 +67,7 @@ namespace Plugin_DrabeTor
         /// <param name="sender"></param>
         /// <param name="e"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void UserControlDrabeTorSearch_Loaded(object sender, RoutedEventArgs e)
+        private void UserControlCategoryDetail_Loaded(object sender, RoutedEventArgs e)
         {
             
             // Only the first Loaded builds the list. Later loads just return focus to the poster
@@ -104,7 +104,7 @@ namespace Plugin_DrabeTor
                         // An item without a Model opens no page. Only the enter sound plays.
                         if (item.Model != null)
                         {
-                            uiDetail = new UserControlDrabeTorDetail((item.Model as ModelCarouselDataItem).DataItemID);
+                            uiDetail = new UserControlDrabeTorDetail(item.Model.DataItemID);
                             // Going back shows this same instance again. Loaded fires once more,
                             // but the else branch only restores focus and keeps the list already
                             // loaded.
@@ -186,7 +186,7 @@ namespace Plugin_DrabeTor
             // Finds the previous last item by reference. If it is not in the list, FindIndex gives
             // -1, so Skip(0) returns the first ten again. If it sits at index 9, this takes
             // indexes 10 to 19.
-            List<ModelCarouselDataItem> list = _listNotCarouselData.Skip(_listNotCarouselData.FindIndex(s => (object)s == (object)PreLastModel) + 1).Take(10).ToList();
+            List<ModelCarouselDataItem> list = _listNotCarouselData.Skip(_listNotCarouselData.FindIndex(s => s == PreLastModel) + 1).Take(10).ToList();
 
             for (int i = 0; i < list.Count; i++)
             {
