@@ -483,10 +483,9 @@ namespace Plugin_DrabeTor
             // cleared first, so at most one carries it.
             this.btnXiaZai.CommandParameter = this.btnBuDing.CommandParameter = this.btnNeiRongJieShao.CommandParameter = this.btnPeiZhiYaoQiu.CommandParameter = this.btnFenLeiBiaoQian.CommandParameter = "";
             PopForbtnDown.IsOpen = false;
-            Grid tempgd1 = gd1, tempgd2 = gd2, tempgd3 = gd3, tempgd4 = gd4, tempgd5 = gd5;
             // The five panels overlap inside the popup, so all are hidden before the chosen one is
             // shown.
-            tempgd1.Visibility = tempgd2.Visibility = tempgd3.Visibility = tempgd4.Visibility = tempgd5.Visibility = System.Windows.Visibility.Hidden;
+            gd1.Visibility = gd2.Visibility = gd3.Visibility = gd4.Visibility = gd5.Visibility = System.Windows.Visibility.Hidden;
             // SelectedIndex is -1 when nothing is selected. Then the popup stays closed and no
             // panel is shown.
             if (index >= 0)
@@ -1073,8 +1072,8 @@ namespace Plugin_DrabeTor
                                 task.Name = "1.0.0.0";
                                 task.GameName = _currentDetail.cpazml;
                                 task.Md5 = _currentDetail.bdmd5;
-                                task.Size = _currentDetail.bdcc; ;
-                                task.Url = MainHelper.GetRealFilePath(_currentDetail.bdscsjc); ;
+                                task.Size = _currentDetail.bdcc;
+                                task.Url = MainHelper.GetRealFilePath(_currentDetail.bdscsjc);
                                 Downloader.DownloadPatch(task, true);
                             }
                         });
@@ -1106,12 +1105,12 @@ namespace Plugin_DrabeTor
         {
             AudioHelper.Play(SysAudio.sys_dianji, false);
             WindowDialog dialog = new WindowDialog();
-            Plugin_DrabeTor.Dialog.UserControlDialog_DetailPeiZhi UCNeiPeiZhi = new Plugin_DrabeTor.Dialog.UserControlDialog_DetailPeiZhi(_currentDetail.pzyq);
-            UCNeiPeiZhi.btnB.Click += ((ss, ee) =>
+            Plugin_DrabeTor.Dialog.UserControlDialog_DetailPeiZhi UCPeiZhi = new Plugin_DrabeTor.Dialog.UserControlDialog_DetailPeiZhi(_currentDetail.pzyq);
+            UCPeiZhi.btnB.Click += ((ss, ee) =>
             {
                 dialog.DoB(null);
             });
-            dialog.SetContent(UCNeiPeiZhi);
+            dialog.SetContent(UCPeiZhi);
             dialog.ShowFullScreenDialog();
         }
 
@@ -1123,12 +1122,12 @@ namespace Plugin_DrabeTor
             // to 12 entries each, where the panel shows only 3.
             List<string> flms = (_currentDetail.cpflms ?? "").Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Take(12).ToList();
             List<string> bqms = (_currentDetail.cpbqms ?? "").Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Take(12).ToList();
-            Plugin_DrabeTor.Dialog.UserControlDialog_DetailFenLeiBiaoQian UCNeiFenLeiBiaoQian = new Plugin_DrabeTor.Dialog.UserControlDialog_DetailFenLeiBiaoQian(flms, bqms);
-            UCNeiFenLeiBiaoQian.btnB.Click += ((ss, ee) =>
+            Plugin_DrabeTor.Dialog.UserControlDialog_DetailFenLeiBiaoQian UCFenLeiBiaoQian = new Plugin_DrabeTor.Dialog.UserControlDialog_DetailFenLeiBiaoQian(flms, bqms);
+            UCFenLeiBiaoQian.btnB.Click += ((ss, ee) =>
             {
                 dialog.DoB(null);
             });
-            dialog.SetContent(UCNeiFenLeiBiaoQian);
+            dialog.SetContent(UCFenLeiBiaoQian);
             dialog.ShowFullScreenDialog();
         }
     }
