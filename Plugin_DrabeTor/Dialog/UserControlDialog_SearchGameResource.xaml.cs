@@ -48,17 +48,17 @@ namespace Plugin_DrabeTor.Dialog
             this.ucLoading.IsActive = false;
             if (e.Error == null && !e.Cancelled && !String.IsNullOrEmpty(e.Result))
             {
-                string[] array = e.Result.Replace("\\", "/").Split('@');
-                if (array.Length > 0)
+                string[] urls = e.Result.Replace("\\", "/").Split('@');
+                if (urls.Length > 0)
                 {
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < urls.Length; i++)
                     {
-                        if (array[i].Substring(array[i].LastIndexOf(".") + 1).ToLowerInvariant() == "torrent")
+                        if (urls[i].Substring(urls[i].LastIndexOf(".") + 1).ToLowerInvariant() == "torrent")
                         {
                             Games.Add(new ModelGameResource()
                             {
                                 Name = "种子文件  " + (i + 1).ToString(),
-                                Url = array[i]
+                                Url = urls[i]
                             });
                         }
                     }
