@@ -143,17 +143,17 @@ namespace Plugin_DrabeTor
                             {
                                 foreach (ModelGameTuiJianItem modelGameTuiJianItem in modelTJ.info.p)
                                 {
-                                    ModelCarouselDataItem tag = new ModelCarouselDataItem();
-                                    tag.DataItemIndexNum = Convert.ToInt32(modelGameTuiJianItem.cwid);
-                                    tag.DataItemTitle = modelGameTuiJianItem.cpmc;
-                                    tag.DataItemID = modelGameTuiJianItem.cpid;
-                                    tag.DataItemFileSize = modelGameTuiJianItem.cpdx;
-                                    tag.Description = modelGameTuiJianItem.cpjs;
-                                    tag.DataItemPicFileURL = MainHelper.GetRealFilePath(modelGameTuiJianItem.cphbxdml);
-                                    tag.DataItemScoreNum = Convert.ToDouble(modelGameTuiJianItem.zhpj);
-                                    tag.OriginData = modelGameTuiJianItem;
-                                    tag.Flag = Convert.ToInt32(modelGameTuiJianItem.cpid) >= _typeFlagNo;
-                                    this._listCarouselData.Add(tag);
+                                    ModelCarouselDataItem model = new ModelCarouselDataItem();
+                                    model.DataItemIndexNum = Convert.ToInt32(modelGameTuiJianItem.cwid);
+                                    model.DataItemTitle = modelGameTuiJianItem.cpmc;
+                                    model.DataItemID = modelGameTuiJianItem.cpid;
+                                    model.DataItemFileSize = modelGameTuiJianItem.cpdx;
+                                    model.Description = modelGameTuiJianItem.cpjs;
+                                    model.DataItemPicFileURL = MainHelper.GetRealFilePath(modelGameTuiJianItem.cphbxdml);
+                                    model.DataItemScoreNum = Convert.ToDouble(modelGameTuiJianItem.zhpj);
+                                    model.OriginData = modelGameTuiJianItem;
+                                    model.Flag = Convert.ToInt32(modelGameTuiJianItem.cpid) >= _typeFlagNo;
+                                    this._listCarouselData.Add(model);
                                 }
                                 // The recommended row is ordered by the numeric cwid position, not
                                 // by the order the service returned. A non-numeric cwid or score
