@@ -1,5 +1,4 @@
 using System;
-using Cryptography;
 namespace OnlinePlatform.Obfuscation
 {
     internal class DelegateFieldBinder
@@ -11,7 +10,7 @@ namespace OnlinePlatform.Obfuscation
             module = typeof(DelegateFieldBinder).Assembly.ManifestModule;
         }
 
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         internal static void BindDelegateFields(int typeToken)
         {
             System.Type type = DelegateFieldBinder.module.ResolveType(33554432 + typeToken);

@@ -1,4 +1,3 @@
-using Cryptography;
 using OnlinePlatform.Models;
 using System;
 using System.Collections.Generic;
@@ -67,7 +66,7 @@ namespace OnlinePlatform.Utils
         /// <summary>
         /// 获取结构体字节数
         /// </summary>
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static int GetStructSize(object structObj)
         {
             return Marshal.SizeOf(structObj);
@@ -76,7 +75,7 @@ namespace OnlinePlatform.Utils
         /// <summary>
         /// 获取结构体字节数
         /// </summary>
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static int GetStructSize(Type strcutType)
         {
             return Marshal.SizeOf(strcutType);
@@ -87,7 +86,7 @@ namespace OnlinePlatform.Utils
         /// </summary>
         /// <param name="structObj">要转换的结构体</param>
         /// <returns>转换后的byte数组</returns>
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static byte[] StructToBytes(object structObj)
         {
             //得到结构体的大小
@@ -123,7 +122,7 @@ namespace OnlinePlatform.Utils
         /// <param name="bytes">byte数组</param>
         /// <param name="strcutType">结构体类型</param>
         /// <returns>转换后的结构体</returns>
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static object BytesToStruct(byte[] bytes, Type strcutType)
         {
             //得到结构体的大小
@@ -150,7 +149,7 @@ namespace OnlinePlatform.Utils
         /// <summary>
         /// int16
         /// </summary>
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static byte[] ShortToBytes(short val)
         {
             return CopyToByteArray(BitConverter.GetBytes(val), 2);
@@ -159,7 +158,7 @@ namespace OnlinePlatform.Utils
         /// <summary>
         /// int16
         /// </summary>
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static short BytesToShort(byte[] val)
         {
             return BitConverter.ToInt16(val, 0);
@@ -168,7 +167,7 @@ namespace OnlinePlatform.Utils
         /// <summary>
         /// int32
         /// </summary>
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static byte[] IntToBytes(int val)
         {
             return CopyToByteArray(BitConverter.GetBytes(val), 4);
@@ -177,7 +176,7 @@ namespace OnlinePlatform.Utils
         /// <summary>
         /// int32
         /// </summary>
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static int BytesToInt(byte[] val)
         {
             return BitConverter.ToInt32(val, 0);
@@ -186,7 +185,7 @@ namespace OnlinePlatform.Utils
         /// <summary>
         /// bool
         /// </summary>
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static byte[] BoolToBytes(bool val)
         {
             return CopyToByteArray(BitConverter.GetBytes(val), 1);
@@ -195,20 +194,20 @@ namespace OnlinePlatform.Utils
         /// <summary>
         /// bool
         /// </summary>
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static bool BytesToBool(byte[] val)
         {
             return BitConverter.ToBoolean(val, 0);
         }
 
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static byte[] ObjectToBytes(object obj)
         {
             var bytes = StructToBytes(obj);
             return CopyToByteArray(bytes, bytes.Length);
         }
 
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static object BytesToObject(byte[] obj, Type strcutType)
         {
             return BytesToStruct(obj, strcutType);
@@ -218,7 +217,7 @@ namespace OnlinePlatform.Utils
         /// string
         /// return bytes[2+len]
         /// </summary>
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static byte[] StringToBytes(string str)
         {
             List<byte> ls = new List<byte>();
@@ -237,7 +236,7 @@ namespace OnlinePlatform.Utils
         /// <summary>
         /// string
         /// </summary>
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static string BytesToString(byte[] val)
         {
             return System.Text.Encoding.GetEncoding("GB2312").GetString(val);
@@ -250,7 +249,7 @@ namespace OnlinePlatform.Utils
             return result;
         }
 
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static Tuple<BattleUserInfo, int> ReadBattleUserInfoStruct(byte[] val)
         {
             int offset = 0;
@@ -275,7 +274,7 @@ namespace OnlinePlatform.Utils
             return new Tuple<BattleUserInfo, int>(data, offset);
         }
 
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static Tuple<BaseUserInfo, int> ReadBaseUserInfoStruct(byte[] val)
         {
             int offset = 0;
@@ -351,7 +350,7 @@ namespace OnlinePlatform.Utils
             return new Tuple<BaseUserInfo, int>(data, offset);
         }
 
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static Tuple<GameInfo, int> ReadGameInfoStruct(byte[] val)
         {
             int offset = 0;
@@ -420,7 +419,7 @@ namespace OnlinePlatform.Utils
             return new Tuple<GameInfo, int>(data, offset);
         }
 
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static Tuple<RoomInfo, int> ReadRoomInfoStruct(byte[] val)
         {
             int offset = 0;
@@ -510,7 +509,7 @@ namespace OnlinePlatform.Utils
             return new Tuple<RoomInfo, int>(data, offset);
         }
 
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static Tuple<BaseAck, int> ReadBaseAckStruct(byte[] val)
         {
             int offset = 0;
@@ -532,7 +531,7 @@ namespace OnlinePlatform.Utils
             return new Tuple<BaseAck, int>(data, offset);
         }
 
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static Tuple<ChatMsgInfo, int> ReadChatMsgInfoStruct(byte[] val)
         {
             int offset = 0;
@@ -581,7 +580,7 @@ namespace OnlinePlatform.Utils
             return new Tuple<ChatMsgInfo, int>(data, offset);
         }
 
-        [CryptoObfuscation]
+        [System.Reflection.Obfuscation]
         public static Tuple<ChatFontStyle, int> ReadChatFontStyleStruct(byte[] val)
         {
             int offset = 0;
