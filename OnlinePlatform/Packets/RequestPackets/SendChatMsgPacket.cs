@@ -1,6 +1,6 @@
 /*
  * Builds the outgoing chat-message request as one byte list. The constructor creates a header with
- * action code 8198 and the current SeqAllocator.Seq, and an empty buffer. InitData(msgInfo) stores
+ * action code AcLgChatNotify and the current SeqAllocator.Seq, and an empty buffer. InitData(msgInfo) stores
  * the message. DoPack appends the body fields, DoAfterPack sets the size, computes both checksums
  * and puts the header in front, and DoEncrypt encrypts everything after the header. The steps must
  * run in exactly that order, since each one relies on the buffer state the previous one left, and
@@ -38,7 +38,7 @@ namespace OnlinePlatform.Packets.RequestPackets
             // 初始化包头
             this.Header = new TcpPacketHeader
             {
-                ActionCode = 8198,
+                ActionCode = (int)ActionFlag.AcLgChatNotify,
                 SeqNumber = SeqAllocator.Seq,
             };
 

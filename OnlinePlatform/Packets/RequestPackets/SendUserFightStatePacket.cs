@@ -1,5 +1,5 @@
 /*
- * Builds the request that reports one user's fight state, with action code 8201. It follows the
+ * Builds the request that reports one user's fight state, with action code AcLgFightStateNotify. It follows the
  * same order as the chat request: the constructor sets the header and an empty buffer, and
  * InitData(userId, fightState) stores the values. DoPack appends the id and the flag, DoAfterPack
  * fills in the size and the CRC32 checksums and puts the header in front, and DoEncrypt encrypts
@@ -48,7 +48,7 @@ namespace OnlinePlatform.Packets.RequestPackets
             // 初始化包头
             this.Header = new TcpPacketHeader
             {
-                ActionCode = 8201,
+                ActionCode = (int)ActionFlag.AcLgFightStateNotify,
                 SeqNumber = SeqAllocator.Seq,
             };
 
