@@ -98,30 +98,30 @@ namespace SystemDownLoad
                         var fileName = StringHelper.GetNetworkFileName(CurrentGameDetail.DownloadUrl, true);
                         var result = Downloader.WXL_DelTempFile(CurrentGameDetail.DownloadUrl,CurrentGameAccelerator.Path,fileName);
                         var path = Path.Combine(CurrentGameAccelerator.Path, fileName + Constant.SUFFIX);
-                        var path1 = Path.Combine(CurrentGameAccelerator.Path, fileName + Constant.TEMP_SUFFIX);
-                        var b = true;
+                        var cfgPath = Path.Combine(CurrentGameAccelerator.Path, fileName + Constant.TEMP_SUFFIX);
+                        var tempFilesDeleted = true;
                         if (result == 1)
                         {
                             if (CurrentGameDetail.HTask > 0)
                             {
-                                if (File.Exists(path) || File.Exists(path1))
+                                if (File.Exists(path) || File.Exists(cfgPath))
                                 {
                                     try
                                     {
                                         File.Delete(path);
-                                        File.Delete(path1);
-                                        b = true;
+                                        File.Delete(cfgPath);
+                                        tempFilesDeleted = true;
                                     }
                                     catch (Exception)
                                     {
-                                        b = false;
+                                        tempFilesDeleted = false;
                                     }
                                 }
                             }
                             else
-                                b = true;
+                                tempFilesDeleted = true;
 
-                            if (b)
+                            if (tempFilesDeleted)
                             {
                                 Task.Factory.StartNew(()=> { if (!string.IsNullOrEmpty(CurrentGameDetail.R1) && CTDiskHelper.Source.Item1 != CurrentGameDetail.R1) { CTDiskHelper.ParseDownLoadUrl(CurrentGameDetail.R1, fileName, Global.ServerUrl); } });
                                 if (CTDiskHelper.Source.Item1 == CurrentGameDetail.R1 && !string.IsNullOrEmpty(CTDiskHelper.Source.Item2))

@@ -1007,9 +1007,9 @@ namespace SystemDownLoad
                     long totalSize = 0, completeSize = 0;
                     float fPercent = 0;
                     int speed = 0, lTaskStatus = 0, fail_code = 0;
-                    bool flag = true;
+                    bool keepPolling = true;
                     WXL_QueryTaskInfo(btTask, ref lTaskStatus, ref fail_code, ref totalSize, ref completeSize, ref fPercent, ref speed);
-                    while (flag)
+                    while (keepPolling)
                     {
                         if (lTaskStatus == 4)
                         {
@@ -1033,7 +1033,7 @@ namespace SystemDownLoad
                             fail_code = 0;
                             System.Threading.Thread.Sleep(500);
                             WXL_QueryTaskInfo(btTask, ref lTaskStatus, ref fail_code, ref totalSize, ref completeSize, ref fPercent, ref speed);
-                            flag = lTaskStatus != 1;
+                            keepPolling = lTaskStatus != 1;
                         }
                     }
                 });
@@ -1276,9 +1276,9 @@ namespace SystemDownLoad
                     var speed = 0;
                     var lTaskStatus = 0;
                     var fail_code = 0;
-                    bool flag = true;
+                    bool keepPolling = true;
                     WXL_QueryTaskInfo(btTask, ref lTaskStatus, ref fail_code, ref totalSize, ref completeSize, ref fPercent, ref speed);
-                    while (flag)
+                    while (keepPolling)
                     {
                         if (lTaskStatus == 4)
                         {
@@ -1299,7 +1299,7 @@ namespace SystemDownLoad
                             fail_code = 0;
                             System.Threading.Thread.Sleep(500);
                             WXL_QueryTaskInfo(btTask, ref lTaskStatus, ref fail_code, ref totalSize, ref completeSize, ref fPercent, ref speed);
-                            flag = lTaskStatus != 1;
+                            keepPolling = lTaskStatus != 1;
                         }
                     }
                 });
