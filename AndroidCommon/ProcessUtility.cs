@@ -16,8 +16,7 @@ namespace AndroidCommon
 				using (Process process = new Process())
 				{
 					process.StartInfo.FileName = path;
-					bool flag = args != null;
-					if (flag)
+					if (args != null)
 					{
 						process.StartInfo.Arguments = args;
 					}
@@ -31,8 +30,7 @@ namespace AndroidCommon
 					process.StartInfo.CreateNoWindow = true;
 					process.StartInfo.Verb = "runas";
 					process.Start();
-					bool flag2 = waitExit;
-					if (flag2)
+					if (waitExit)
 					{
 						process.BeginOutputReadLine();
 						process.BeginErrorReadLine();

@@ -78,8 +78,7 @@ namespace AndroidCommon
 					using (RegistryKey registryKey2 = registryKey.OpenSubKey(subKey))
 					{
 						string[] valueNames = registryKey2.GetValueNames();
-						bool flag = valueNames.Length > 0;
-						if (flag)
+						if (valueNames.Length > 0)
 						{
 							for (int i = 0; i < valueNames.Length; i++)
 							{
@@ -88,15 +87,13 @@ namespace AndroidCommon
 							}
 						}
 						string[] subKeyNames = registryKey2.GetSubKeyNames();
-						bool flag2 = subKeyNames.Length > 0;
-						if (flag2)
+						if (subKeyNames.Length > 0)
 						{
-							string[] array = subKeyNames;
-							for (int j = 0; j < array.Length; j++)
+							for (int j = 0; j < subKeyNames.Length; j++)
 							{
-								string text = subKey + "\\" + array[j];
-								RegistryUtility.Create64SubKey(rh, text);
-								RegistryUtility.Copy32RegTo64(rh, text);
+								string childKey = subKey + "\\" + subKeyNames[j];
+								RegistryUtility.Create64SubKey(rh, childKey);
+								RegistryUtility.Copy32RegTo64(rh, childKey);
 							}
 						}
 					}
@@ -135,22 +132,19 @@ namespace AndroidCommon
 			try
 			{
 				RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\BlueStacks_nxt", true);
-				string text = registryKey.GetValue("BstkInstallDir").ToString();
-				bool flag = text == ClientPath.BluestacksRootPath;
-				if (flag)
+				string installDir = registryKey.GetValue("BstkInstallDir").ToString();
+				if (installDir == ClientPath.BluestacksRootPath)
 				{
 					// 32-bit Windows has no Wow6432Node copy, so the first match is enough.
-					bool flag2 = !SystemUtility.Is64BitOS();
-					if (flag2)
+					if (!SystemUtility.Is64BitOS())
 					{
 						result = true;
 					}
 					else
 					{
 						RegistryKey registryKey2 = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Wow6432Node\\BlueStacks_nxt", true);
-						text = registryKey2.GetValue("BstkInstallDir").ToString();
-						bool flag3 = text == ClientPath.BluestacksRootPath;
-						result = flag3;
+						installDir = registryKey2.GetValue("BstkInstallDir").ToString();
+						result = installDir == ClientPath.BluestacksRootPath;
 					}
 				}
 				else
@@ -176,9 +170,9 @@ namespace AndroidCommon
 			try
 			{
 				RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Services\\BstkDrv", true);
-				string text = registryKey.GetValue("ImagePath").ToString();
-				string text2 = "\"" + CommonBaseHelper.AppDirectory + ClientPath.BluestacksRootPath + "\\BstkDrv.sys\"";
-				result = string.Equals(text2, text);
+				string imagePath = registryKey.GetValue("ImagePath").ToString();
+				string expectedPath = "\"" + CommonBaseHelper.AppDirectory + ClientPath.BluestacksRootPath + "\\BstkDrv.sys\"";
+				result = string.Equals(expectedPath, imagePath);
 			}
 			catch (Exception ex)
 			{

@@ -15,7 +15,7 @@ namespace AndroidCommon
 		/// </summary>
 		public static bool DeleteOrStopService(string serviceName, string state)
 		{
-			string[] array = new string[]
+			string[] states = new string[]
 			{
 				"stop",
 				"delete"
@@ -23,14 +23,12 @@ namespace AndroidCommon
 			state = state.Trim().ToLower();
 			try
 			{
-				bool flag = ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Running && Enumerable.Contains<string>(array, state);
-				if (flag)
+				if (ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Running && Enumerable.Contains<string>(states, state))
 				{
 					ProcessUtility.StartProcess(ClientPath.ScExePath, state + " " + serviceName, true, ProcessWindowStyle.Normal);
 					for (int i = 0; i < 10; i++)
 					{
-						bool flag4 = ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Stopped;
-						if (flag4)
+						if (ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Stopped)
 						{
 							return true;
 						}
@@ -58,8 +56,7 @@ namespace AndroidCommon
 				ProcessUtility.StartProcess(ClientPath.ScExePath, "create " + serviceName + " " + serviceConfig, true, ProcessWindowStyle.Normal);
 				for (int i = 0; i < 10; i++)
 				{
-					bool flag = ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Stopped;
-					if (flag)
+					if (ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Stopped)
 					{
 						return true;
 					}
@@ -80,14 +77,12 @@ namespace AndroidCommon
 		{
 			try
 			{
-				bool flag = ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Stopped;
-				if (flag)
+				if (ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Stopped)
 				{
 					ProcessUtility.StartProcess(ClientPath.ScExePath, "start " + serviceName, true, ProcessWindowStyle.Normal);
 					for (int i = 0; i < 10; i++)
 					{
-						bool flag2 = ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Running;
-						if (flag2)
+						if (ServiceUtility.QueryServiceState(serviceName) == ServiceControllerStatus.Running)
 						{
 							return true;
 						}
@@ -131,17 +126,14 @@ namespace AndroidCommon
 		{
 			try
 			{
-				bool flag = !RegistryUtility.IsEmulatorServiceSettingRight();
 				bool result;
-				if (flag)
+				if (!RegistryUtility.IsEmulatorServiceSettingRight())
 				{
 					result = false;
 				}
 				else
 				{
-					bool flag2 = ServiceUtility.TryStartService();
-					bool flag3 = flag2;
-					if (flag3)
+					if (ServiceUtility.TryStartService())
 					{
 						result = true;
 					}
@@ -167,10 +159,8 @@ namespace AndroidCommon
 			try
 			{
 				ServiceUtility.StartService("BstkDrv");
-				bool flag = ServiceUtility.QueryServiceState("BstkDrv") == ServiceControllerStatus.Running;
-				bool flag2 = flag;
 				bool result;
-				if (flag2)
+				if (ServiceUtility.QueryServiceState("BstkDrv") == ServiceControllerStatus.Running)
 				{
 					result = true;
 				}

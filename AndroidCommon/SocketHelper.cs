@@ -19,11 +19,9 @@ namespace AndroidCommon
 			try
 			{
 				SocketHelper._cacheBgUrl = url;
-				bool flag = SocketHelper._clientEndPoint == null;
-				if (!flag)
+				if (SocketHelper._clientEndPoint != null)
 				{
-					bool flag2 = !string.IsNullOrWhiteSpace(url);
-					if (flag2)
+					if (!string.IsNullOrWhiteSpace(url))
 					{
 						RequestData requestData = new RequestData
 						{
@@ -49,11 +47,9 @@ namespace AndroidCommon
 		{
 			try
 			{
-				bool flag = SocketHelper._clientEndPoint == null;
-				if (!flag)
+				if (SocketHelper._clientEndPoint != null)
 				{
-					bool flag2 = !string.IsNullOrWhiteSpace(packageName);
-					if (flag2)
+					if (!string.IsNullOrWhiteSpace(packageName))
 					{
 						RequestData requestData = new RequestData
 						{
@@ -90,9 +86,8 @@ namespace AndroidCommon
 						try
 						{
 							byte[] bytes = SocketHelper._udp.Receive(ref SocketHelper._clientEndPoint);
-							string @string = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
-							bool flag = @string.Contains("welcometome_from_bluestacksdriver") && !string.IsNullOrWhiteSpace(SocketHelper._cacheBgUrl);
-							if (flag)
+							string reply = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
+							if (reply.Contains("welcometome_from_bluestacksdriver") && !string.IsNullOrWhiteSpace(SocketHelper._cacheBgUrl))
 							{
 								SocketHelper.UpdateClientBg(SocketHelper._cacheBgUrl);
 							}
