@@ -152,9 +152,7 @@ namespace Plugin_Set
         {
             get
             {
-                var b = IsInstalling || IsDownloading;
-
-                return b;
+                return IsInstalling || IsDownloading;
             }
         }
         /// <summary>
@@ -165,9 +163,7 @@ namespace Plugin_Set
         {
             get
             {
-                var b = DownloadTasks != null ? DownloadTasks.Any(i => i.IsInstalling) : false;
-
-                return b;
+                return DownloadTasks != null ? DownloadTasks.Any(i => i.IsInstalling) : false;
             }
         }
         /// <summary>
@@ -180,9 +176,7 @@ namespace Plugin_Set
             {
                 // Because of the nullable comparison, an item with a null percent still counts as
                 // downloading once DownloadTask is above zero.
-                var b = DownloadTasks != null ? DownloadTasks.Any(i => i.DownloadTask > 0 && i.DownloadPercent != 1) : false;
-
-                return b;
+                return DownloadTasks != null ? DownloadTasks.Any(i => i.DownloadTask > 0 && i.DownloadPercent != 1) : false;
             }
         }
         /// <summary>
@@ -194,9 +188,7 @@ namespace Plugin_Set
             get
             {
                 // On an empty list All returns true, so having no items reads as all installed.
-                var b = DownloadTasks != null ? DownloadTasks.All(i => i.IsInstalled) : false;
-
-                return b;
+                return DownloadTasks != null ? DownloadTasks.All(i => i.IsInstalled) : false;
             }
         }
         /// <summary>
@@ -208,9 +200,7 @@ namespace Plugin_Set
             get
             {
                 // Like IsAllInstalled, an empty list yields true here.
-                var b = DownloadTasks != null ? DownloadTasks.All(i => i.IsInstallSuccess != null) : false;
-
-                return b;
+                return DownloadTasks != null ? DownloadTasks.All(i => i.IsInstallSuccess != null) : false;
             }
         }
         /// <summary>

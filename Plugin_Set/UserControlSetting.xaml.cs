@@ -420,8 +420,7 @@ namespace Plugin_Set
 		{
 			// Text is only written when connected. A lost connection leaves the text that is
 			// already shown.
-			bool flag = WebUtils.blConnectedWeb();
-			if (flag)
+			if (WebUtils.blConnectedWeb())
 			{
 				this.networkStatus.Text = e5d1OZESgxkHKTAiuF.eqqrt5LE3cVaS2s6Kr.e8Z2cyNK3(10666);
 			}
