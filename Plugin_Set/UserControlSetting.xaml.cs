@@ -166,11 +166,11 @@ namespace Plugin_Set
 							}
 						});
 					}
-					int num;
+					int operationIndex;
 					// A name that is not in the map, or a null name, does nothing.
-					if (dictionary.TryGetValue(name, out num))
+					if (dictionary.TryGetValue(name, out operationIndex))
 					{
-						switch (num)
+						switch (operationIndex)
 						{
 						case 0:
 						{
@@ -245,8 +245,8 @@ namespace Plugin_Set
 							{
 								md.Close();
 							};
-							DriverInstall content6 = new DriverInstall(closeFrom);
-							md.Content = content6;
+							DriverInstall driverInstallControl = new DriverInstall(closeFrom);
+							md.Content = driverInstallControl;
 							md.ShowFullScreenDialog();
 							return;
 						}
@@ -254,30 +254,30 @@ namespace Plugin_Set
 							if (Global.CurrentUser == null)
 							{
 								ModalDialog loginsignModalDialog = new ModalDialog(false, true, false);
-								UserControlUsrRegiste content2 = new UserControlUsrRegiste();
+								UserControlUsrRegiste registeControl = new UserControlUsrRegiste();
 								// SignCompleted also refreshes the login item. OperationCompleted
 								// only closes the dialog and leaves the status as it was.
-								content2.SignCompleted += delegate(object oo, EventArgs ee)
+								registeControl.SignCompleted += delegate(object oo, EventArgs ee)
 								{
 									AudioHelper.Play(SysAudio.cursor, false);
 									loginsignModalDialog.KeyClick(Key.B);
 									this.updateUserStatus();
 								};
-								content2.OperationCompleted += delegate(object oo, EventArgs ee)
+								registeControl.OperationCompleted += delegate(object oo, EventArgs ee)
 								{
 									AudioHelper.Play(SysAudio.cursor, false);
 									loginsignModalDialog.KeyClick(Key.B);
 								};
-								loginsignModalDialog.Content = content2;
+								loginsignModalDialog.Content = registeControl;
 								loginsignModalDialog.ShowFullScreenDialog();
 								return;
 							}
-							UserControlUserInfo content3 = new UserControlUserInfo();
-							content3.SetContent(Global.CurrentUser.Name, Global.CurrentUser.Email, Global.CurrentUser.ValvanixCoin);
+							UserControlUserInfo userInfoControl = new UserControlUserInfo();
+							userInfoControl.SetContent(Global.CurrentUser.Name, Global.CurrentUser.Email, Global.CurrentUser.ValvanixCoin);
 							ModalDialog loginOutDialog = new ModalDialog(false, false, true);
 							// The on-screen buttons go through KeyClick, so a mouse click and a
 							// key press end up in the same PressY, PressX and PressA handlers.
-							content3.btnY.Click += delegate(object oo, RoutedEventArgs ee)
+							userInfoControl.btnY.Click += delegate(object oo, RoutedEventArgs ee)
 							{
 								loginOutDialog.KeyClick(Key.Y);
 							};
@@ -291,7 +291,7 @@ namespace Plugin_Set
 								this.updateUserStatus();
 								loginOutDialog.Close();
 							};
-							content3.btnA.Click += delegate(object oo, RoutedEventArgs ee)
+							userInfoControl.btnA.Click += delegate(object oo, RoutedEventArgs ee)
 							{
 								loginOutDialog.KeyClick(Key.A);
 								AudioHelper.Play(SysAudio.cursor, false);
@@ -299,28 +299,28 @@ namespace Plugin_Set
 							loginOutDialog.PressX += delegate(object oo, EventArgs ee)
 							{
 								ModalDialog avatarDialog = new ModalDialog(false, false, false);
-								UserControlChangeAvatar content4 = new UserControlChangeAvatar(delegate(string url)
+								UserControlChangeAvatar changeAvatarControl = new UserControlChangeAvatar(delegate(string url)
 								{
 									avatarDialog.Close();
 								});
-								avatarDialog.Content = content4;
+								avatarDialog.Content = changeAvatarControl;
 								avatarDialog.ShowFullScreenDialog();
 								this.updateUserStatus();
 								loginOutDialog.Close();
 							};
-							content3.btnX.Click += delegate(object oo, RoutedEventArgs ee)
+							userInfoControl.btnX.Click += delegate(object oo, RoutedEventArgs ee)
 							{
 								loginOutDialog.KeyClick(Key.X);
 							};
-							loginOutDialog.Content = content3;
+							loginOutDialog.Content = userInfoControl;
 							loginOutDialog.ShowFullScreenDialog();
 							return;
 						case 5:
 						{
-							UserControlCollectPackage content5 = new UserControlCollectPackage(LocalGameHelper.LocalGames);
+							UserControlCollectPackage collectPackageControl = new UserControlCollectPackage(LocalGameHelper.LocalGames);
 							new ModalDialog(true, false, false)
 							{
-								Content = content5
+								Content = collectPackageControl
 							}.ShowFullScreenDialog();
 							return;
 						}

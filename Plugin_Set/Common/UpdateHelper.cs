@@ -127,8 +127,8 @@ namespace Plugin_Set.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Init()
         {
-            FileVersionInfo ft = FileVersionInfo.GetVersionInfo("plmain.exe");
-            ApplicationVersion = ft.FileVersion;
+            FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo("plmain.exe");
+            ApplicationVersion = versionInfo.FileVersion;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
