@@ -143,10 +143,10 @@ namespace AndroidCommon.DuOS
                                         var taskID = req.QueryString[(8130).ToLetter()];
                                         // Guid.Parse throws on a missing or malformed ID; the
                                         // catch below logs it and the loop keeps serving.
-                                        var temp = Guid.Parse(taskID);
+                                        var taskGuid = Guid.Parse(taskID);
                                         lock (taskList)
                                         {
-                                            var t = taskList.FirstOrDefault(_ => _.ID == temp);
+                                            var t = taskList.FirstOrDefault(_ => _.ID == taskGuid);
                                             // Deleting an unknown ID is not an error and gets the same
                                             // reply as a real delete.
                                             if (t != null)
